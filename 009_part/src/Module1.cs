@@ -1,0 +1,1386 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security.Principal;
+using System.Net.Sockets;
+
+internal partial class Module1
+{
+    [SpecialName]
+    internal static unsafe std.cz* cth(std.cz* h, std.cz* A_0)
+    {
+        return h;
+    }
+
+    /// <summary>
+    /// A freshly set-up handle slot starts at -1, the empty value the close routines test for.
+    /// </summary>
+    internal static unsafe CAMHandle* ctl(CAMHandle* h)
+    {
+        *(long*)h = -1L;
+        return h;
+    }
+
+    [SpecialName]
+    internal static unsafe CAMHandle* ctl(CAMHandle* s, CAMHandle* h)
+    {
+        // The source is read before it is cleared, so a move where s and h are the same slot keeps
+        // its handle instead of ending up as -1.
+        void* value = (void*)(*(long*)h);
+        *(long*)h = -1L;
+        *(long*)s = (long)value;
+        return s;
+    }
+
+    internal static unsafe void ctm(CAMHandle* h)
+    {
+        // The handle slot holds -1 when it is empty. Read as unsigned, that is ulong.MaxValue, so
+        // this test skips a slot that is already empty and nothing is closed twice.
+        ulong num = (ulong)(*(long*)h);
+        if (num != ulong.MaxValue)
+        {
+            Module1.CloseHandle((void*)num);
+            *(long*)h = -1L;
+        }
+    }
+
+    /// <summary>
+    /// This only adopts h when the slot is empty. If the slot already holds a handle, h is not
+    /// stored and the caller still has to close it.
+    /// </summary>
+    internal static unsafe void ctn(CAMHandle* s, void* h)
+    {
+        if (*(long*)s == -1L)
+        {
+            *(long*)s = (long)h;
+        }
+    }
+
+    /// <summary>
+    /// This hands the handle to the caller and marks the slot empty. The slot's own close step then
+    /// leaves the handle alone.
+    /// </summary>
+    internal static unsafe void* cto(CAMHandle* h)
+    {
+        long result = *(long*)h;
+        *(long*)h = -1L;
+        return (void*)result;
+    }
+
+    internal static unsafe void ctp(CAMHandle* h)
+    {
+        ulong num = (ulong)(*(long*)h);
+        if (num != ulong.MaxValue)
+        {
+            Module1.CloseHandle((void*)num);
+            *(long*)h = -1L;
+        }
+    }
+
+    /// <summary>
+    /// A file slot uses the same -1 empty value as the handle slots above, and cuh closes it by the
+    /// same rule.
+    /// </summary>
+    internal static unsafe CAMFile* ctq(CAMFile* h)
+    {
+        *(long*)h = -1L;
+        return h;
+    }
+
+	/// <summary>
+	/// This is the thread entry point. It always returns 0, whatever the pool work did.
+	/// </summary>
+	internal unsafe static uint ctw(void* param)
+    {
+        // A null parameter is skipped. The thread still exits with 0.
+        if (param != null)
+        {
+            Module1.cty((CSimpleThreadPool*)param);
+        }
+        return 0U;
+    }
+
+    internal static unsafe void cuf(std.da* h)
+    {
+        dag((std.du*)h);
+    }
+
+    internal static unsafe void cuh(CAMFile* h)
+    {
+        ulong num = (ulong)(*(long*)h);
+        if (num != ulong.MaxValue)
+        {
+            Module1.CloseHandle((void*)num);
+            *(long*)h = -1L;
+        }
+    }
+
+    internal static unsafe int cvf(long lp)
+    {
+        Module1.cvb(lp);
+        return 0;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool cvs(std.dq* h, std.dq* _Right)
+    {
+        // This returns true when the two iterators point to different places. It is the "not
+        // equal" test used to end a loop.
+        return (byte)((((*(long*)h == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0) != 0;
+    }
+
+    internal static unsafe TASK_RESTORE_DISK_INFO* cvu(std.dr* h)
+    {
+        return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe TASK_RESTORE_DISK_INFO* cvv(TASK_RESTORE_DISK_INFO* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe sbyte* cvw(std.ds* h, ulong _Pos)
+    {
+        // This is plain byte indexing from the buffer start, with no check against the length.
+        return (sbyte*)(*(long*)h + (long)_Pos);
+    }
+
+    internal static unsafe void cvx(std.ds* h)
+    {
+        dad(h);
+    }
+
+    internal static unsafe void cvz(std.du* h)
+    {
+        dag(h);
+    }
+
+    internal static unsafe std.da* cwa(std.dw* h)
+    {
+        return (std.da*)(*(long*)h);
+    }
+
+    internal static unsafe std.dw* cwc(std.dx* h, std.dw* s)
+    {
+        *(long*)s = *(long*)h;
+        return s;
+    }
+
+    internal static unsafe void cwe(std.dx* h, std.da* _Val)
+    {
+        cwf(h, _Val);
+    }
+
+    internal static unsafe void cwh(std.dx* h)
+    {
+        das(h);
+    }
+
+    internal static unsafe VMWARE_CLONE_PERCENT* cwl(std.dy* h, ulong _Pos)
+    {
+        // Each element is 288 bytes from the start of the list, with no bounds check. For example,
+        // _Pos 2 is 576 bytes in. _Pos must be below the list's count.
+        return (VMWARE_CLONE_PERCENT*)((long)(_Pos * 288UL) + *(long*)h);
+    }
+
+    internal static unsafe VMWARE_CLONE_PERCENT* cwo(std.dy* h)
+    {
+        return (VMWARE_CLONE_PERCENT*)(*(long*)h);
+    }
+
+    internal static unsafe std.v.__l2.cr* cwr(std.v.__l2.cr* h, std.dy* _This)
+    {
+        *(long*)h = (long)_This;
+        return h;
+    }
+
+    internal static unsafe void cws(std.dy* h)
+    {
+        day(h);
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** cwu(std.dj* h, ulong _Pos)
+    {
+        // The elements are 8-byte pointers, so _Pos 5 is 40 bytes past the first one. There is no
+        // bounds check.
+        return (_tag_VMBACKUP_DISK_INFO_V2**)((long)(_Pos * 8UL) + *(long*)h);
+    }
+
+    internal static unsafe void cww(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
+    {
+        cwx(h, _Val);
+    }
+
+    internal static unsafe void cwz(std.dj* h)
+    {
+        dbb(h);
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** cxb(std.di* h, ulong _Pos)
+    {
+        return (_tag_VMBACKUP_DISK_INFO**)((long)(_Pos * 8UL) + *(long*)h);
+    }
+
+    internal static unsafe void cxd(std.di* h, _tag_VMBACKUP_DISK_INFO** _Val)
+    {
+        cxe(h, _Val);
+    }
+
+    internal static unsafe void cxg(std.di* h)
+    {
+        dbf(h);
+    }
+
+    /// <summary>
+    /// The stride is 96 bytes per record. For example, _Pos 3 is 288 bytes in.
+    /// </summary>
+    internal static unsafe TASK_BACKUP_DISK_INFO* cxi(std.dh* h, ulong _Pos)
+    {
+        return (TASK_BACKUP_DISK_INFO*)((long)(_Pos * 96UL) + *(long*)h);
+    }
+
+    internal static unsafe void cxk(std.dh* h)
+    {
+        dbi(h);
+    }
+
+    internal static unsafe TASK_RESTORE_DISK_INFO* cxl(std.dg* h, ulong _Pos)
+    {
+        // The stride is 7912 bytes per restore record. For example, _Pos 3 is 23736 bytes in. This
+        // stride must match the one the iterators advance by in cvt and dcv.
+        return (TASK_RESTORE_DISK_INFO*)((long)(_Pos * 7912UL) + *(long*)h);
+    }
+
+    internal static unsafe std.dr* cxn(std.dg* h, std.dr* s)
+    {
+        *(long*)s = *(long*)h;
+        return s;
+    }
+
+    internal static unsafe std.cy* cxo(std.df* h, ulong _Pos)
+    {
+        // The stride is 32 bytes per element.
+        return (std.cy*)((long)(_Pos * 32UL) + *(long*)h);
+    }
+
+    internal static unsafe void cxq(std.df* h)
+    {
+        dbj(h);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool cxr(std.dz* h, std.dz* _Right)
+    {
+        // This is the "not equal" test for this iterator type. It compares addresses only.
+        return (byte)((((*(long*)h == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0) != 0;
+    }
+
+    internal static unsafe TASK_DISK_INFO* cxt(std.de* h)
+    {
+        return (TASK_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe TASK_DISK_INFO* cxu(TASK_DISK_INFO* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe TASK_DISK_INFO* cxv(std.de* h)
+    {
+        return (TASK_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe TASK_DISK_INFO* cxw(std.dd* h, ulong _Pos)
+    {
+        // The stride is 7880 bytes per record. For example, _Pos 2 is 15760 bytes in. It must
+        // match the step in cxs and dfk.
+        return (TASK_DISK_INFO*)((long)(_Pos * 7880UL) + *(long*)h);
+    }
+
+    internal static unsafe std.de* cxz(std.dd* h, std.de* s)
+    {
+        *(long*)s = *(long*)h;
+        return s;
+    }
+
+    internal static unsafe BACKUP_POINT_PARAM* cya(std.ea* h, ulong _Pos)
+    {
+        // The stride is 16 bytes per backup-point entry. For example, _Pos 4 is 64 bytes in.
+        return (BACKUP_POINT_PARAM*)((long)(_Pos * 16UL) + *(long*)h);
+    }
+
+    internal static unsafe void cyd(std.ea* h, BACKUP_POINT_PARAM* _Val)
+    {
+        cye(h, _Val);
+    }
+
+    internal static unsafe void cyg(std.ea* h)
+    {
+        dby(h);
+    }
+
+    internal static unsafe std.dc* cyi(std.eb* h, ulong _Pos)
+    {
+        return (std.dc*)((long)(_Pos * 32UL) + *(long*)h);
+    }
+
+    internal static unsafe void cyk(std.eb* h, std.dc* _Val)
+    {
+        cyl(h, _Val);
+    }
+
+    internal static unsafe void cyn(std.eb* h)
+    {
+        dcf(h);
+    }
+
+    internal static unsafe VixDiskLibBlock* cyp(std.dm* h, ulong _Pos)
+    {
+        // The stride is 16 bytes per block entry. For example, _Pos 10 is 160 bytes in. There is
+        // no bounds check.
+        return (VixDiskLibBlock*)((long)(_Pos * 16UL) + *(long*)h);
+    }
+
+    internal static unsafe void cyr(std.dm* h, VixDiskLibBlock* _Val)
+    {
+        cys(h, _Val);
+    }
+
+    internal static unsafe void cyu(std.dm* h)
+    {
+        dcm(h);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool czh(std.dq* h, std.dq* _Right)
+    {
+        // This returns true only when both iterators hold the same address.
+        return (byte)((*(long*)h == *(long*)_Right) ? 1 : 0) != 0;
+    }
+
+    internal static unsafe TASK_RESTORE_DISK_INFO* czi(std.dq* h)
+    {
+        return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe std.dr* cvt(std.dr* h)
+    {
+        *(long*)h = *(long*)h + 7912L;
+        return h;
+    }
+
+    internal static unsafe std.dr* czj(std.dr* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    {
+        *(long*)h = (long)_Parg;
+        return h;
+    }
+
+    internal static unsafe TASK_RESTORE_DISK_INFO** czl(std.ek* h)
+    {
+        return (TASK_RESTORE_DISK_INFO**)h;
+    }
+
+    internal static unsafe std.el* czm(std.ek* h)
+    {
+        return (std.el*)h;
+    }
+
+    internal static unsafe std.en* czn(std.en* h, std.en* _Al)
+    {
+        return h;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2*** czp(std.eo* h)
+    {
+        return (_tag_VMBACKUP_DISK_INFO_V2***)h;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2*** ftf(std.eo* h)
+    {
+        return (_tag_VMBACKUP_DISK_INFO_V2***)h;
+    }
+
+    internal static unsafe std.en* czq(std.eo* h)
+    {
+        return (std.en*)h;
+    }
+
+    internal static unsafe std.en* ftg(std.eo* h)
+    {
+        return (std.en*)h;
+    }
+
+    internal static unsafe std.eq* czs(std.eq* h, std.eq* _Al)
+    {
+        return h;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO*** czu(std.er* h)
+    {
+        return (_tag_VMBACKUP_DISK_INFO***)h;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO*** fti(std.er* h)
+    {
+        return (_tag_VMBACKUP_DISK_INFO***)h;
+    }
+
+    internal static unsafe std.eq* czv(std.er* h)
+    {
+        return (std.eq*)h;
+    }
+
+    internal static unsafe std.eq* ftj(std.er* h)
+    {
+        return (std.eq*)h;
+    }
+
+    internal static unsafe TASK_BACKUP_DISK_INFO** czy(std.es* h)
+    {
+        return (TASK_BACKUP_DISK_INFO**)h;
+    }
+
+    internal static unsafe TASK_BACKUP_DISK_INFO** ftl(std.es* h)
+    {
+        return (TASK_BACKUP_DISK_INFO**)h;
+    }
+
+    internal static unsafe std.cy** daa(std.et* h)
+    {
+        return (std.cy**)h;
+    }
+
+    internal static unsafe std.cy** ftn(std.et* h)
+    {
+        return (std.cy**)h;
+    }
+
+    internal static unsafe sbyte** dac(std.eu* h)
+    {
+        return (sbyte**)h;
+    }
+
+    internal static unsafe std.da* dak(std.br* h)
+    {
+        return (std.da*)(*(long*)h);
+    }
+
+    internal static unsafe std.dw* dal(std.dw* h, std.da* _Parg, std._Container_base0* _Pvector)
+    {
+        *(long*)h = (long)_Parg;
+        return h;
+    }
+
+    internal static unsafe std.da** dan(std.ev* h)
+    {
+        return (std.da**)h;
+    }
+
+    internal static unsafe std.da** ftq(std.ev* h)
+    {
+        return (std.da**)h;
+    }
+
+    internal static unsafe std.ew* dao(std.ev* h)
+    {
+        return (std.ew*)h;
+    }
+
+    internal static unsafe std.ex* dap(std.ev* h)
+    {
+        return (std.ex*)h;
+    }
+
+    /// <summary>
+    /// The elements in this range need no cleanup of their own, so nothing is done for them.
+    /// </summary>
+    internal static unsafe void dar(std.dx* h, std.da* A_0, std.da* A_1)
+    {
+    }
+
+    internal static unsafe void dau(std.da* h, std.da* _Right)
+    {
+        ddz((std.du*)h, (std.du*)_Right);
+    }
+
+    internal static unsafe VMWARE_CLONE_PERCENT** daw(std.ey* h)
+    {
+        return (VMWARE_CLONE_PERCENT**)h;
+    }
+
+    internal static unsafe VMWARE_CLONE_PERCENT** ftu(std.ey* h)
+    {
+        return (VMWARE_CLONE_PERCENT**)h;
+    }
+
+    /// <summary>
+    /// The elements are raw pointers. Ending the range leaves the records they point to alone.
+    /// </summary>
+    internal static unsafe void dba(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** A_0, _tag_VMBACKUP_DISK_INFO_V2** A_1)
+    {
+    }
+
+    internal static unsafe void dbe(std.di* h, _tag_VMBACKUP_DISK_INFO** A_0, _tag_VMBACKUP_DISK_INFO** A_1)
+    {
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool dbk(std.dz* h, std.dz* _Right)
+    {
+        return (byte)((*(long*)h == *(long*)_Right) ? 1 : 0) != 0;
+    }
+
+    internal static unsafe TASK_DISK_INFO* dbl(std.dz* h)
+    {
+        return (TASK_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe TASK_DISK_INFO* dbm(std.dz* h)
+    {
+        return (TASK_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe std.de* cxs(std.de* h)
+    {
+        *(long*)h = *(long*)h + 7880L;
+        return h;
+    }
+
+    internal static unsafe std.de* dbn(std.de* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    {
+        *(long*)h = (long)_Parg;
+        return h;
+    }
+
+    internal static unsafe TASK_DISK_INFO** dbp(std.ez* h)
+    {
+        return (TASK_DISK_INFO**)h;
+    }
+
+    internal static unsafe TASK_DISK_INFO** ftw(std.ez* h)
+    {
+        return (TASK_DISK_INFO**)h;
+    }
+
+    internal static unsafe std.fa* dbq(std.ez* h)
+    {
+        return (std.fa*)h;
+    }
+
+    internal static unsafe BACKUP_POINT_PARAM** dbt(std.fb* h)
+    {
+        return (BACKUP_POINT_PARAM**)h;
+    }
+
+    internal static unsafe BACKUP_POINT_PARAM** fua(std.fb* h)
+    {
+        return (BACKUP_POINT_PARAM**)h;
+    }
+
+    internal static unsafe std.fc* dbu(std.fb* h)
+    {
+        return (std.fc*)h;
+    }
+
+    internal static unsafe void dbv(std.fb* h, std.fb* _Right)
+    {
+    }
+
+    internal static unsafe void dbx(std.ea* h, BACKUP_POINT_PARAM* A_0, BACKUP_POINT_PARAM* A_1)
+    {
+    }
+
+    internal static unsafe std.dc** dcb(std.fd* h)
+    {
+        return (std.dc**)h;
+    }
+
+    internal static unsafe std.dc** fud(std.fd* h)
+    {
+        return (std.dc**)h;
+    }
+
+    internal static unsafe std.fe* dcc(std.fd* h)
+    {
+        return (std.fe*)h;
+    }
+
+    internal static unsafe void dce(std.eb* h, std.dc* A_0, std.dc* A_1)
+    {
+    }
+
+    internal static unsafe VixDiskLibBlock** dci(std.ff* h)
+    {
+        return (VixDiskLibBlock**)h;
+    }
+
+    internal static unsafe VixDiskLibBlock** fug(std.ff* h)
+    {
+        return (VixDiskLibBlock**)h;
+    }
+
+    internal static unsafe std.fg* dcj(std.ff* h)
+    {
+        return (std.fg*)h;
+    }
+
+    internal static unsafe void dcl(std.dm* h, VixDiskLibBlock* A_0, VixDiskLibBlock* A_1)
+    {
+    }
+
+    internal static unsafe std.fj* dcp(std.fj* h, std.fj* _Al)
+    {
+        return h;
+    }
+
+    internal static unsafe std.dt* dcs(std.dc* h, std.dt* s)
+    {
+        return s;
+    }
+
+    internal static unsafe std.el* dct(std.fl* h)
+    {
+        return (std.el*)h;
+    }
+
+    internal static unsafe void dcu(std.dq* h, std.dq* _Right)
+    {
+    }
+
+    internal static unsafe std.dq* dcv(std.dq* h)
+    {
+        *(long*)h = *(long*)h + 7912L;
+        return h;
+    }
+
+    internal static unsafe std.dq* dcw(std.dq* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    {
+        *(long*)h = (long)_Parg;
+        return h;
+    }
+
+    internal static unsafe std.en* dcx(std.fm* h)
+    {
+        return (std.en*)h;
+    }
+
+    internal static unsafe std.en* fuj(std.fm* h)
+    {
+        return (std.en*)h;
+    }
+
+    internal static unsafe std.fn* dcz(std.eo* h)
+    {
+        return (std.fn*)h;
+    }
+
+    internal static unsafe std.fn* ful(std.eo* h)
+    {
+        return (std.fn*)h;
+    }
+
+    internal static unsafe void dda(std.eo* h)
+    {
+    }
+
+    internal static unsafe std.eq* ddb(std.fo* h)
+    {
+        return (std.eq*)h;
+    }
+
+    internal static unsafe std.eq* fum(std.fo* h)
+    {
+        return (std.eq*)h;
+    }
+
+    internal static unsafe std.fp* ddd(std.er* h)
+    {
+        return (std.fp*)h;
+    }
+
+    internal static unsafe std.fp* fuo(std.er* h)
+    {
+        return (std.fp*)h;
+    }
+
+    internal static unsafe void dde(std.er* h)
+    {
+    }
+
+    internal static unsafe std.fq* ddg(std.es* h)
+    {
+        return (std.fq*)h;
+    }
+
+    internal static unsafe std.fq* fuq(std.es* h)
+    {
+        return (std.fq*)h;
+    }
+
+    internal static unsafe std.fr* ddh(std.es* h)
+    {
+        return (std.fr*)h;
+    }
+
+    internal static unsafe void ddi(std.es* h)
+    {
+    }
+
+    internal static unsafe std.fs* ddk(std.et* h)
+    {
+        return (std.fs*)h;
+    }
+
+    internal static unsafe std.fs* fut(std.et* h)
+    {
+        return (std.fs*)h;
+    }
+
+    internal static unsafe std.ft* ddl(std.et* h)
+    {
+        return (std.ft*)h;
+    }
+
+    internal static unsafe void ddm(std.et* h)
+    {
+    }
+
+    internal static unsafe std.fu* ddo(std.eu* h)
+    {
+        return (std.fu*)h;
+    }
+
+    internal static unsafe std.dt* ddp(std.eu* h)
+    {
+        return (std.dt*)h;
+    }
+
+    internal static unsafe void ddq(std.eu* h)
+    {
+    }
+
+    internal static unsafe void dds(std.ds* h, sbyte* _First, sbyte* _Last)
+    {
+    }
+
+    internal static unsafe ulong ddu(std.ds* h)
+    {
+        // These are single-byte elements, so the limit is half the ulong range. The size stays
+        // within the signed 64-bit range.
+        return ulong.MaxValue >> 1;
+    }
+
+    internal static unsafe void* ddv(std.du* h)
+    {
+        return h;
+    }
+
+    internal static unsafe std.ew* deb(std.fx* h)
+    {
+        return (std.ew*)h;
+    }
+
+    internal static unsafe std.ex* dec(std.fx* h)
+    {
+        return (std.ex*)h;
+    }
+
+    internal static unsafe std.br* ded(std.br* h, std.da* _Parg, std._Container_base0* _Pvector)
+    {
+        *(long*)h = (long)_Parg;
+        return h;
+    }
+
+    internal static unsafe std.ew* ftr(std.ev* h)
+    {
+        return (std.ew*)h;
+    }
+
+    internal static unsafe void def(std.ev* h)
+    {
+    }
+
+    internal static unsafe void deg(std.dx* h, std.da* _First, std.da* _Last)
+    {
+        djj(_First, _Last, (std.ex*)h);
+    }
+
+    internal static unsafe std.fy* dek(std.ey* h)
+    {
+        return (std.fy*)h;
+    }
+
+    internal static unsafe std.fy* fvd(std.ey* h)
+    {
+        return (std.fy*)h;
+    }
+
+    internal static unsafe std.fz* del(std.ey* h)
+    {
+        return (std.fz*)h;
+    }
+
+    internal static unsafe void dem(std.ey* h)
+    {
+    }
+
+    internal static unsafe void den(std.dy* h, VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last)
+    {
+    }
+
+    internal static unsafe void der(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
+    {
+    }
+
+    /// <summary>
+    /// This is the largest element count whose size in bytes, at 8 bytes per pointer, still fits in
+    /// a ulong.
+    /// </summary>
+    internal static unsafe ulong det(std.dj* h)
+    {
+        return ulong.MaxValue >> 3;
+    }
+
+    /// <summary>
+    /// This reserves room for _Count pointers of 8 bytes each. The size is worked out first, then a
+    /// route is chosen by byte count.
+    /// </summary>
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** deu(std.en* h, ulong _Count)
+    {
+        ulong num = _Count * 8UL;
+        // A count above ulong.MaxValue >> 3 would make _Count * 8 wrap round to a small number.
+        // Forcing the size to ulong.MaxValue makes the request fail instead of handing back a
+        // buffer that is too short.
+        if ((ulong.MaxValue >> 3) < _Count)
+        {
+            num = ulong.MaxValue;
+        }
+        void* value;
+        // Requests of 4096 bytes or more take the dvy route and smaller ones go through new. For
+        // example, 512 pointers make 4096 bytes and go to dvy, while 511 pointers make 4088 bytes
+        // and go to new.
+        if (num >= 4096UL)
+        {
+            value = dvy(num);
+        }
+        else if (num == 0UL)
+        {
+            value = null;
+        }
+        else
+        {
+            value = @new(num);
+        }
+        return (_tag_VMBACKUP_DISK_INFO_V2**)value;
+    }
+
+    internal static unsafe void dex(std.di* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
+    {
+    }
+
+    internal static unsafe ulong dez(std.di* h)
+    {
+        return ulong.MaxValue >> 3;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dfa(std.eq* h, ulong _Count)
+    {
+        ulong num = _Count * 8UL;
+        // The same overflow clamp as in deu applies here. A size that would wrap becomes
+        // ulong.MaxValue, and the request fails.
+        if ((ulong.MaxValue >> 3) < _Count)
+        {
+            num = ulong.MaxValue;
+        }
+        void* value;
+        // The same 4096-byte split applies: large requests go through dvy, small ones through new,
+        // and zero gives null.
+        if (num >= 4096UL)
+        {
+            value = dvy(num);
+        }
+        else if (num == 0UL)
+        {
+            value = null;
+        }
+        else
+        {
+            value = @new(num);
+        }
+        return (_tag_VMBACKUP_DISK_INFO**)value;
+    }
+
+    internal static unsafe void dff(std.df* h, std.cy* _First, std.cy* _Last)
+    {
+        djp(_First, _Last, (std.ft*)h);
+    }
+
+    internal static unsafe std.fa* dfi(std.ga* h)
+    {
+        return (std.fa*)h;
+    }
+
+    internal static unsafe void dfj(std.dz* h, std.dz* _Right)
+    {
+    }
+
+    internal static unsafe std.dz* dfk(std.dz* h)
+    {
+        *(long*)h = *(long*)h + 7880L;
+        return h;
+    }
+
+    internal static unsafe std.dz* dfl(std.dz* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    {
+        *(long*)h = (long)_Parg;
+        return h;
+    }
+
+    internal static unsafe std.fa* ftx(std.ez* h)
+    {
+        return (std.fa*)h;
+    }
+
+    internal static unsafe std.fc* dfm(std.gb* h)
+    {
+        return (std.fc*)h;
+    }
+
+    internal static unsafe std.gc* dfn(std.fb* h)
+    {
+        return (std.gc*)h;
+    }
+
+    internal static unsafe std.gc* fvh(std.fb* h)
+    {
+        return (std.gc*)h;
+    }
+
+    internal static unsafe void dfo(std.fb* h)
+    {
+    }
+
+    internal static unsafe void dfp(std.ea* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
+    {
+    }
+
+    internal static unsafe std.fe* dfs(std.gd* h)
+    {
+        return (std.fe*)h;
+    }
+
+    internal static unsafe std.ge* dfu(std.fd* h)
+    {
+        return (std.ge*)h;
+    }
+
+    internal static unsafe std.ge* fvk(std.fd* h)
+    {
+        return (std.ge*)h;
+    }
+
+    internal static unsafe void dfv(std.fd* h)
+    {
+    }
+
+    internal static unsafe void dfw(std.eb* h, std.dc* _First, std.dc* _Last)
+    {
+        djr(_First, _Last, (std.fe*)h);
+    }
+
+    internal static unsafe std.fg* dfz(std.gf* h)
+    {
+        return (std.fg*)h;
+    }
+
+    internal static unsafe std.gg* dgb(std.ff* h)
+    {
+        return (std.gg*)h;
+    }
+
+    internal static unsafe std.gg* fvn(std.ff* h)
+    {
+        return (std.gg*)h;
+    }
+
+    internal static unsafe void dgc(std.ff* h)
+    {
+    }
+
+    internal static unsafe void dgd(std.dm* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
+    {
+    }
+
+    internal static unsafe std.fn* dgh(std.fm* h)
+    {
+        return (std.fn*)h;
+    }
+
+    internal static unsafe std.fn* fvo(std.fm* h)
+    {
+        return (std.fn*)h;
+    }
+
+    internal static unsafe ulong dgi(std.en* A_0)
+    {
+        return ulong.MaxValue >> 3;
+    }
+
+    internal static unsafe std.fp* dgj(std.fo* h)
+    {
+        return (std.fp*)h;
+    }
+
+    internal static unsafe std.fp* fvp(std.fo* h)
+    {
+        return (std.fp*)h;
+    }
+
+    internal static unsafe ulong dgk(std.eq* A_0)
+    {
+        return ulong.MaxValue >> 3;
+    }
+
+    internal static unsafe std.fq* dgl(std.gl* h)
+    {
+        return (std.fq*)h;
+    }
+
+    internal static unsafe std.fq* fvq(std.gl* h)
+    {
+        return (std.fq*)h;
+    }
+
+    internal static unsafe std.fr* dgm(std.gl* h)
+    {
+        return (std.fr*)h;
+    }
+
+    internal static unsafe std.fs* dgn(std.gm* h)
+    {
+        return (std.fs*)h;
+    }
+
+    internal static unsafe std.fs* fvs(std.gm* h)
+    {
+        return (std.fs*)h;
+    }
+
+    internal static unsafe std.ft* dgo(std.gm* h)
+    {
+        return (std.ft*)h;
+    }
+
+    internal static unsafe std.fu* dgp(std.gn* h)
+    {
+        return (std.fu*)h;
+    }
+
+    internal static unsafe std.dt* dgq(std.gn* h)
+    {
+        return (std.dt*)h;
+    }
+
+    internal static unsafe sbyte** fto(std.eu* h)
+    {
+        return (sbyte**)h;
+    }
+
+    internal static unsafe std.dt* fux(std.eu* h)
+    {
+        return (std.dt*)h;
+    }
+
+    internal static unsafe void* fuy(std.du* h)
+    {
+        return h;
+    }
+
+    internal static unsafe std.ew* fuz(std.fx* h)
+    {
+        return (std.ew*)h;
+    }
+
+    internal static unsafe std.fy* dgr(std.go* h)
+    {
+        return (std.fy*)h;
+    }
+
+    internal static unsafe std.fy* fvw(std.go* h)
+    {
+        return (std.fy*)h;
+    }
+
+    internal static unsafe std.fz* dgs(std.go* h)
+    {
+        return (std.fz*)h;
+    }
+
+    internal static unsafe std.fa* fvf(std.ga* h)
+    {
+        return (std.fa*)h;
+    }
+
+    internal static unsafe std.gc* dgt(std.gb* h)
+    {
+        return (std.gc*)h;
+    }
+
+    internal static unsafe std.gc* fvy(std.gb* h)
+    {
+        return (std.gc*)h;
+    }
+
+    internal static unsafe std.ge* dgu(std.gd* h)
+    {
+        return (std.ge*)h;
+    }
+
+    internal static unsafe std.ge* fvz(std.gd* h)
+    {
+        return (std.ge*)h;
+    }
+
+    internal static unsafe std.gg* dgv(std.gf* h)
+    {
+        return (std.gg*)h;
+    }
+
+    internal static unsafe std.gg* fwa(std.gf* h)
+    {
+        return (std.gg*)h;
+    }
+
+    internal static unsafe std.dt* fvv(std.gn* h)
+    {
+        return (std.dt*)h;
+    }
+
+    internal static unsafe std.fu* fuw(std.eu* h)
+    {
+        return (std.fu*)h;
+    }
+
+    internal static unsafe std.fu* fvu(std.gn* h)
+    {
+        return (std.fu*)h;
+    }
+
+    internal static unsafe int dhb(a.gs* _Destination, sbyte* _Source)
+    {
+        // The copy is limited to 260 bytes including the terminator. strcpy_s returns nonzero
+        // rather than writing past the end when the source is longer.
+        return Module1.strcpy_s((sbyte*)_Destination, 260UL, _Source);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool dhf(std.dc* _Left, std.dc* _Right)
+    {
+        return dmd(_Left, _Right);
+    }
+
+    internal static unsafe std.ew* dhh(std.ew* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.da* dhj(std.da* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe void dhk(std.ex* __unnamed000, std.da* _Ptr)
+    {
+        dag((std.du*)_Ptr);
+    }
+
+    internal static unsafe std.da* dhl(std.da* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.da* dho(std.da* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhq(_tag_VMBACKUP_DISK_INFO_V2** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhr(_tag_VMBACKUP_DISK_INFO_V2** _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe void dhs(std.en* __unnamed000, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
+    {
+        *(long*)_Ptr = *(long*)h;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhv(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest)
+    {
+        return dnf(_First, _Last, _Dest, (std.en*)h);
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dhw(_tag_VMBACKUP_DISK_INFO** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dhx(_tag_VMBACKUP_DISK_INFO** _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe void dhy(std.eq* __unnamed000, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
+    {
+        *(long*)_Ptr = *(long*)h;
+    }
+
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dib(std.di* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest)
+    {
+        return dnj(_First, _Last, _Dest, (std.eq*)h);
+    }
+
+    internal static unsafe std.el* dic(std.el* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.fa* did(std.fa* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe std.ea* die(std.ea* _Val)
+    {
+        return _Val;
+    }
+
+    internal static unsafe void dif(std.fc* _Left, std.fc* _Right)
+    {
+    }
+
+    internal static unsafe void dig(BACKUP_POINT_PARAM** _Left, BACKUP_POINT_PARAM** _Right)
+    {
+        // The old left value is kept in a temporary first. Without it, the left value would be
+        // lost once the right value is written over it.
+        BACKUP_POINT_PARAM* ptr = (BACKUP_POINT_PARAM*)(*(long*)_Left);
+        *(long*)_Left = *(long*)_Right;
+        *(long*)_Right = (long)ptr;
+    }
+
+    internal static unsafe BACKUP_POINT_PARAM* dih(BACKUP_POINT_PARAM* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe BACKUP_POINT_PARAM* dii(BACKUP_POINT_PARAM* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe std.dc* dil(std.dc* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.dc* dim(std.dc* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe VixDiskLibBlock* dip(VixDiskLibBlock* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe VixDiskLibBlock* diq(VixDiskLibBlock* _Ptr)
+    {
+        return _Ptr;
+    }
+
+    internal static unsafe void djh(sbyte* _First, sbyte* _Last, std.dt* _Al)
+    {
+    }
+
+    internal static unsafe std.du* dji(std.du* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void djk(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.fz* _Al)
+    {
+    }
+
+    internal static unsafe void djl(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.en* _Al)
+    {
+    }
+
+    /// <summary>
+    /// This returns the byte size for _Count 8-byte elements and saturates instead of wrapping. For
+    /// example, 10 gives 80, and any count above ulong.MaxValue &gt;&gt; 3 gives ulong.MaxValue.
+    /// </summary>
+    internal static unsafe ulong djm(ulong _Count)
+    {
+        ulong num = _Count * 8UL;
+        ulong result;
+        if ((ulong.MaxValue >> 3) >= _Count)
+        {
+            result = num;
+        }
+        else
+        {
+            result = ulong.MaxValue;
+        }
+        return result;
+    }
+
+    internal static unsafe void djn(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.eq* _Al)
+    {
+    }
+
+    internal static unsafe void djq(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.fc* _Al)
+    {
+    }
+
+    internal static unsafe void djs(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.fg* _Al)
+    {
+    }
+
+    /// <summary>
+    /// This destroys the 64-byte object in place, and frees its memory only when bit 0 of A_0 is
+    /// set. With the bit clear, the caller keeps ownership of the storage.
+    /// </summary>
+    internal static unsafe void* djt(std.da* h, uint A_0)
+    {
+        // The object is destroyed before any free takes place.
+        dag((std.du*)h);
+        if ((A_0 & 1U) != 0U)
+        {
+            // The 64 passed here is the object's size. It must match what was reserved for it.
+            Module1.delete(h, 64UL);
+        }
+        return h;
+    }
+
+    internal static unsafe void dka(std.dx* h, std.da* _First, std.da* _Last, std.da* _Dest)
+    {
+        doo(_First, _Last, _Dest, (std.ex*)h);
+    }
+
+    internal static unsafe std.da* dkb(std.dx* h, std.da* _First, std.da* _Last, std.da* _Dest)
+    {
+        return dny(_First, _Last, _Dest, (std.ex*)h);
+    }
+
+    /// <summary>
+    /// At 64 bytes per element, the limit is ulong.MaxValue &gt;&gt; 6, so count times 64 cannot
+    /// overflow.
+    /// </summary>
+    internal static unsafe ulong dkc(std.dx* h)
+    {
+        return ulong.MaxValue >> 6;
+    }
+}
