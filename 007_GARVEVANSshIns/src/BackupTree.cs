@@ -71,17 +71,17 @@ namespace GARVEVAN.SshIns
         }
 
         /// <summary>
-        /// With append true, the serialized list is added after whatever the file already holds;
-        /// with false, the file is created or truncated first.
+        /// With append true, the list is added to the entries the file already holds; with false,
+        /// it replaces them. The file always holds one JSON list.
         /// </summary>
         public static void SaveBackupHistory(string fullPath, List<BackupTree> bakHistory, bool append = true)
         {
-            var rows = JsonConvert.SerializeObject(bakHistory);
+            var rows = JsonConvert.SerializeObject(append ? GetBackupHistory(fullPath).Concat(bakHistory) : bakHistory);
             var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
             FileStream fs = null;
             try
             {
-                fs = new FileStream(fullPath, append ? FileMode.Append : FileMode.Create);
+                fs = new FileStream(fullPath, FileMode.Create);
                 fs.Write(bytes, 0, bytes.Length);
             }
             finally

@@ -90,20 +90,22 @@ namespace GARVEVAN.SshIns
         }
 
         /// <summary>
-        /// Writes one machine's JSON object, not a list, to the shared file; with append true it
-        /// goes after the existing content, with false it replaces the file.
+        /// Writes the history as one JSON list to the shared file; with append true the machine is
+        /// added to the entries already saved, with false the list holds it alone.
         /// </summary>
         public static void SaveInstantRecoveryHistory(InstantVM insVm, bool append = true)
         {
             lock (lockObj)
             {
-                var rows = JsonConvert.SerializeObject(insVm);
+                var instantVms = append ? GetInstantRecoveryHistory() : new List<InstantVM>();
+                instantVms.Add(insVm);
+                var rows = JsonConvert.SerializeObject(instantVms);
                 var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
                 FileStream fs = null;
                 var fullPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "InstantMounts.json");
                 try
                 {
-                    fs = new FileStream(fullPath, append ? FileMode.Append : FileMode.Create);
+                    fs = new FileStream(fullPath, FileMode.Create);
                     fs.Write(bytes, 0, bytes.Length);
                 }
                 finally

@@ -1,0 +1,23 @@
+#!/usr/bin/env bash
+# Builds the solution with its stand-ins and runs a program or the tests (see README).
+#   ./agent.sh test            build everything and run the tests
+#   ./agent.sh telvitec        run the host-setup tool
+# Each stand-in folder may hold a setup.sh: it is sourced here, builds what the stand-in needs
+# and exports the settings the programs and tests read.
+set -e
+cd "$(dirname "$0")"
+export AGENT_ROOT="$PWD"
+for setup in stubs/*/setup.sh; do
+    [ -f "$setup" ] && source "$setup"
+done
+cmd="${1:-test}"
+shift || true
+case "$cmd" in
+    test)
+        dotnet build VMAgent.sln -v q -nologo
+        dotnet test VMAgent.sln --no-build "$@" ;;
+    telvitec)
+        dotnet run --project 005_TelviTec -- "$@" ;;
+    *)
+        echo "usage: $0 test|telvitec" >&2; exit 2 ;;
+esac
