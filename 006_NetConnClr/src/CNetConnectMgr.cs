@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 namespace NetConnClr
@@ -28,6 +29,35 @@ namespace NetConnClr
                 {
                     Module1.delete((void*)buffer, 520ul);
                 }
+            }
+        }
+
+        /*---------------------------------连接共享----------------------------------------*/
+        /// <summary>
+        /// Connects remoteName (\\server\share) with user and password (null: the caller's own)
+        /// and returns the name to hand to Disconnect. A failed connection throws a
+        /// Win32Exception whose NativeErrorCode is the error WNetAddConnection2W returned.
+        /// </summary>
+        public unsafe string Connect(string remoteName, string user, string password)
+        {
+            uint ret;
+            fixed (char* pMntPnt = remoteName, pUserName = user, pPassWord = password)
+            {
+                ret = Module1.dym(m_pConnect, pMntPnt, pUserName, pPassWord);
+            }
+            if (ret != 0)
+            {
+                throw new Win32Exception((int)ret, "connect " + remoteName + " failed: " + ret);
+            }
+            return remoteName;
+        }
+
+        /*---------------------------------断开共享----------------------------------------*/
+        public unsafe void Disconnect(string name)
+        {
+            fixed (char* pMntPnt = name)
+            {
+                Module1.dyn(m_pConnect, pMntPnt, null, null);
             }
         }
 

@@ -1,0 +1,150 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// The third part of Module1: the entry points the module imports (Win32, CRT, VixDiskLib), the
+/// routines of the assembly's native half that the first commit does not hold, and what
+/// CNetConnectMgr reaches: new, delete, CNetConnect's constructor, destructor and connect routine.
+/// </summary>
+internal unsafe partial class Module1
+{
+    // The native half is compiled into the assembly itself; the first commit does not hold it.
+    private const string NativeHalf = "NetConnClr.dll";
+
+    /// <summary>
+    /// operator new: _Size bytes of native memory; OutOfMemoryException when there are none.
+    /// </summary>
+    internal static void* @new(ulong _Size)
+    {
+        return NativeMemory.Alloc((nuint)_Size);
+    }
+
+    /// <summary>
+    /// Sized operator delete: frees a block from @new. A null _Block is ignored.
+    /// </summary>
+    internal static void delete(void* _Block, ulong _Size)
+    {
+        NativeMemory.Free(_Block);
+    }
+
+    /// <summary>
+    /// CNetConnect's constructor. The object starts zeroed: its NETRESOURCEW (the first 48 bytes)
+    /// names no local device, comment or provider.
+    /// </summary>
+    internal static CNetConnect* vm(CNetConnect* h)
+    {
+        Unsafe.InitBlockUnaligned(h, 0, 520);
+        return h;
+    }
+
+    /// <summary>
+    /// CNetConnect's destructor. The object holds no handle or memory of its own, and the
+    /// connections it made stay until dyn cancels them.
+    /// </summary>
+    internal static void vn(CNetConnect* h)
+    {
+    }
+
+    /// <summary>
+    /// Connects the share pMntPnt (\\server\share) as a disk resource with no local device, so the
+    /// connection is known by its remote name, the name dyn cancels. A null user name or password
+    /// uses the caller's own. Returns 0 or the error WNetAddConnection2W reports.
+    /// </summary>
+    internal static uint dym(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
+    {
+        *(uint*)((byte*)h + 4) = 1u;
+        *(char**)((byte*)h + 24) = pMntPnt;
+        uint result = WNetAddConnection2W(h, pPassWord, pUserName, 0u);
+        // The name belongs to the caller; it is not kept past the call.
+        *(char**)((byte*)h + 24) = null;
+        return result;
+    }
+
+    [DllImport("mpr")]
+    internal static extern uint WNetAddConnection2W(void* lpNetResource, char* lpPassword, char* lpUserName, uint dwFlags);
+    [DllImport("mpr")]
+    internal static extern uint WNetCancelConnection2W(char* lpName, uint dwFlags, int fForce);
+    [DllImport("advapi32")]
+    internal static extern int RevertToSelf();
+    [DllImport("kernel32")]
+    internal static extern int CloseHandle(void* hObject);
+    [DllImport("kernel32")]
+    internal static extern int CreateDirectoryW(char* lpPathName, _SECURITY_ATTRIBUTES* lpSecurityAttributes);
+    [DllImport("kernel32")]
+    internal static extern void EnterCriticalSection(_RTL_CRITICAL_SECTION* lpCriticalSection);
+    [DllImport("kernel32")]
+    internal static extern void LeaveCriticalSection(_RTL_CRITICAL_SECTION* lpCriticalSection);
+    [DllImport("ucrtbase")]
+    internal static extern long _time64(long* _Time);
+    [DllImport("ucrtbase")]
+    internal static extern int _localtime64_s(tm* _Tm, long* _Time);
+    [DllImport("ucrtbase")]
+    internal static extern int strcpy_s(sbyte* _Destination, ulong _SizeInBytes, sbyte* _Source);
+    [DllImport("ucrtbase")]
+    internal static extern int strncpy_s(sbyte* _Destination, ulong _SizeInBytes, sbyte* _Source, ulong _MaxCount);
+    [DllImport("ucrtbase")]
+    internal static extern int strncat_s(sbyte* _Destination, ulong _SizeInBytes, sbyte* _Source, ulong _MaxCount);
+    [DllImport("msvcp140")]
+    internal static extern void __ExceptionPtrCopy(std.exception_ptr* _Dest, std.exception_ptr* _Src);
+    [DllImport("msvcp140")]
+    internal static extern void __ExceptionPtrDestroy(std.exception_ptr* _Ptr);
+    [DllImport("vixDiskLib")]
+    internal static extern ulong VixDiskLib_Clone(VixDiskLibConnectParam* dstConnection, sbyte* dstPath, VixDiskLibConnectParam* srcConnection, sbyte* srcPath, nint createParams, nint progressFunc, nint progressCallbackData, sbyte overWrite);
+
+    [DllImport(NativeHalf)] internal static extern void* dvy(ulong _Bytes);
+    [DllImport(NativeHalf)] internal static extern void* fau(ulong _Size);
+    [DllImport(NativeHalf)] internal static extern void faw(void* _Ptr);
+    [DllImport(NativeHalf)] internal static extern void dag(std.du* h);
+    [DllImport(NativeHalf)] internal static extern void dad(std.ds* h);
+    [DllImport(NativeHalf)] internal static extern void das(std.dx* h);
+    [DllImport(NativeHalf)] internal static extern void day(std.dy* h);
+    [DllImport(NativeHalf)] internal static extern void dbb(std.dj* h);
+    [DllImport(NativeHalf)] internal static extern void dbf(std.di* h);
+    [DllImport(NativeHalf)] internal static extern void dbi(std.dh* h);
+    [DllImport(NativeHalf)] internal static extern void dbj(std.df* h);
+    [DllImport(NativeHalf)] internal static extern void dby(std.ea* h);
+    [DllImport(NativeHalf)] internal static extern void dcf(std.eb* h);
+    [DllImport(NativeHalf)] internal static extern void dcm(std.dm* h);
+    [DllImport(NativeHalf)] internal static extern void ebm(std.ns* h);
+    [DllImport(NativeHalf)] internal static extern void ebt(std.dg* h);
+    [DllImport(NativeHalf)] internal static extern void ecb(std.dd* h);
+    [DllImport(NativeHalf)] internal static extern void cwf(std.dx* h, std.da* _Val);
+    [DllImport(NativeHalf)] internal static extern void cwx(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _Val);
+    [DllImport(NativeHalf)] internal static extern void cxe(std.di* h, _tag_VMBACKUP_DISK_INFO** _Val);
+    [DllImport(NativeHalf)] internal static extern void cye(std.ea* h, BACKUP_POINT_PARAM* _Val);
+    [DllImport(NativeHalf)] internal static extern void cyl(std.eb* h, std.dc* _Val);
+    [DllImport(NativeHalf)] internal static extern void cys(std.dm* h, VixDiskLibBlock* _Val);
+    [DllImport(NativeHalf)] internal static extern void ean(std.dh* h, TASK_BACKUP_DISK_INFO* _Val);
+    [DllImport(NativeHalf)] internal static extern void ear(std.dg* h, TASK_RESTORE_DISK_INFO* _Val);
+    [DllImport(NativeHalf)] internal static extern void eaw(std.df* h, std.cy* _Val);
+    [DllImport(NativeHalf)] internal static extern void eba(std.dd* h, TASK_DISK_INFO* _Val);
+    [DllImport(NativeHalf)] internal static extern void ddz(std.du* h, std.du* _Right);
+    [DllImport(NativeHalf)] internal static extern void djj(std.da* _First, std.da* _Last, std.ex* _Al);
+    [DllImport(NativeHalf)] internal static extern void djp(std.cy* _First, std.cy* _Last, std.ft* _Al);
+    [DllImport(NativeHalf)] internal static extern void djr(std.dc* _First, std.dc* _Last, std.fe* _Al);
+    [DllImport(NativeHalf)] internal static extern void doo(std.da* _First, std.da* _Last, std.da* _Dest, std.ex* _Al);
+    [DllImport(NativeHalf)] internal static extern std.da* dny(std.da* _First, std.da* _Last, std.da* _Dest, std.ex* _Al);
+    [DllImport(NativeHalf)] internal static extern _tag_VMBACKUP_DISK_INFO_V2** dnf(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest, std.en* _Al);
+    [DllImport(NativeHalf)] internal static extern _tag_VMBACKUP_DISK_INFO** dnj(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest, std.eq* _Al);
+    [DllImport(NativeHalf)] internal static extern TASK_BACKUP_DISK_INFO* egi(TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.fr* _Al);
+    [DllImport(NativeHalf)] internal static extern TASK_BACKUP_DISK_INFO* egs(TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.fr* _Al);
+    [DllImport(NativeHalf)] internal static extern TASK_RESTORE_DISK_INFO* egt(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest, std.nw* _Al);
+    [DllImport(NativeHalf)] internal static extern std.cy* egm(std.cy* _First, std.cy* _Last, std.cy* _Dest, std.ft* _Al);
+    [DllImport(NativeHalf)] internal static extern std.cy* egw(std.cy* _First, std.cy* _Last, std.cy* _Dest, std.ft* _Al);
+    [DllImport(NativeHalf)] internal static extern TASK_DISK_INFO* egx(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest, std.ny* _Al);
+    [DllImport(NativeHalf)] internal static extern BACKUP_POINT_PARAM* eik(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest, std.fc* _Al);
+    [DllImport(NativeHalf)] internal static extern std.dc* ein(std.dc* _First, std.dc* _Last, std.dc* _Dest, std.fe* _Al);
+    [DllImport(NativeHalf)] internal static extern void eac(TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* _Src);
+    [DllImport(NativeHalf)] internal static extern void fxc(TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* _Src);
+    [DllImport(NativeHalf)] internal static extern void fta(std.cy* _Ptr, std.cy* _Src);
+    [DllImport(NativeHalf)] internal static extern std.dc* dtf(std.dc* h, std.dc* _Right);
+    [DllImport(NativeHalf)] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool dmd(std.dc* _Left, std.dc* _Right);
+    [DllImport(NativeHalf)] internal static extern void epj(std.pj* h, std.pf* _Rootnode);
+    [DllImport(NativeHalf)] internal static extern char* fwo(char* _String, char* _SubStr);
+    [DllImport(NativeHalf)] internal static extern sbyte* fwp(sbyte* _String, sbyte* _SubString);
+    [DllImport(NativeHalf)] internal static extern sbyte* fxf(sbyte* _String, int _Ch);
+    [DllImport(NativeHalf)] internal static extern void dyi(CNetConnect* h);
+    [DllImport(NativeHalf)] internal static extern void cui(CBackupOperater* h);
+    [DllImport(NativeHalf)] internal static extern void cty(CSimpleThreadPool* h);
+    [DllImport(NativeHalf)] internal static extern void cvb(long lp);
+}
