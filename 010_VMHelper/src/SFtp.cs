@@ -101,7 +101,7 @@ namespace VMHelper
         }
         public void Move(string oldRemotePath, string newRemotePath)
         {
-            this.sftp.Rename(oldRemotePath, newRemotePath);
+            this.sftp.RenameFile(oldRemotePath, newRemotePath);
         }
     }
 }

@@ -89,8 +89,8 @@ namespace VMHelper
                 var ki = new KeyboardInteractiveAuthenticationMethod(userName);
                 ki.AuthenticationPrompt += HandleKeyEvent;
                 // Always uses port 22, whatever port was passed to the constructor.
-                var client = new SshClient(hostIP, 22, userName, ki);
-                client.OperationTimeout = TimeSpan.FromMinutes(60);
+                var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
+                client.ConnectionInfo.Timeout = TimeSpan.FromMinutes(60);
                 //连接
                 client.Connect();
                 //执行命令
