@@ -79,7 +79,7 @@ namespace VMHelper
         public void Get(string remotePath, string localPath)
         {
             
-            using (Stream output = File.OpenWrite(localPath))
+            using (Stream output = File.Create(localPath))
             {
                 this.sftp.DownloadFile(remotePath, output);
             }

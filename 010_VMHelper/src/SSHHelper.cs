@@ -337,7 +337,7 @@ namespace VMHelper
         internal bool PowerOnVM(int id)
         {
             var sta = false;
-            var outs = ExecuteSSH($"vim-cmd vmsvc/power.getstate {id}");
+            var outs = ExecuteSSH($"vim-cmd vmsvc/power.getstate {id} 1>&2");
             if (outs?.StartsWith("Retrieved runtime") == true)
             {
                 if (outs.Contains("Powered off"))
@@ -552,7 +552,7 @@ namespace VMHelper
                     var f = (filep.Substring(fileof, filep.Length - fileof)).TrimStart(' ');
                     //time                    
                     var fileof2 = f.IndexOf(" ", StringComparison.Ordinal);
-                    var f2 = filep.Substring(fileof + 8 + fileof2, filep.Length - fileof - 8 - fileof2).TrimStart(' ');
+                    var f2 = f.Substring(8 + fileof2).TrimStart(' ');
                     var fileof3 = f2.IndexOf(" ", StringComparison.Ordinal);
                     var f3 = f2.Substring(fileof3, f2.Length - fileof3).TrimStart(' ');
                     if (new[] { ".vmdk", ".hlog", "-flat.vmdk", ".vmx" }.Any(n => f3.EndsWith(n)))
