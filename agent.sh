@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Builds the solution with its stand-ins and runs a program or the tests (see README).
 #   ./agent.sh test            build everything and run the tests
-#   ./agent.sh telvitec        run the host-setup tool
+#   ./agent.sh telvitec        run the host-setup tool on a freshly laid stand-in host
 # Each stand-in folder may hold a setup.sh: it is sourced here, builds what the stand-in needs
 # and exports the settings the programs and tests read.
 set -e
@@ -17,6 +17,7 @@ case "$cmd" in
         dotnet build VMAgent.sln -v q -nologo
         dotnet test VMAgent.sln --no-build "$@" ;;
     telvitec)
+        telvitec_fresh_host
         dotnet run --project 005_TelviTec -- "$@" ;;
     *)
         echo "usage: $0 test|telvitec" >&2; exit 2 ;;
