@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs TelviTec to its end on two stand-in hosts at once (PATH and PSModulePath come from
+    /// agent.sh) and keeps each run's output and the stand-ins' final state.
+    /// </summary>
+    public class TelviTecRuns
+    {
+        public class Run
+        {
+            public string Output, Host, Services;
+        }
+
+        // A: stopped services, LanmanServer missing, a public profile, a disabled HTTPS listener only.
+        public readonly Run A;
+        // B: all running, vmms missing, a private profile, no listener.
+        public readonly Run B;
+
+        public TelviTecRuns()
+        {
+            var a = Task.Run(() => Start(
+                "profile 3 Public Ethernet Network 1\n" +
+                "rule WMI-WINMGMT-In-TCP False Domain,Private WMI (In)\n" +
+                "rule FPS-SMB-In-TCP False Public SMB (In)\n" +
+                "listener HTTPS * 5986 False\n",
+                "winmgmt Running\nWinRM Stopped\nRasAuto Stopped\nvmms Stopped\n"));
+            var b = Task.Run(() => Start(
+                "profile 4 Private Wi-Fi Home\n",
+                "winmgmt Running\nWinRM Running\nLanmanServer Running\nRasAuto Running\n"));
+            A = a.Result;
+            B = b.Result;
+        }
+
+        private static Run Start(string host, string services)
+        {
+            string dir = Directory.CreateTempSubdirectory("telvitec").FullName;
+            string hostFile = Path.Combine(dir, "host.state"), servicesFile = Path.Combine(dir, "services.state");
+            File.WriteAllText(hostFile, host);
+            File.WriteAllText(servicesFile, services);
+            var start = new ProcessStartInfo("dotnet", new[] { "exec", Path.Combine(AppContext.BaseDirectory, "TelviTec.dll") })
+            {
+                WorkingDirectory = dir,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            start.Environment["TELVITEC_STATE"] = hostFile;
+            start.Environment["SERVICEPROCESS_STATE"] = servicesFile;
+            start.Environment["TMPDIR"] = dir;
+            using var process = Process.Start(start);
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return new Run { Output = output, Host = File.ReadAllText(hostFile), Services = File.ReadAllText(servicesFile) };
+        }
+    }
+
+    public class TelviTecTests : IClassFixture<TelviTecRuns>
+    {
+        private readonly TelviTecRuns runs;
+
+        public TelviTecTests(TelviTecRuns runs)
+        {
+            this.runs = runs;
+        }
+
+        [Fact]
+        public void StoppedServiceIsStartedAndUnknownOneIsReported()
+        {
+            Assert.Contains("RasAuto Running", runs.A.Services);
+            Assert.Matches(@"Checking LanmanServer.*was not found.*\s+Checking RasAuto +\[Service status:Running\]", runs.A.Output);
+        }
+
+        [Fact]
+        public void PublicProfileBecomesPrivateAndPrivateStays()
+        {
+            Assert.Contains("profile 3 Private Ethernet", runs.A.Host);
+            Assert.Contains("Changing Network category.", runs.A.Output);
+            Assert.StartsWith("profile 4 Private Wi-Fi Home\n", runs.B.Host);
+            Assert.DoesNotContain("Changing Network category.", runs.B.Output);
+        }
+
+        [Fact]
+        public void OnlyDisabledPrivateOrDomainRulesAreEnabled()
+        {
+            Assert.Contains("rule WMI-WINMGMT-In-TCP True Domain,Private", runs.A.Host);
+            Assert.Contains("rule FPS-SMB-In-TCP False Public", runs.A.Host);
+            Assert.DoesNotContain("WINRM-HTTP-In-TCP", runs.A.Host);
+            Assert.DoesNotContain("setfirewall:", runs.A.Output);
+        }
+
+        [Fact]
+        public void RemotingCreatesListenerOnlyWhenNoneListensThenRestartsServices()
+        {
+            foreach (var command in new[] { "Enable-PSRemoting -Force", "winrm quickconfig", "test-wsman localhost" })
+                Assert.Contains("   >powershell " + command, runs.A.Output);
+            Assert.Contains("   >winrm enumerate winrm/config/Listener", runs.A.Output);
+            Assert.Contains("   >winrm create winrm/config/listener?Address=*+Transport=HTTP", runs.A.Output);
+            Assert.Contains("listener HTTP * 5985 True", runs.A.Host);
+            Assert.Contains("remoting True", runs.A.Host);
+            // B: quickconfig, answered y, makes the listener, so none is created after the listing.
+            Assert.Contains("WinRM has been updated", runs.B.Output);
+            Assert.DoesNotContain(">winrm create", runs.B.Output);
+            Assert.Single(runs.B.Host.Split('\n'), l => l.StartsWith("listener "));
+
+            foreach (var service in new[] { "winmgmt", "WinRM", "vmms" })
+                Assert.Contains("    " + service + "->status:Running", runs.A.Output);
+            Assert.Equal("winmgmt Running\nWinRM Running\nRasAuto Running\nvmms Running\n", runs.A.Services);
+            Assert.Contains("vmms was not found on this computer. Please check whether the Hyper-V service is installed locally", runs.B.Output);
+        }
+    }
+}
