@@ -1,8 +1,8 @@
 # Stand-ins for what TelviTec configures on a Windows host: the firewall and network profile
 # cmdlets (PowerShell modules here, found through PSModulePath), cmd.exe, powershell and winrm
-# (bin/, on PATH). They act on two state files: TELVITEC_STATE (profiles, firewall rules,
+# (commands/, on PATH). They act on two state files: TELVITEC_STATE (profiles, firewall rules,
 # WinRM listeners, remoting) and SERVICEPROCESS_STATE (the services, see stubs/ServiceProcess).
-export PATH="$AGENT_ROOT/stubs/telvitec/bin:$PATH"
+export PATH="$AGENT_ROOT/stubs/telvitec/commands:$PATH"
 export PSModulePath="$AGENT_ROOT/stubs/telvitec${PSModulePath:+:$PSModulePath}"
 export TELVITEC_STATE="${TELVITEC_STATE:-$AGENT_ROOT/.state/telvitec/host.state}"
 export SERVICEPROCESS_STATE="${SERVICEPROCESS_STATE:-$AGENT_ROOT/.state/telvitec/services.state}"

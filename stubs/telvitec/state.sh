@@ -1,4 +1,4 @@
-# Shared by the cmd.exe, powershell and winrm stand-ins (bin/): reads and changes the host state.
+# Shared by the cmd.exe, powershell and winrm stand-ins (commands/): reads and changes the host state.
 # TELVITEC_STATE holds "remoting True" once remoting is enabled and one line per WinRM listener,
 # "listener Transport Address Port Enabled"; SERVICEPROCESS_STATE holds "Name Status" lines.
 
