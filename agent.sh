@@ -15,7 +15,7 @@ shift || true
 case "$cmd" in
     test)
         dotnet build VMAgent.sln -v q -nologo
-        dotnet test VMAgent.sln --no-build "$@" ;;
+        LD_PRELOAD="$WINPATH_LIB" dotnet test VMAgent.sln --no-build "$@" ;;
     telvitec)
         dotnet run --project 005_TelviTec -- "$@" ;;
     *)
