@@ -880,6 +880,7 @@ function Import-VM {
             if ($hd -and $hd.Path -and -not (Read-Disk $hd.Path)) { Write-Error "Failed to import the virtual machine: the virtual hard disk '$($hd.Path)' cannot be found."; return }
         }
         $src.ConfigFile = $Path; $src.State = 'Off'
+        if ($snaps | Where-Object { $_.ConfigFile.StartsWith("$srcRoot\Snapshots\") }) { $src.SnapshotFileLocation = $srcRoot }
         Register-VMConfig $src
         return New-VMObject $src
     }
