@@ -5,8 +5,9 @@
  *   - '\\' becomes '/';
  *   - "<cwd>/\\x" (a rooted Windows path that .NET made relative) becomes "\\x", so
  *     "\\var\\lib\\x" is "/var/lib/x";
- *   - a UNC path "\\\\server\\share\\rest" becomes "$WINPATH_UNC_ROOT/share/rest" (the host's
- *     administrative share C$ is the folder "$WINPATH_UNC_ROOT/C$");
+ *   - a UNC path "\\\\server\\share\\rest" (or "\\\\?\\UNC\\server\\share\\rest") becomes
+ *     "$WINPATH_UNC_ROOT/share/rest", and "C:\\rest" (or "\\\\?\\C:\\rest") becomes
+ *     "$WINPATH_UNC_ROOT/C$/rest": the host's drive C: and its share C$ are one folder;
  *   - mkdir creates missing parents (.NET sees a backslash path as one component and only
  *     makes the last one).
  * Paths without a backslash pass through unchanged. */
@@ -17,7 +18,9 @@
 #include <limits.h>
 #include <stdarg.h>
 #include <stdlib.h>
+#include <stdio.h>
 #include <string.h>
+#include <strings.h>
 #include <unistd.h>
 #include <dirent.h>
 #include <sys/stat.h>
@@ -36,6 +39,11 @@ static void *next(const char *name)
 }
 #define REAL(ret, name, ...) static ret (*real)(__VA_ARGS__); if (!real) real = next(name)
 
+static int drive(const char *s)
+{
+    return ((s[0] | 32) >= 'a' && (s[0] | 32) <= 'z') && s[1] == ':' && (s[2] == '\\' || s[2] == 0);
+}
+
 /* Returns p itself when it holds no backslash, else the rewritten path in buf. */
 static const char *map(const char *p, char *buf)
 {
@@ -43,22 +51,33 @@ static const char *map(const char *p, char *buf)
     const char *s = p;
     char cwd[PATH_MAX];
     size_t n;
-    if (p[0] == '/' && getcwd(cwd, sizeof cwd) && (n = strlen(cwd)) > 0 &&
-        strncmp(p, cwd, n) == 0 && (p[n] == '/' || (n == 1 && cwd[0] == '/')) &&
-        p[n == 1 ? 1 : n + 1] == '\\')
-        s = p + (n == 1 ? 1 : n + 1);
-    size_t o = 0;
-    if (s[0] == '\\' && s[1] == '\\') {
-        /* \\server\share\rest */
-        const char *root = getenv("WINPATH_UNC_ROOT");
-        const char *share = strpbrk(s + 2, "\\/");
-        if (root && *root && share) {
-            o = strlen(root);
-            if (o >= BUF - 2) o = BUF - 2;
-            memcpy(buf, root, o);
-            s = share;
-        }
+    /* .NET made a Windows-rooted path relative: "<cwd>/\x" or "<cwd>/C:\x". */
+    if (p[0] == '/' && getcwd(cwd, sizeof cwd) && (n = strlen(cwd)) > 0) {
+        size_t k = n == 1 ? 1 : n + 1;
+        if (strncmp(p, cwd, n) == 0 && (n == 1 || p[n] == '/') && (p[k] == '\\' || drive(p + k)))
+            s = p + k;
     }
+    int unc = 0;
+    if (strncmp(s, "\\\\?\\", 4) == 0) {            /* \\?\C:\x, \\?\UNC\server\share\x */
+        s += 4;
+        if (strncasecmp(s, "UNC\\", 4) == 0) { s += 4; unc = 1; }
+    } else if (s[0] == '\\' && s[1] == '\\') {      /* \\server\share\x */
+        s += 2;
+        unc = 1;
+    }
+    const char *root = getenv("WINPATH_UNC_ROOT");
+    size_t o = 0;
+    if (root && *root && unc) {
+        o = snprintf(buf, BUF, "%s", root);
+        s = strpbrk(s, "\\/");
+        if (!s) s = "";
+    } else if (root && *root && drive(s)) {         /* X:\x is the host drive folder X$ */
+        o = snprintf(buf, BUF, "%s/%c$", root, s[0] & ~32);
+        s += 2;
+    } else if (unc) {
+        o = snprintf(buf, BUF, "//");
+    }
+    if (o >= BUF) o = BUF - 1;
     for (; *s && o < BUF - 1; s++) buf[o++] = *s == '\\' ? '/' : *s;
     buf[o] = 0;
     return buf;

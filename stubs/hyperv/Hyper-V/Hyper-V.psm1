@@ -10,7 +10,8 @@
 #                                 the rest is the data written to the disk; a differencing disk
 #                                 holds what was written after its parent was frozen.
 # Paths are reported Windows-style, rooted without a drive letter (\var\lib\hyperv\...); a path
-# with a drive letter X:\ or a share \\host\X$\ lies in the host drive folder $WINPATH_UNC_ROOT/X$.
+# with a drive letter X:\ or a share \\host\X$\ lies in the host drive folder $WINPATH_UNC_ROOT/X$,
+# as stubs/winpath maps them.
 
 enum VMState { Other = 1; Running = 2; Off = 3; Stopping = 4; Saved = 6; Paused = 9; Starting = 10 }
 enum CheckpointType { Disabled = 2; Production = 3; ProductionOnly = 4; Standard = 5 }
@@ -21,10 +22,7 @@ enum VhdType { Fixed = 2; Dynamic = 3; Differencing = 4 }
 
 $script:Utf8 = [System.Text.UTF8Encoding]::new($false)
 
-function Get-HostDriveRoot([string]$letter) {
-    $root = if ($env:WINPATH_UNC_ROOT) { $env:WINPATH_UNC_ROOT } else { $env:HYPERV_STATE }
-    [System.IO.Path]::Combine($root, $letter.ToUpper() + '$')
-}
+function Get-ShareRoot { if ($env:WINPATH_UNC_ROOT) { $env:WINPATH_UNC_ROOT } else { $env:HYPERV_STATE } }
 
 # Windows-style path as the host reports it.
 function ConvertTo-WinPath([string]$p) {
@@ -37,9 +35,9 @@ function ConvertTo-WinPath([string]$p) {
 # The file behind a host path.
 function ConvertTo-LocalPath([string]$p) {
     if ([string]::IsNullOrEmpty($p)) { return $p }
-    $p = ConvertTo-WinPath $p
-    if ($p -match '^\\\\[^\\]+\\([^\\]+)(.*)$') { return [System.IO.Path]::Combine($env:WINPATH_UNC_ROOT, $Matches[1]) + $Matches[2].Replace('\', '/') }
-    if ($p -match '^([A-Za-z]):(.*)$') { return (Get-HostDriveRoot $Matches[1]) + $Matches[2].Replace('\', '/') }
+    $p = (ConvertTo-WinPath $p) -replace '^\\\\\?\\UNC\\', '\\' -replace '^\\\\\?\\', ''
+    if ($p -match '^\\\\[^\\]+\\([^\\]+)(.*)$') { return [System.IO.Path]::Combine((Get-ShareRoot), $Matches[1]) + $Matches[2].Replace('\', '/') }
+    if ($p -match '^([A-Za-z]):(.*)$') { return [System.IO.Path]::Combine((Get-ShareRoot), $Matches[1].ToUpper() + '$') + $Matches[2].Replace('\', '/') }
     $p.Replace('\', '/')
 }
 
@@ -50,7 +48,7 @@ function Get-HostVhdPath { (Get-HostVMPath) + '\Virtual Hard Disks' }
 function Write-JsonFile([string]$winPath, $obj) {
     $file = ConvertTo-LocalPath $winPath
     [void][System.IO.Directory]::CreateDirectory([System.IO.Path]::GetDirectoryName($file))
-    $tmp = "$file.$([guid]::NewGuid().ToString('N')).tmp"
+    $tmp = [System.IO.Path]::Combine([System.IO.Path]::GetDirectoryName($file), ".$([guid]::NewGuid().ToString('N')).tmp")
     [System.IO.File]::WriteAllText($tmp, ($obj | ConvertTo-Json -Depth 6), $script:Utf8)
     [System.IO.File]::Move($tmp, $file, $true)
 }
@@ -87,7 +85,7 @@ function Write-Disk([string]$winPath, $header, [string]$dataFrom, [long]$offset)
     [void][System.IO.Directory]::CreateDirectory([System.IO.Path]::GetDirectoryName($file))
     $h = [ordered]@{}
     foreach ($k in 'DiskIdentifier', 'VhdFormat', 'VhdType', 'Size', 'BlockSize', 'LogicalSectorSize', 'PhysicalSectorSize', 'ParentPath', 'ParentIdentifier') { $h[$k] = $header[$k] }
-    $tmp = "$file.$([guid]::NewGuid().ToString('N')).tmp"
+    $tmp = [System.IO.Path]::Combine([System.IO.Path]::GetDirectoryName($file), ".$([guid]::NewGuid().ToString('N')).tmp")
     $out = [System.IO.File]::Create($tmp)
     try {
         $line = $script:Utf8.GetBytes('vhdxfile' + ($h | ConvertTo-Json -Compress) + "`n")
@@ -234,7 +232,7 @@ function Get-RegistryFolder { [System.IO.Path]::Combine((Get-StateFolder), '.vmm
 function Get-RegisteredIds {
     $dir = Get-RegistryFolder
     if (-not [System.IO.Directory]::Exists($dir)) { return }
-    foreach ($f in [System.IO.Directory]::GetFiles($dir)) { [System.IO.Path]::GetFileName($f) }
+    foreach ($f in [System.IO.Directory]::GetFiles($dir)) { $n = [System.IO.Path]::GetFileName($f); if (-not $n.StartsWith('.')) { $n } }
 }
 
 function Read-VMConfig([string]$id) {
@@ -256,7 +254,9 @@ function Save-VMConfig($c) {
 function Register-VMConfig($c) {
     $dir = Get-RegistryFolder
     [void][System.IO.Directory]::CreateDirectory($dir)
-    [System.IO.File]::WriteAllText([System.IO.Path]::Combine($dir, $c.Id.ToLower()), $c.ConfigFile)
+    $tmp = [System.IO.Path]::Combine($dir, ".$([guid]::NewGuid().ToString('N')).tmp")
+    [System.IO.File]::WriteAllText($tmp, $c.ConfigFile)
+    [System.IO.File]::Move($tmp, [System.IO.Path]::Combine($dir, $c.Id.ToLower()), $true)
 }
 
 function Get-ConfigLocation($c) { $c.ConfigFile.Substring(0, $c.ConfigFile.LastIndexOf('\Virtual Machines\')) }
