@@ -526,6 +526,16 @@ function Set-VM {
     }
 }
 
+function Rename-VM {
+    [CmdletBinding(DefaultParameterSetName = 'Name')]
+    param(
+        [Parameter(Mandatory, Position = 0, ParameterSetName = 'Name')][Alias('VMName')][string[]]$Name,
+        [Parameter(Mandatory, Position = 0, ValueFromPipeline, ParameterSetName = 'VMObject')][PSTypeName('Microsoft.HyperV.PowerShell.VirtualMachine')][psobject[]]$VM,
+        [Parameter(Mandatory, Position = 1)][string]$NewName, [switch]$Passthru, [string[]]$ComputerName
+    )
+    process { foreach ($c in Resolve-VMConfig $VM $Name) { $c.Name = $NewName; Save-VMConfig $c; if ($Passthru) { New-VMObject $c } } }
+}
+
 function Stop-VM {
     [CmdletBinding(DefaultParameterSetName = 'Name')]
     param(
@@ -946,5 +956,5 @@ function Import-VM {
 
 #endregion
 
-Export-ModuleMember -Function New-VM, Get-VM, Set-VM, Stop-VM, Remove-VM, Get-VMHost, Import-VM, New-VHD, Get-VHD, Set-VHD,
+Export-ModuleMember -Function New-VM, Get-VM, Set-VM, Rename-VM, Stop-VM, Remove-VM, Get-VMHost, Import-VM, New-VHD, Get-VHD, Set-VHD,
     Add-VMHardDiskDrive, Get-VMHardDiskDrive, Get-VMNetworkAdapter, Get-VMSnapshot, Checkpoint-VM, Rename-VMSnapshot, Remove-VMSnapshot
