@@ -18,7 +18,8 @@ case "$cmd" in
         LD_PRELOAD="$WINPATH_LIB" dotnet test VMAgent.sln --no-build "$@" ;;
     telvitec)
         telvitec_fresh_host
-        dotnet run --project 005_TelviTec -- "$@" ;;
+        dotnet build 005_TelviTec -v q -nologo
+        LD_PRELOAD="$WINPATH_LIB" dotnet 005_TelviTec/bin/Debug/net10.0/TelviTec.dll "$@" ;;
     *)
         echo "usage: $0 test|telvitec" >&2; exit 2 ;;
 esac

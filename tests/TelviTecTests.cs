@@ -52,7 +52,8 @@ namespace Tests
             };
             start.Environment["TELVITEC_STATE"] = hostFile;
             start.Environment["SERVICEPROCESS_STATE"] = servicesFile;
-            start.Environment["TMPDIR"] = dir;
+            // Not the working folder: winpath reads "<cwd>/\x" as the rooted "\x".
+            start.Environment["TMPDIR"] = Directory.CreateDirectory(Path.Combine(dir, "tmp")).FullName;
             using var process = Process.Start(start);
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd();
