@@ -390,9 +390,10 @@ namespace CSharpRPC
         }
 
         /// <summary>
-        /// Same retry rule as SetTaskStat. The message string goes out as given.
+        /// Same retry rule as SetTaskStat. The message string goes out as given; without one it is
+        /// empty.
         /// </summary>
-        public void SetTaskResult(int iTaskID, emTaskResult iResult, int iError, String stringErrorMsg)
+        public void SetTaskResult(int iTaskID, emTaskResult iResult, int iError, String stringErrorMsg = "")
         {
             lock (m_lock)
             {
