@@ -2,6 +2,7 @@
 # Builds the solution with its stand-ins and runs a program or the tests (see README).
 #   ./agent.sh test            build everything and run the tests
 #   ./agent.sh telvitec        run the host-setup tool
+#   ./agent.sh console ...     run the backup console stand-in (listen, or send the agent a request)
 # Each stand-in folder may hold a setup.sh: it is sourced here, builds what the stand-in needs
 # and exports the settings the programs and tests read.
 set -e
@@ -18,6 +19,8 @@ case "$cmd" in
         dotnet test VMAgent.sln --no-build "$@" ;;
     telvitec)
         dotnet run --project 005_TelviTec -- "$@" ;;
+    console)
+        dotnet run --project stubs/Console -- "$@" ;;
     *)
-        echo "usage: $0 test|telvitec" >&2; exit 2 ;;
+        echo "usage: $0 test|telvitec|console" >&2; exit 2 ;;
 esac

@@ -41,7 +41,7 @@ namespace Thrift.Transport
 
     public class TSocket : TTransport
     {
-        public TSocket(string host, int port) : base(new ATT.Client.TSocketTransport(host, port, new AT::Thrift.TConfiguration()))
+        public TSocket(string host, int port) : base(new ATT.Client.TSocketTransport(host, port, false, new AT::Thrift.TConfiguration()))
         {
         }
     }
