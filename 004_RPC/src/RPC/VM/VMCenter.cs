@@ -7,7 +7,7 @@ using RPC.CMN;
 namespace RPC.VM
 {
   /// <summary>
-  /// A managing host and its hosts. The Hyper-V side fills the Str*/I*/Vec* fields, the VMware side the VCenter* ones.
+  /// A managing host and its hosts.
   /// </summary>
   [Serializable]
   public partial class VMCenter : TBase
@@ -19,12 +19,6 @@ namespace RPC.VM
     private string _strUserName;
     private string _strPassword;
     private List<VMHost> _vecHosts;
-    private string _vCenterIp;
-    private int _vCenterPort;
-    private string _vCenterUserName;
-    private string _vCenterPassword;
-    private int _version;
-    private string _buildNumber;
     public RpcHeader Header { get { return _header; } set { __isset.header = true; this._header = value; } }
     public string StrUuid { get { return _strUuid; } set { __isset.strUuid = true; this._strUuid = value; } }
     public string StrIP { get { return _strIP; } set { __isset.strIP = true; this._strIP = value; } }
@@ -32,15 +26,16 @@ namespace RPC.VM
     public string StrUserName { get { return _strUserName; } set { __isset.strUserName = true; this._strUserName = value; } }
     public string StrPassword { get { return _strPassword; } set { __isset.strPassword = true; this._strPassword = value; } }
     public List<VMHost> VecHosts { get { return _vecHosts; } set { __isset.vecHosts = true; this._vecHosts = value; } }
-    public string VCenterIp { get { return _vCenterIp; } set { __isset.vCenterIp = true; this._vCenterIp = value; } }
-    public int VCenterPort { get { return _vCenterPort; } set { __isset.vCenterPort = true; this._vCenterPort = value; } }
-    public string VCenterUserName { get { return _vCenterUserName; } set { __isset.vCenterUserName = true; this._vCenterUserName = value; } }
-    public string VCenterPassword { get { return _vCenterPassword; } set { __isset.vCenterPassword = true; this._vCenterPassword = value; } }
-    public int Version { get { return _version; } set { __isset.version = true; this._version = value; } }
-    public string BuildNumber { get { return _buildNumber; } set { __isset.buildNumber = true; this._buildNumber = value; } }
+    // Set by the VMware side only; they are not sent.
+    public string VCenterIp { get; set; }
+    public int VCenterPort { get; set; }
+    public string VCenterUserName { get; set; }
+    public string VCenterPassword { get; set; }
+    public int Version { get; set; }
+    public string BuildNumber { get; set; }
     public Isset __isset;
     [Serializable]
-    public struct Isset { public bool header, strUuid, strIP, iPort, strUserName, strPassword, vecHosts, vCenterIp, vCenterPort, vCenterUserName, vCenterPassword, version, buildNumber; }
+    public struct Isset { public bool header, strUuid, strIP, iPort, strUserName, strPassword, vecHosts; }
 
     public void Read(TProtocol iprot)
     {
@@ -73,12 +68,6 @@ namespace RPC.VM
             }
             iprot.ReadListEnd();
           }
-          else if (field.ID == 8 && field.Type == TType.String) VCenterIp = iprot.ReadString();
-          else if (field.ID == 9 && field.Type == TType.I32) VCenterPort = iprot.ReadI32();
-          else if (field.ID == 10 && field.Type == TType.String) VCenterUserName = iprot.ReadString();
-          else if (field.ID == 11 && field.Type == TType.String) VCenterPassword = iprot.ReadString();
-          else if (field.ID == 12 && field.Type == TType.I32) Version = iprot.ReadI32();
-          else if (field.ID == 13 && field.Type == TType.String) BuildNumber = iprot.ReadString();
           else TProtocolUtil.Skip(iprot, field.Type);
           iprot.ReadFieldEnd();
         }
@@ -110,12 +99,6 @@ namespace RPC.VM
           oprot.WriteListEnd();
           oprot.WriteFieldEnd();
         }
-        if (VCenterIp != null && __isset.vCenterIp) { oprot.WriteFieldBegin(new TField("vCenterIp", TType.String, 8)); oprot.WriteString(VCenterIp); oprot.WriteFieldEnd(); }
-        if (__isset.vCenterPort) { oprot.WriteFieldBegin(new TField("vCenterPort", TType.I32, 9)); oprot.WriteI32(VCenterPort); oprot.WriteFieldEnd(); }
-        if (VCenterUserName != null && __isset.vCenterUserName) { oprot.WriteFieldBegin(new TField("vCenterUserName", TType.String, 10)); oprot.WriteString(VCenterUserName); oprot.WriteFieldEnd(); }
-        if (VCenterPassword != null && __isset.vCenterPassword) { oprot.WriteFieldBegin(new TField("vCenterPassword", TType.String, 11)); oprot.WriteString(VCenterPassword); oprot.WriteFieldEnd(); }
-        if (__isset.version) { oprot.WriteFieldBegin(new TField("version", TType.I32, 12)); oprot.WriteI32(Version); oprot.WriteFieldEnd(); }
-        if (BuildNumber != null && __isset.buildNumber) { oprot.WriteFieldBegin(new TField("buildNumber", TType.String, 13)); oprot.WriteString(BuildNumber); oprot.WriteFieldEnd(); }
         oprot.WriteFieldStop();
         oprot.WriteStructEnd();
       }
@@ -133,12 +116,6 @@ namespace RPC.VM
       if (StrUserName != null && __isset.strUserName) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("StrUserName: ").Append(StrUserName); }
       if (StrPassword != null && __isset.strPassword) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("StrPassword: ").Append(StrPassword); }
       if (VecHosts != null && __isset.vecHosts) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VecHosts: ").Append(VecHosts); }
-      if (VCenterIp != null && __isset.vCenterIp) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VCenterIp: ").Append(VCenterIp); }
-      if (__isset.vCenterPort) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VCenterPort: ").Append(VCenterPort); }
-      if (VCenterUserName != null && __isset.vCenterUserName) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VCenterUserName: ").Append(VCenterUserName); }
-      if (VCenterPassword != null && __isset.vCenterPassword) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VCenterPassword: ").Append(VCenterPassword); }
-      if (__isset.version) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Version: ").Append(Version); }
-      if (BuildNumber != null && __isset.buildNumber) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("BuildNumber: ").Append(BuildNumber); }
       return __sb.Append(")").ToString();
     }
   }

@@ -6,7 +6,7 @@ using Thrift.Protocol;
 namespace RPC.VM
 {
   /// <summary>
-  /// One virtualization host, its machines and storages. The Hyper-V side fills the Str*/I*/Vec* fields, the VMware side the Host*/VMware* ones.
+  /// One virtualization host, its machines and storages.
   /// </summary>
   [Serializable]
   public partial class VMHost : TBase
@@ -19,13 +19,6 @@ namespace RPC.VM
     private string _strVersionDisplay;
     private List<VMMachine> _vecMachines;
     private List<VMHostStroage> _vecStorages;
-    private string _hostKey;
-    private string _hostTsvcName;
-    private string _hostIp;
-    private string _hostUserName;
-    private string _hostPassword;
-    private string _vmwareVersion;
-    private string _vmwareBuildNumber;
     public string StrUuid { get { return _strUuid; } set { __isset.strUuid = true; this._strUuid = value; } }
     public string StrName { get { return _strName; } set { __isset.strName = true; this._strName = value; } }
     public string StrIP { get { return _strIP; } set { __isset.strIP = true; this._strIP = value; } }
@@ -34,16 +27,17 @@ namespace RPC.VM
     public string StrVersionDisplay { get { return _strVersionDisplay; } set { __isset.strVersionDisplay = true; this._strVersionDisplay = value; } }
     public List<VMMachine> VecMachines { get { return _vecMachines; } set { __isset.vecMachines = true; this._vecMachines = value; } }
     public List<VMHostStroage> VecStorages { get { return _vecStorages; } set { __isset.vecStorages = true; this._vecStorages = value; } }
-    public string HostKey { get { return _hostKey; } set { __isset.hostKey = true; this._hostKey = value; } }
-    public string HostTsvcName { get { return _hostTsvcName; } set { __isset.hostTsvcName = true; this._hostTsvcName = value; } }
-    public string HostIp { get { return _hostIp; } set { __isset.hostIp = true; this._hostIp = value; } }
-    public string HostUserName { get { return _hostUserName; } set { __isset.hostUserName = true; this._hostUserName = value; } }
-    public string HostPassword { get { return _hostPassword; } set { __isset.hostPassword = true; this._hostPassword = value; } }
-    public string VMwareVersion { get { return _vmwareVersion; } set { __isset.vmwareVersion = true; this._vmwareVersion = value; } }
-    public string VMwareBuildNumber { get { return _vmwareBuildNumber; } set { __isset.vmwareBuildNumber = true; this._vmwareBuildNumber = value; } }
+    // Set by the VMware side only; they are not sent.
+    public string HostKey { get; set; }
+    public string HostTsvcName { get; set; }
+    public string HostIp { get; set; }
+    public string HostUserName { get; set; }
+    public string HostPassword { get; set; }
+    public string VMwareVersion { get; set; }
+    public string VMwareBuildNumber { get; set; }
     public Isset __isset;
     [Serializable]
-    public struct Isset { public bool strUuid, strName, strIP, iDeviceType, strVersion, strVersionDisplay, vecMachines, vecStorages, hostKey, hostTsvcName, hostIp, hostUserName, hostPassword, vmwareVersion, vmwareBuildNumber; }
+    public struct Isset { public bool strUuid, strName, strIP, iDeviceType, strVersion, strVersionDisplay, vecMachines, vecStorages; }
 
     public void Read(TProtocol iprot)
     {
@@ -85,13 +79,6 @@ namespace RPC.VM
             }
             iprot.ReadListEnd();
           }
-          else if (field.ID == 9 && field.Type == TType.String) HostKey = iprot.ReadString();
-          else if (field.ID == 10 && field.Type == TType.String) HostTsvcName = iprot.ReadString();
-          else if (field.ID == 11 && field.Type == TType.String) HostIp = iprot.ReadString();
-          else if (field.ID == 12 && field.Type == TType.String) HostUserName = iprot.ReadString();
-          else if (field.ID == 13 && field.Type == TType.String) HostPassword = iprot.ReadString();
-          else if (field.ID == 14 && field.Type == TType.String) VMwareVersion = iprot.ReadString();
-          else if (field.ID == 15 && field.Type == TType.String) VMwareBuildNumber = iprot.ReadString();
           else TProtocolUtil.Skip(iprot, field.Type);
           iprot.ReadFieldEnd();
         }
@@ -134,13 +121,6 @@ namespace RPC.VM
           oprot.WriteListEnd();
           oprot.WriteFieldEnd();
         }
-        if (HostKey != null && __isset.hostKey) { oprot.WriteFieldBegin(new TField("hostKey", TType.String, 9)); oprot.WriteString(HostKey); oprot.WriteFieldEnd(); }
-        if (HostTsvcName != null && __isset.hostTsvcName) { oprot.WriteFieldBegin(new TField("hostTsvcName", TType.String, 10)); oprot.WriteString(HostTsvcName); oprot.WriteFieldEnd(); }
-        if (HostIp != null && __isset.hostIp) { oprot.WriteFieldBegin(new TField("hostIp", TType.String, 11)); oprot.WriteString(HostIp); oprot.WriteFieldEnd(); }
-        if (HostUserName != null && __isset.hostUserName) { oprot.WriteFieldBegin(new TField("hostUserName", TType.String, 12)); oprot.WriteString(HostUserName); oprot.WriteFieldEnd(); }
-        if (HostPassword != null && __isset.hostPassword) { oprot.WriteFieldBegin(new TField("hostPassword", TType.String, 13)); oprot.WriteString(HostPassword); oprot.WriteFieldEnd(); }
-        if (VMwareVersion != null && __isset.vmwareVersion) { oprot.WriteFieldBegin(new TField("vmwareVersion", TType.String, 14)); oprot.WriteString(VMwareVersion); oprot.WriteFieldEnd(); }
-        if (VMwareBuildNumber != null && __isset.vmwareBuildNumber) { oprot.WriteFieldBegin(new TField("vmwareBuildNumber", TType.String, 15)); oprot.WriteString(VMwareBuildNumber); oprot.WriteFieldEnd(); }
         oprot.WriteFieldStop();
         oprot.WriteStructEnd();
       }
@@ -159,13 +139,6 @@ namespace RPC.VM
       if (StrVersionDisplay != null && __isset.strVersionDisplay) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("StrVersionDisplay: ").Append(StrVersionDisplay); }
       if (VecMachines != null && __isset.vecMachines) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VecMachines: ").Append(VecMachines); }
       if (VecStorages != null && __isset.vecStorages) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VecStorages: ").Append(VecStorages); }
-      if (HostKey != null && __isset.hostKey) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("HostKey: ").Append(HostKey); }
-      if (HostTsvcName != null && __isset.hostTsvcName) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("HostTsvcName: ").Append(HostTsvcName); }
-      if (HostIp != null && __isset.hostIp) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("HostIp: ").Append(HostIp); }
-      if (HostUserName != null && __isset.hostUserName) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("HostUserName: ").Append(HostUserName); }
-      if (HostPassword != null && __isset.hostPassword) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("HostPassword: ").Append(HostPassword); }
-      if (VMwareVersion != null && __isset.vmwareVersion) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VMwareVersion: ").Append(VMwareVersion); }
-      if (VMwareBuildNumber != null && __isset.vmwareBuildNumber) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VMwareBuildNumber: ").Append(VMwareBuildNumber); }
       return __sb.Append(")").ToString();
     }
   }

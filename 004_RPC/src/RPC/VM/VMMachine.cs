@@ -6,7 +6,7 @@ using Thrift.Protocol;
 namespace RPC.VM
 {
   /// <summary>
-  /// One virtual machine. The Hyper-V side fills the Str*/I*/Ll*/Vec* fields, the VMware side the others.
+  /// One virtual machine.
   /// </summary>
   [Serializable]
   public partial class VMMachine : TBase
@@ -20,12 +20,6 @@ namespace RPC.VM
     private long _llSizeAlloc;
     private long _llSizeReal;
     private List<VMDisk> _vecDisks;
-    private string _machineName;
-    private List<VMDisk> _virtualDisk;
-    private string _networkAdapter;
-    private long _cpuNum;
-    private long _memory;
-    private int _diskMode;
     public string StrUuid { get { return _strUuid; } set { __isset.strUuid = true; this._strUuid = value; } }
     public string StrName { get { return _strName; } set { __isset.strName = true; this._strName = value; } }
     public string StrNameFriendly { get { return _strNameFriendly; } set { __isset.strNameFriendly = true; this._strNameFriendly = value; } }
@@ -35,15 +29,16 @@ namespace RPC.VM
     public long LlSizeAlloc { get { return _llSizeAlloc; } set { __isset.llSizeAlloc = true; this._llSizeAlloc = value; } }
     public long LlSizeReal { get { return _llSizeReal; } set { __isset.llSizeReal = true; this._llSizeReal = value; } }
     public List<VMDisk> VecDisks { get { return _vecDisks; } set { __isset.vecDisks = true; this._vecDisks = value; } }
-    public string MachineName { get { return _machineName; } set { __isset.machineName = true; this._machineName = value; } }
-    public List<VMDisk> VirtualDisk { get { return _virtualDisk; } set { __isset.virtualDisk = true; this._virtualDisk = value; } }
-    public string NetworkAdapter { get { return _networkAdapter; } set { __isset.networkAdapter = true; this._networkAdapter = value; } }
-    public long CPUNum { get { return _cpuNum; } set { __isset.cpuNum = true; this._cpuNum = value; } }
-    public long Memory { get { return _memory; } set { __isset.memory = true; this._memory = value; } }
-    public int DiskMode { get { return _diskMode; } set { __isset.diskMode = true; this._diskMode = value; } }
+    // Set by the VMware side only; they are not sent.
+    public string MachineName { get; set; }
+    public List<VMDisk> VirtualDisk { get; set; }
+    public string NetworkAdapter { get; set; }
+    public long CPUNum { get; set; }
+    public long Memory { get; set; }
+    public int DiskMode { get; set; }
     public Isset __isset;
     [Serializable]
-    public struct Isset { public bool strUuid, strName, strNameFriendly, strNameOS, iCpuCore, iMemorySize, llSizeAlloc, llSizeReal, vecDisks, machineName, virtualDisk, networkAdapter, cpuNum, memory, diskMode; }
+    public struct Isset { public bool strUuid, strName, strNameFriendly, strNameOS, iCpuCore, iMemorySize, llSizeAlloc, llSizeReal, vecDisks; }
 
     public void Read(TProtocol iprot)
     {
@@ -74,24 +69,6 @@ namespace RPC.VM
             }
             iprot.ReadListEnd();
           }
-          else if (field.ID == 10 && field.Type == TType.String) MachineName = iprot.ReadString();
-          else if (field.ID == 11 && field.Type == TType.List)
-          {
-            VirtualDisk = new List<VMDisk>();
-            TList _list16 = iprot.ReadListBegin();
-            for( int _i17 = 0; _i17 < _list16.Count; ++_i17)
-            {
-              VMDisk _elem18;
-              _elem18 = new VMDisk();
-              _elem18.Read(iprot);
-              VirtualDisk.Add(_elem18);
-            }
-            iprot.ReadListEnd();
-          }
-          else if (field.ID == 12 && field.Type == TType.String) NetworkAdapter = iprot.ReadString();
-          else if (field.ID == 13 && field.Type == TType.I64) CPUNum = iprot.ReadI64();
-          else if (field.ID == 14 && field.Type == TType.I64) Memory = iprot.ReadI64();
-          else if (field.ID == 15 && field.Type == TType.I32) DiskMode = iprot.ReadI32();
           else TProtocolUtil.Skip(iprot, field.Type);
           iprot.ReadFieldEnd();
         }
@@ -118,29 +95,13 @@ namespace RPC.VM
         {
           oprot.WriteFieldBegin(new TField("vecDisks", TType.List, 9));
           oprot.WriteListBegin(new TList(TType.Struct, VecDisks.Count));
-          foreach (VMDisk _iter19 in VecDisks)
+          foreach (VMDisk _iter16 in VecDisks)
           {
-            _iter19.Write(oprot);
+            _iter16.Write(oprot);
           }
           oprot.WriteListEnd();
           oprot.WriteFieldEnd();
         }
-        if (MachineName != null && __isset.machineName) { oprot.WriteFieldBegin(new TField("machineName", TType.String, 10)); oprot.WriteString(MachineName); oprot.WriteFieldEnd(); }
-        if (VirtualDisk != null && __isset.virtualDisk)
-        {
-          oprot.WriteFieldBegin(new TField("virtualDisk", TType.List, 11));
-          oprot.WriteListBegin(new TList(TType.Struct, VirtualDisk.Count));
-          foreach (VMDisk _iter20 in VirtualDisk)
-          {
-            _iter20.Write(oprot);
-          }
-          oprot.WriteListEnd();
-          oprot.WriteFieldEnd();
-        }
-        if (NetworkAdapter != null && __isset.networkAdapter) { oprot.WriteFieldBegin(new TField("networkAdapter", TType.String, 12)); oprot.WriteString(NetworkAdapter); oprot.WriteFieldEnd(); }
-        if (__isset.cpuNum) { oprot.WriteFieldBegin(new TField("cpuNum", TType.I64, 13)); oprot.WriteI64(CPUNum); oprot.WriteFieldEnd(); }
-        if (__isset.memory) { oprot.WriteFieldBegin(new TField("memory", TType.I64, 14)); oprot.WriteI64(Memory); oprot.WriteFieldEnd(); }
-        if (__isset.diskMode) { oprot.WriteFieldBegin(new TField("diskMode", TType.I32, 15)); oprot.WriteI32(DiskMode); oprot.WriteFieldEnd(); }
         oprot.WriteFieldStop();
         oprot.WriteStructEnd();
       }
@@ -160,12 +121,6 @@ namespace RPC.VM
       if (__isset.llSizeAlloc) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("LlSizeAlloc: ").Append(LlSizeAlloc); }
       if (__isset.llSizeReal) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("LlSizeReal: ").Append(LlSizeReal); }
       if (VecDisks != null && __isset.vecDisks) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VecDisks: ").Append(VecDisks); }
-      if (MachineName != null && __isset.machineName) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("MachineName: ").Append(MachineName); }
-      if (VirtualDisk != null && __isset.virtualDisk) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("VirtualDisk: ").Append(VirtualDisk); }
-      if (NetworkAdapter != null && __isset.networkAdapter) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("NetworkAdapter: ").Append(NetworkAdapter); }
-      if (__isset.cpuNum) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("CPUNum: ").Append(CPUNum); }
-      if (__isset.memory) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("Memory: ").Append(Memory); }
-      if (__isset.diskMode) { if (!__first) { __sb.Append(", "); } __first = false; __sb.Append("DiskMode: ").Append(DiskMode); }
       return __sb.Append(")").ToString();
     }
   }

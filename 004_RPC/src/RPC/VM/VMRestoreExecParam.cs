@@ -28,13 +28,13 @@ namespace RPC.VM
           if (field.ID == 1 && field.Type == TType.List)
           {
             ListVMs = new List<VMRestoreMachineExecItem>();
-            TList _list21 = iprot.ReadListBegin();
-            for( int _i22 = 0; _i22 < _list21.Count; ++_i22)
+            TList _list17 = iprot.ReadListBegin();
+            for( int _i18 = 0; _i18 < _list17.Count; ++_i18)
             {
-              VMRestoreMachineExecItem _elem23;
-              _elem23 = new VMRestoreMachineExecItem();
-              _elem23.Read(iprot);
-              ListVMs.Add(_elem23);
+              VMRestoreMachineExecItem _elem19;
+              _elem19 = new VMRestoreMachineExecItem();
+              _elem19.Read(iprot);
+              ListVMs.Add(_elem19);
             }
             iprot.ReadListEnd();
           }
@@ -56,9 +56,9 @@ namespace RPC.VM
         {
           oprot.WriteFieldBegin(new TField("listVMs", TType.List, 1));
           oprot.WriteListBegin(new TList(TType.Struct, ListVMs.Count));
-          foreach (VMRestoreMachineExecItem _iter24 in ListVMs)
+          foreach (VMRestoreMachineExecItem _iter20 in ListVMs)
           {
-            _iter24.Write(oprot);
+            _iter20.Write(oprot);
           }
           oprot.WriteListEnd();
           oprot.WriteFieldEnd();

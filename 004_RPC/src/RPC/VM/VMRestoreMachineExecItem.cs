@@ -67,13 +67,13 @@ namespace RPC.VM
           else if (field.ID == 7 && field.Type == TType.List)
           {
             PointList = new List<BackupPointItem>();
-            TList _list25 = iprot.ReadListBegin();
-            for( int _i26 = 0; _i26 < _list25.Count; ++_i26)
+            TList _list21 = iprot.ReadListBegin();
+            for( int _i22 = 0; _i22 < _list21.Count; ++_i22)
             {
-              BackupPointItem _elem27;
-              _elem27 = new BackupPointItem();
-              _elem27.Read(iprot);
-              PointList.Add(_elem27);
+              BackupPointItem _elem23;
+              _elem23 = new BackupPointItem();
+              _elem23.Read(iprot);
+              PointList.Add(_elem23);
             }
             iprot.ReadListEnd();
           }
@@ -115,9 +115,9 @@ namespace RPC.VM
         {
           oprot.WriteFieldBegin(new TField("pointList", TType.List, 7));
           oprot.WriteListBegin(new TList(TType.Struct, PointList.Count));
-          foreach (BackupPointItem _iter28 in PointList)
+          foreach (BackupPointItem _iter24 in PointList)
           {
-            _iter28.Write(oprot);
+            _iter24.Write(oprot);
           }
           oprot.WriteListEnd();
           oprot.WriteFieldEnd();
