@@ -24,17 +24,11 @@ using WELBELOR.HyperVClient;
 using Hyper_V = WELBELOR.HyperVClient.V2;
 
 using CSharpRPC;
-using VMM = WELBELOR.VMClient;
-using WELBELOR.VMClient;
 using Thrift.Server;
 using Thrift.Transport;
 using Thrift.Protocol;
 using Thrift.Processor;
 using Thrift;
-using Thrift.Utils;
-using Thrift.Exceptions;
-
-using SafeSh.Class;
 
 namespace UtilService
 {
@@ -263,47 +257,44 @@ namespace UtilService
         [MethodImpl(MethodImplOptions.NoInlining)]
         public VMCenter GetVCenter(MsgAddVCenter addMsg)
         {
-            var root = new VMBasicObj();
-            // The object's runtime type is exactly VMBasicObj, so `as` returns null unless
-            // VMCenter is VMBasicObj or one of its base types.
-            return root as VMCenter;
+            return Proxy.GetVCenter(addMsg);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ResponseGetVMDetail GetVMDetail(MsgGetVMDetailFromVHost theVM)
         {
-            return new ResponseGetVMDetail();
+            Tuple<int, ResponseGetVMDetail> res = Proxy.GetVmDetail(theVM);
+            return res.Item2 ?? new ResponseGetVMDetail() { Header = new RpcHeader() { IError = res.Item1 } };
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int BackupExec(int iTaskID, VMBackupExecParam execParam)
         {
-            // This reports success for any task ID and parameters.
-            return (int)emErrCode.EXEC_OK;
+            return Proxy.BackupExec(iTaskID, execParam);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int RestoreExec(int iTaskID, VMRestoreExecParam execParam)
         {
-            return (int)emErrCode.EXEC_OK;
+            return Proxy.RecoveryExec(iTaskID, execParam);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int SetTaskStat(int iTaskID, int iStat)
         {
-            return (int)emErrCode.EXEC_OK;
+            return Proxy.SetTaskStatus(iTaskID, iStat);
         }        
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int BackupExecV2(int iTaskID, VMBackupExecParamV2 execParam)
         {
-            return (int)emErrCode.EXEC_OK;
+            return Hyper_V.Proxy.BackupExec(iTaskID, execParam);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int RestoreExecV2(int iTaskID, VMRestoreExecParamV2 execParam)
         {
-            return (int)emErrCode.EXEC_OK;
+            return Hyper_V.Proxy.RecoveryExec(iTaskID, execParam);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -315,7 +306,7 @@ namespace UtilService
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int RelocateVMachine(int iTaskID, VMRelocateExecParam exeParam)
         {
-            return (int)emErrCode.EXEC_OK;
+            return Proxy.MigrateVMachine(iTaskID, exeParam);
         }
     }
 
