@@ -3,6 +3,7 @@
 #   ./agent.sh test            build everything and run the tests
 #   ./agent.sh telvitec        run the host-setup tool on a freshly laid stand-in host
 #   ./agent.sh console ...     run the backup console stand-in (listen, or send the agent a request)
+#   ./agent.sh service         run the agent service (port 9078) on the stand-in host until SIGTERM or Ctrl+C
 # Each stand-in folder may hold a setup.sh: it is sourced here, builds what the stand-in needs
 # and exports the settings the programs and tests read.
 set -e
@@ -23,6 +24,9 @@ case "$cmd" in
         LD_PRELOAD="$WINPATH_LIB" dotnet 005_TelviTec/bin/Debug/net10.0/TelviTec.dll "$@" ;;
     console)
         dotnet run --project stubs/Console -- "$@" ;;
+    service)
+        dotnet build 008_UtilService -v q -nologo
+        LD_PRELOAD="$WINPATH_LIB" exec dotnet 008_UtilService/bin/Debug/net10.0/UtilService.dll "$@" ;;
     *)
-        echo "usage: $0 test|telvitec|console" >&2; exit 2 ;;
+        echo "usage: $0 test|telvitec|console|service" >&2; exit 2 ;;
 esac
