@@ -225,6 +225,7 @@ namespace WELBELOR.HyperV.API
 				};
 
 				bool needRetry = false;
+				SnapshotStruct ssRet = null;
 
 				// Configuration, snapshots, checkpoint and disks are exported in that order. Only
 				// a read failure (EC_BACKUP_READ_VM_DATA_FAILED) allows one retry. Before that
@@ -245,7 +246,7 @@ namespace WELBELOR.HyperV.API
 						return retBS;
 
 					//创建备份快照
-					SnapshotStruct ssRet = CreateBackupSnapshot(virtualMachine);
+					ssRet = CreateBackupSnapshot(virtualMachine);
 					if (!ssRet.Success)
 						return new Tuple<int, string>(ssRet.ErrorCode, ssRet.ErrorMessage);
 
