@@ -16,9 +16,10 @@ namespace WELBELOR.HyperV.API
     public class HyperVManager
     {
         /// <summary>The fields of a checkpoint as PSSnapShot reads them.</summary>
-        internal const string SnapshotFields = "Select-Object @{n='Id';e={\"$($_.Id)\"}},Name,CreationTime";
+        internal static readonly string SnapshotFields = Row("string Id, string Name, datetime CreationTime");
 
-        private const string VmFields = "Select-Object @{n='Id';e={\"$($_.Id)\"}},Name,@{n='State';e={\"$($_.State)\"}},ConfigurationLocation,SnapshotFileLocation,Generation,MemoryAssigned,MemoryMaximum,MemoryStartup,ProcessorCount";
+        private static readonly string VmFields = "string Id, string Name, string State, string ConfigurationLocation, string SnapshotFileLocation, int Generation, " +
+            "long MemoryAssigned, long MemoryMaximum, long MemoryStartup, int ProcessorCount";
 
         /// <summary>Notices of the engines this manager handed out.</summary>
         public event EventHandler<ExportNoticeEvent> OperationNotice;
@@ -73,6 +74,18 @@ namespace WELBELOR.HyperV.API
             return true;
         }
 
+        /// <summary>
+        /// A pipeline step that turns each object into a row of plain values, so PSHelper can set
+        /// them: "type Name" takes the object's property Name as that type, "Name=expression" an
+        /// expression on the object ($_).
+        /// </summary>
+        internal static string Row(string fields)
+        {
+            var values = fields.Split(new[] { ", " }, StringSplitOptions.None).Select(f => f.Contains("=") ? f :
+                f.Split(' ')[1] + "=[" + f.Split(' ')[0] + "]$_." + f.Split(' ')[1]);
+            return "ForEach-Object { [pscustomobject]@{" + string.Join("; ", values) + "} }";
+        }
+
         private string VmSelector(string vmName, string vmId)
         {
             return string.IsNullOrEmpty(vmId) ? "Get-VM -Name '" + Escape(vmName) + "'" : "Get-VM -Id '" + Escape(vmId) + "'";
@@ -89,8 +102,8 @@ namespace WELBELOR.HyperV.API
         /// <summary>The host's OS (Win32_OperatingSystem): (0, info, "") or (-1, null, error).</summary>
         public Tuple<int, HostInfo, string> GetHostOSInfo()
         {
-            var ret = PSHelper.ExecuteCommand<HostInfo>(Connect, "Get-CimInstance -ClassName Win32_OperatingSystem | Select-Object " +
-                "@{n='OSName';e={$_.Name}},@{n='OSCaption';e={$_.Caption}},@{n='OSVersion';e={$_.Version}}");
+            var ret = PSHelper.ExecuteCommand<HostInfo>(Connect, "Get-CimInstance -ClassName Win32_OperatingSystem | " +
+                Row("OSName=[string]$_.Name, OSCaption=[string]$_.Caption, OSVersion=[string]$_.Version"));
             if (!ret.Succeeded || ret.Data == null)
                 return new Tuple<int, HostInfo, string>(-1, null, "get host os failed:" + ret.ErrorMessage);
             return new Tuple<int, HostInfo, string>(0, ret.Data, "");
@@ -99,8 +112,8 @@ namespace WELBELOR.HyperV.API
         /// <summary>The host's name and UUID (Win32_OperatingSystem, Win32_ComputerSystemProduct).</summary>
         public HostInfo GetHypervisor()
         {
-            var ret = PSHelper.ExecuteCommand<HostInfo>(Connect, "[pscustomobject]@{Name=(Get-CimInstance -ClassName Win32_OperatingSystem).CSName;" +
-                "UUID=(Get-CimInstance -ClassName Win32_ComputerSystemProduct).UUID}");
+            var ret = PSHelper.ExecuteCommand<HostInfo>(Connect, "[pscustomobject]@{Name=[string](Get-CimInstance -ClassName Win32_OperatingSystem).CSName; " +
+                "UUID=[string](Get-CimInstance -ClassName Win32_ComputerSystemProduct).UUID}");
             if (!ret.Succeeded) LogManager.Instance.WriteError("GetHypervisor", ret.ErrorMessage);
             var host = ret.Data ?? new HostInfo();
             host.IpAddress = IpAddress;
@@ -111,9 +124,9 @@ namespace WELBELOR.HyperV.API
         /// <summary>The host's local disk volumes (Win32_Volume).</summary>
         public List<HostStorage> GetHostStorage()
         {
-            var ret = PSHelper.ExecuteCommands<HostStorage>(Connect, "Get-CimInstance -ClassName Win32_Volume | Where-Object { $_.DriveType -eq 3 } | Select-Object " +
-                "@{n='StorageName';e={if ($_.Label) { $_.Label } else { $_.Name }}},@{n='StoragePath';e={$_.Name}}," +
-                "@{n='SizeTotal';e={[long]$_.Capacity}},@{n='SizeUsed';e={[long]($_.Capacity - $_.FreeSpace)}}");
+            var ret = PSHelper.ExecuteCommands<HostStorage>(Connect, "Get-CimInstance -ClassName Win32_Volume | Where-Object { $_.DriveType -eq 3 } | " +
+                Row("StorageName=[string]$(if ($_.Label) { $_.Label } else { $_.Name }), StoragePath=[string]$_.Name, " +
+                "SizeTotal=[long]$_.Capacity, SizeUsed=[long]($_.Capacity - $_.FreeSpace)"));
             if (!ret.Succeeded) throw new Exception(ret.ErrorMessage);
             return ret.Datas;
         }
@@ -156,10 +169,12 @@ namespace WELBELOR.HyperV.API
         private PSResult<PSVmInfo> QueryVms(string vmName, string vmId)
         {
             string get = string.IsNullOrEmpty(vmId) && string.IsNullOrEmpty(vmName) ? "Get-VM" : VmSelector(vmName, vmId);
-            return PSHelper.ExecuteCommands<PSVmInfo>(Connect, get + " | " + VmFields + ",@{n='OSName';e={$id=$_.Id; " +
-                "$kvp=Get-CimInstance -Namespace root\\virtualization\\v2 -ClassName Msvm_KvpExchangeComponent -ErrorAction SilentlyContinue | Where-Object { $_.SystemName -eq \"$id\" }; " +
-                "foreach ($i in $kvp.GuestIntrinsicExchangeItems) { $x=[xml]$i; if (($x.INSTANCE.PROPERTY | Where-Object { $_.NAME -eq 'Name' }).VALUE -eq 'OSName') " +
-                "{ ($x.INSTANCE.PROPERTY | Where-Object { $_.NAME -eq 'Data' }).VALUE } }}}");
+            // The guest OS is the OSName item the VM's integration services put in its key-value
+            // exchange (Msvm_KvpExchangeComponent).
+            return PSHelper.ExecuteCommands<PSVmInfo>(Connect, get + " | " + Row(VmFields + ", OSName=[string]$(foreach ($i in (Get-CimInstance " +
+                "-Namespace root\\virtualization\\v2 -ClassName Msvm_KvpExchangeComponent -ErrorAction SilentlyContinue | Where-Object SystemName -eq $_.Id)." +
+                "GuestIntrinsicExchangeItems) { $p=([xml]$i).INSTANCE.PROPERTY; if (($p | Where-Object { $_.NAME -eq 'Name' }).VALUE -eq 'OSName') " +
+                "{ ($p | Where-Object { $_.NAME -eq 'Data' }).VALUE } })"));
         }
 
         private static VmMachineInfo ToMachine(PSVmInfo v)
@@ -178,7 +193,7 @@ namespace WELBELOR.HyperV.API
         /// <summary>The VM's settings (Get-VM), by id or with byId false by name; null when not found.</summary>
         public PSVmInfo GetVM(string vmId, bool byId, List<string> logs)
         {
-            var ret = PSHelper.ExecuteCommand<PSVmInfo>(Connect, (byId ? VmSelector(null, vmId) : VmSelector(vmId, null)) + " | " + VmFields);
+            var ret = PSHelper.ExecuteCommand<PSVmInfo>(Connect, (byId ? VmSelector(null, vmId) : VmSelector(vmId, null)) + " | " + Row(VmFields));
             if (!ret.Succeeded) logs?.Add("get vm failed:" + ret.ErrorMessage);
             return ret.Data;
         }
@@ -189,15 +204,15 @@ namespace WELBELOR.HyperV.API
         /// </summary>
         public List<PSHardDiskDrive> GetVMHardDrive(string vmName, string vmId, List<string> logs, bool isFull = false)
         {
-            var ret = PSHelper.ExecuteCommands<PSHardDiskDrive>(Connect, VmSelector(vmName, vmId) + " | Get-VMHardDiskDrive | Select-Object Name,Path," +
-                "@{n='ControllerType';e={\"$($_.ControllerType)\"}},ControllerNumber,ControllerLocation");
+            var ret = PSHelper.ExecuteCommands<PSHardDiskDrive>(Connect, VmSelector(vmName, vmId) + " | Get-VMHardDiskDrive | " +
+                Row("string Name, string Path, string ControllerType, int ControllerNumber, int ControllerLocation"));
             return Log(ret, "get vm hard drive", logs) ?? new List<PSHardDiskDrive>();
         }
 
         /// <summary>The VM's first network adapter, or null.</summary>
         public PSNetworkAdapter GetVMNetwork(string vmName, List<string> logs, string vmId)
         {
-            var ret = PSHelper.ExecuteCommand<PSNetworkAdapter>(Connect, VmSelector(vmName, vmId) + " | Get-VMNetworkAdapter | Select-Object SwitchName");
+            var ret = PSHelper.ExecuteCommand<PSNetworkAdapter>(Connect, VmSelector(vmName, vmId) + " | Get-VMNetworkAdapter | " + Row("string SwitchName"));
             if (!ret.Succeeded) logs?.Add("get vm network failed:" + ret.ErrorMessage);
             return ret.Data;
         }
@@ -213,15 +228,15 @@ namespace WELBELOR.HyperV.API
         /// <summary>The VM's checkpoints; null when they cannot be read.</summary>
         public List<SnapshotInfo> GetVMSnapshotList(string vmName, List<string> logs, string vmId)
         {
-            var ret = PSHelper.ExecuteCommands<SnapshotInfo>(Connect, VmSelector(vmName, vmId) + " -ErrorAction Stop | Get-VMSnapshot | Select-Object " +
-                "@{n='SnapshotID';e={\"$($_.Id)\"}},Name,CreationTime,Path");
+            var ret = PSHelper.ExecuteCommands<SnapshotInfo>(Connect, VmSelector(vmName, vmId) + " -ErrorAction Stop | Get-VMSnapshot | " +
+                Row("SnapshotID=[string]$_.Id, string Name, datetime CreationTime, string Path"));
             return Log(ret, "get vm snapshot", logs);
         }
 
         /// <summary>The disk drives of a checkpoint; null when they cannot be read.</summary>
         public List<PSnapshotDisk> GetSnapshotDisk(VmMachineInfo vm, string snapshotId, List<string> logs)
         {
-            var ret = PSHelper.ExecuteCommands<PSnapshotDisk>(Connect, "Get-VMSnapshot -Id '" + Escape(snapshotId) + "' -ErrorAction Stop | Get-VMHardDiskDrive | Select-Object Path");
+            var ret = PSHelper.ExecuteCommands<PSnapshotDisk>(Connect, "Get-VMSnapshot -Id '" + Escape(snapshotId) + "' -ErrorAction Stop | Get-VMHardDiskDrive | " + Row("string Path"));
             return Log(ret, "get snapshot disk", logs);
         }
 
@@ -246,7 +261,7 @@ namespace WELBELOR.HyperV.API
         /// </summary>
         public PSResult<PSVhdFilecs> GetVhdInfo(string path)
         {
-            return PSHelper.ExecuteCommand<PSVhdFilecs>(Connect, "Get-VHD -Path '" + Escape(path) + "' | Select-Object Path,ParentPath,DiskIdentifier,FileSize,Size");
+            return PSHelper.ExecuteCommand<PSVhdFilecs>(Connect, "Get-VHD -Path '" + Escape(path) + "' | " + Row("string Path, string ParentPath, string DiskIdentifier, long FileSize, long Size"));
         }
 
         /// <summary>
@@ -256,8 +271,8 @@ namespace WELBELOR.HyperV.API
         public PSResult<RestoreFileInfo> ListDirectory(string path, bool isLocal, List<string> logs)
         {
             if (!isLocal)
-                return PSHelper.ExecuteCommands<RestoreFileInfo>(Connect, "Get-ChildItem -LiteralPath '" + Escape(path) + "' -Force | Select-Object " +
-                    "@{n='Mode';e={\"$($_.Mode)\"}},Name,LastWriteTime,@{n='Length';e={if ($_.PSIsContainer) { 0 } else { $_.Length }}}");
+                return PSHelper.ExecuteCommands<RestoreFileInfo>(Connect, "Get-ChildItem -LiteralPath '" + Escape(path) + "' -Force | " +
+                    Row("string Mode, string Name, datetime LastWriteTime, Length=[long]$(if ($_.PSIsContainer) { 0 } else { $_.Length })"));
             try
             {
                 var list = new List<RestoreFileInfo>();

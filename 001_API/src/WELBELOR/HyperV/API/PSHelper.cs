@@ -176,12 +176,12 @@ namespace WELBELOR.HyperV.API
             try
             {
                 //Create a remote Runspace.
-                if (connection==null)
-                    runspace = RunspaceFactory.CreateRunspace();   //Creates a Runspace using the specified Runspace ConnectionInfo.
-                else
-                    runspace = RunspaceFactory.CreateRunspace(connection);   //Creates a Runspace using the specified Runspace ConnectionInfo.
                 try
                 {
+                    if (connection==null)
+                        runspace = RunspaceFactory.CreateRunspace();   //Creates a Runspace using the specified Runspace ConnectionInfo.
+                    else
+                        runspace = RunspaceFactory.CreateRunspace(connection);   //Creates a Runspace using the specified Runspace ConnectionInfo.
                     runspace.Open();               //calls WSManConnection object and open socket connection
                 }
                 catch (Exception ex)
@@ -247,10 +247,9 @@ namespace WELBELOR.HyperV.API
             try
             {
                 //Create a remote Runspace.
-                runspace = RunspaceFactory.CreateRunspace(connection);   //Creates a Runspace using the specified application connection info.
-
                 try
                 {
+                    runspace = RunspaceFactory.CreateRunspace(connection);   //Creates a Runspace using the specified application connection info.
                     runspace.Open();               //calls WSManConnection object and open socket connection
                 }
                 catch (Exception ex)
