@@ -901,7 +901,7 @@ namespace WELBELOR.HyperV.API
                 string copyPath = diskChainDisk.ParentPath;
                 logs.Add(" the parent exist for snapdisk. copy parent:" + copyPath);
 
-                if (isIncreament && (copyPath.ToLower().EndsWith(".vhdx") || copyPath.ToLower().EndsWith(".vhd")))
+                if (isIncreament && (copyPath.ToLower().EndsWith(".vhdx") || copyPath.ToLower().EndsWith(".vhd") || snapshotRemovedDisks.Contains(GetFileLastName(copyPath, false))))
                 {
                     logs.Add("  increament:parent is base disk. ignore");
                     return new Tuple<int, string>(0, "pass");
