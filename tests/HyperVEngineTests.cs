@@ -13,8 +13,10 @@ namespace Tests
     /// A stand-in VM with two disks and one user checkpoint on the host "localhost", backed up in
     /// full once through the exporter HyperVManager.GetExporter hands out.
     /// </summary>
-    public class FullBackupFixture
+    public class FullBackupFixture : IDisposable
     {
+        private static readonly List<string[]> created = new List<string[]>();
+
         public static readonly string DataDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/DORTAVIK Cyber Backup/Data";
 
         public HyperVManager Mgr = new HyperVManager();
@@ -51,7 +53,18 @@ namespace Tests
                 "Checkpoint-VM -VM $vm -SnapshotName user1; [pscustomobject]@{vmid = \"$($vm.Id)\"}", true);
             Assert.True(Guid.TryParse(id, out _), id);
             store = Path.Combine(Path.GetTempPath(), "hvstore-" + name);
+            created.Add(new[] { id, dir, store });
             return id;
+        }
+
+        /// <summary>Removes the VMs made here, their files and their stores.</summary>
+        public void Dispose()
+        {
+            foreach (var c in created)
+            {
+                PSHelper.ExecuteCommandWithProcess(null, $"Get-VM -Id '{c[0]}' | Remove-VM -Force");
+                foreach (var dir in c.Skip(1).Where(Directory.Exists)) Directory.Delete(dir, true);
+            }
         }
 
         public static BackupContext NewContext(string store, string vmId, int taskId, DateTime date)

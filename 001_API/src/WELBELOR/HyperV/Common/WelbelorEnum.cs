@@ -8,7 +8,7 @@ namespace WELBELOR.HyperV.Common
     public static class WelbelorEnum
     {
         /// <summary>The status the console sets to stop a task (its abort status).</summary>
-        public const int TASK_STATUS_CANCEL = 5;
+        public const int TASK_STATUS_CANCEL = 3;
 
         public const int EC_BACKUP_MAKE_DIRECTORY_FAILED = 4010;
         public const int EC_BACKUP_LIST_VM_HARD_DISK_FAILED = 4011;
