@@ -328,8 +328,8 @@ namespace WELBELOR.HyperV.API
             }
         }
 
-        /// <summary>Disconnects a share connected by ConnectNetShare, even when files are open on it.</summary>
-        public void DisconnectNetShare(CNetConnectMgr cnet, string shareName, bool reuse)
+        /// <summary>Disconnects a share connected by ConnectNetShare; it is always forced, even with files open on it.</summary>
+        public void DisconnectNetShare(CNetConnectMgr cnet, string shareName, bool force)
         {
             try
             {
