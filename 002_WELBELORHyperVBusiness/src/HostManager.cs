@@ -264,7 +264,7 @@ namespace WELBELOR.HyperV.Business
                 var files = Directory.GetFiles(agentPath);
                 foreach (var f in files)
                 {
-                    var fileName = f.Substring(f.LastIndexOf("\\") + 1);
+                    var fileName = f.Substring(f.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                     try
                     {
                         // File.Copy without overwrite throws if the file already exists, so a
@@ -276,7 +276,7 @@ namespace WELBELOR.HyperV.Business
                         return new Tuple<int, string>(-2, "copy agent file failed:" + ex.Message);
                     }
                 }
-                mgr.ExecuteWmiCommand(@"C:\Program Files (x86)\AOMEI Acb Agent\TelviTec.exe");
+                mgr.ExecuteWmiCommand(@"C:\Program Files (x86)\DORTAVIK Acb Agent\TelviTec.exe");
                 return new Tuple<int, string>(0, "success");
             }
             catch (Exception ex)
@@ -672,8 +672,8 @@ namespace WELBELOR.HyperV.Business
         }
 
         /// <summary>
-        /// Deletes the folder &lt;BackupPath&gt;\VM\HyperV\&lt;VMId&gt;\&lt;yyyy-MM-dd
-        /// HH-mm-ss&gt;_&lt;F|I&gt;, for example ...\2024-01-05 13-30-00_F. It acts only when that
+        /// Deletes the folder VmExporterV3 wrote, &lt;BackupPath&gt;\&lt;yyyy-MM-dd HH-mm-ss&gt;
+        /// &lt;FULL|INCR&gt;, for example ...\2024-01-05 13-30-00 FULL. It acts only when that
         /// path is reachable from this process: a local manager with non-cloud storage, or a remote
         /// manager with local storage. Failures are logged and not rethrown.
         /// </summary>
@@ -682,12 +682,12 @@ namespace WELBELOR.HyperV.Business
             var con = GetManager(hostIp);
             var remotePath = Context.BackupPath.Replace("/", "\\");
             string dateTime = Context.BackupDate.ToString("yyyy-MM-dd HH-mm-ss");
-            var category = Context.IsFullbackup ? "F" : "I";
+            var category = Context.IsFullbackup ? "FULL" : "INCR";
 
             string targetPath = "";
             if ((con.IsLocal && Context.StoreType != StoreType.Cloud) || (!con.IsLocal && Context.StoreType == StoreType.Local))
             {
-                targetPath = Path.Combine(remotePath, "VM", "HyperV", Context.VMId, dateTime + "_" + category);
+                targetPath = Path.Combine(remotePath, dateTime + " " + category);
                 try
                 {
                     if (Directory.Exists(targetPath))

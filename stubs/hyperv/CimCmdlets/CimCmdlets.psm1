@@ -3,7 +3,8 @@
 # machine: Win32_OperatingSystem (the Windows version is the setting HYPERV_HOST_OS /
 # HYPERV_HOST_OS_VERSION; memory and boot time are this machine's), Win32_ComputerSystemProduct
 # (UUID from /etc/machine-id), Win32_Volume and Win32_LogicalDisk (one volume per host drive
-# folder $WINPATH_UNC_ROOT/X$, sized by its file system). Win32_Process.Create starts the
+# folder $WINPATH_UNC_ROOT/X$, sized by its file system), Msvm_KvpExchangeComponent (the guest's
+# items from each VM's configuration). Win32_Process.Create starts the
 # program a Windows command line names (X:\ is the drive folder) and answers as Windows does:
 # 0 when it starts, 9 when the path is not there, 8 when it cannot be run. Its output goes to
 # $HYPERV_STATE/processes.log.
@@ -89,6 +90,19 @@ function Get-ClassInstances([string]$class, [bool]$wmi) {
                 }
             }
         }
+        'Msvm_KvpExchangeComponent' {
+            # The items a VM's guest reports: the GuestIntrinsicExchangeItems (name -> value) of
+            # its configuration, as the Hyper-V stand-in registers it.
+            $reg = [System.IO.Path]::Combine($env:HYPERV_STATE, '.vmms')
+            foreach ($f in $(if ([System.IO.Directory]::Exists($reg)) { [System.IO.Directory]::GetFiles($reg) })) {
+                if ([System.IO.Path]::GetFileName($f).StartsWith('.')) { continue }
+                $c = [System.IO.File]::ReadAllText((ConvertTo-HostFile ([System.IO.File]::ReadAllText($f).Trim()))) | ConvertFrom-Json -AsHashtable
+                $items = $c.GuestIntrinsicExchangeItems
+                [ordered]@{ SystemName = $c.Id; GuestIntrinsicExchangeItems = [string[]]@(foreach ($k in $(if ($items) { $items.Keys })) {
+                    "<INSTANCE CLASSNAME=`"Msvm_KvpExchangeDataItem`"><PROPERTY NAME=`"Data`" TYPE=`"string`"><VALUE>$([System.Security.SecurityElement]::Escape($items[$k]))</VALUE></PROPERTY>" +
+                    "<PROPERTY NAME=`"Name`" TYPE=`"string`"><VALUE>$k</VALUE></PROPERTY></INSTANCE>" }) }
+            }
+        }
         default { throw [System.Management.Automation.ItemNotFoundException]::new("Invalid class `"$class`"") }
     }
 }
@@ -115,7 +129,7 @@ function Get-Instances([string]$class, [string]$filter, [string]$query, [bool]$w
         if ($query -notmatch '^\s*SELECT\s+.+?\s+FROM\s+(\w+)(\s+WHERE\s+(.+))?\s*$') { Write-Error "Invalid query `"$query`""; return }
         $class, $filter = $Matches[1], $Matches[3]
     }
-    if ($namespace -and $namespace.Replace('/', '\').TrimStart('\') -ne 'root\cimv2') { Write-Error "Invalid namespace `"$namespace`""; return }
+    if ($namespace -and $namespace.Replace('/', '\').TrimStart('\') -notin 'root\cimv2', 'root\virtualization\v2') { Write-Error "Invalid namespace `"$namespace`""; return }
     try { $items = @(Get-ClassInstances $class $wmi) } catch { Write-Error $_.Exception.Message; return }
     foreach ($h in $items) {
         if (-not (Test-WqlFilter $h $filter)) { continue }

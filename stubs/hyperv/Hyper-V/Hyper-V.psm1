@@ -897,6 +897,7 @@ function Import-VM {
 
     # Copy: the disks come from -VhdSourcePath, then from the "Virtual Hard Disks" folder beside
     # the configuration, then from the paths the configuration names; each parent chain with them.
+    # A disk that already lies at its destination is taken in place.
     $vmDir = if ($VirtualMachinePath) { ConvertTo-WinPath $VirtualMachinePath } else { Get-HostVMPath }
     $snapDir = if ($SnapshotFilePath) { ConvertTo-WinPath $SnapshotFilePath } else { $vmDir }
     $vhdDir = if ($VhdDestinationPath) { ConvertTo-WinPath $VhdDestinationPath } else { Get-HostVhdPath }
@@ -915,7 +916,7 @@ function Import-VM {
             $d = & $find $p
             if (-not $d) { Write-Error "Failed to import the virtual machine: the virtual hard disk '$p' cannot be found. The chain of virtual hard disks is broken."; return }
             $dest = "$vhdDir\$($p.Substring($p.LastIndexOf('\') + 1))"
-            if ([System.IO.File]::Exists((ConvertTo-LocalPath $dest))) { Write-Error "Failed to import the virtual machine: the file '$dest' already exists."; return }
+            if ($d.Path -ne $dest -and [System.IO.File]::Exists((ConvertTo-LocalPath $dest))) { Write-Error "Failed to import the virtual machine: the file '$dest' already exists."; return }
             $copied[$p.ToLower()] = $dest
             $plan.Add(@($d, $dest))
             $p = $d.ParentPath

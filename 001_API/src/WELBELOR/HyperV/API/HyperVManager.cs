@@ -374,13 +374,15 @@ namespace WELBELOR.HyperV.API
         }
 
         /// <summary>
-        /// A restore engine for the context, whose notices come out of this manager's
+        /// A restore engine (VmImporter) for the context, whose notices come out of this manager's
         /// OperationNotice.
         /// </summary>
         public IVmRestorer GetRestorer(RestoreContext context)
         {
             context.Connect = Connect;
-            throw new NotImplementedException("No IVmRestorer implementation.");
+            var restorer = new VmImporter(context, this);
+            restorer.OperationNotice += Engine_OperationNotice;
+            return restorer;
         }
 
         public void DistroyRestorer(IVmRestorer restorer)
