@@ -31,7 +31,6 @@ namespace Tests
 
         public AgentService()
         {
-            Process.OutputDataReceived += (s, e) => { };
             Process.BeginOutputReadLine();
             for (int i = 0; !Listening(); i++)
             {
@@ -75,6 +74,7 @@ namespace Tests
     {
         public readonly string VmName = "svc" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly string VmDir, VmId, Store;
+        public readonly HyperVManager Mgr = new HyperVManager();
         internal readonly AgentService Service;
         internal readonly ConsoleProcess Console = new ConsoleProcess(9077);
 
@@ -85,13 +85,23 @@ namespace Tests
                 "[pscustomobject]@{vmid = \"$($vm.Id)\"}", true);
             Assert.True(Guid.TryParse(VmId, out _), VmId);
             Store = Path.Combine(Path.GetTempPath(), "svcstore-" + VmName);
+            Assert.True(Mgr.Init("localhost", "administrator", "secret", 0));
             Service = new AgentService();
         }
 
         /// <summary>Writes to the VM's disk: appends to the file its drive points at.</summary>
         public void Write(string text)
         {
-            PSHelper.ExecuteCommandWithProcess(null, $"Get-VMHardDiskDrive -VMName '{VmName}' | ForEach-Object {{ Add-Content -Path $_.Path.Replace('\\', '/') -Value '{text}' }}");
+            File.AppendAllText(Mgr.GetVMHardDrive(null, VmId, null)[0].Path, text);
+        }
+
+        /// <summary>The data of a VM's disk and all its parents.</summary>
+        public string Content(string vmId)
+        {
+            string data = "";
+            for (string p = Mgr.GetVMHardDrive(null, vmId, null)[0].Path; !string.IsNullOrEmpty(p); p = Mgr.GetVhdInfo(p).Data.ParentPath)
+                data += File.ReadAllText(p);
+            return data;
         }
 
         public VMBackupExecParam Backup(DateTime at, int mode)
@@ -162,7 +172,7 @@ namespace Tests
             string full = Path.Combine(f.Store, f.VmName, at.ToString("yyyy-MM-dd HH-mm-ss") + " FULL");
             string incr = Path.Combine(f.Store, f.VmName, at.AddMinutes(1).ToString("yyyy-MM-dd HH-mm-ss") + " INCR");
             Assert.True(File.Exists(full + "/cfg.txt"));
-            Assert.EndsWith("after the full backup\n", File.ReadAllText(Directory.GetFiles(incr + "/Virtual Hard Disks").Single()));
+            Assert.EndsWith("after the full backup", File.ReadAllText(Directory.GetFiles(incr + "/Virtual Hard Disks").Single()));
         }
 
         [Fact]
@@ -183,9 +193,9 @@ namespace Tests
 
             Assert.Equal(0, AgentService.Call(c => c.RestoreExec(712, new VMRestoreExecParam() { ListVMs = new List<VMRestoreMachineExecItem>() { item } })));
             f.Console.WaitFor("SetTaskResult task=712 result=emTASK_RESULT_SUCCESS error=0 message=success");
-            string disk = PSHelper.ExecuteCommandWithProcess(null, $"(Get-VM -Name '{f.VmName}-new' | Get-VMHardDiskDrive).Path");
-            Assert.NotEqual(f.VmId, PSHelper.ExecuteCommandWithProcess(null, $"[pscustomobject]@{{vmid = \"$((Get-VM -Name '{f.VmName}-new').Id)\"}}", true));
-            Assert.Contains("restored content", File.ReadAllText(disk.Replace('\\', '/')));
+            var restored = f.Mgr.GetVmMachineList(null).Single(v => v.Name == f.VmName + "-new");
+            Assert.NotEqual(f.VmId, restored.VmID);
+            Assert.Contains("restored content", f.Content(restored.VmID));
         }
 
         [Fact]
