@@ -15,12 +15,13 @@ namespace Tests
     {
         public class Run
         {
-            public string Output, Host, Services;
+            public string Output, Host, Services, Registry;
         }
 
-        // A: stopped services, LanmanServer missing, a public profile, a disabled HTTPS listener only.
+        // A: stopped services, LanmanServer missing, a public profile, a disabled HTTPS listener only,
+        // all three registry keys.
         public readonly Run A;
-        // B: all running, vmms missing, a private profile, no listener.
+        // B: all running, vmms missing, a private profile, no listener, no Lsa key.
         public readonly Run B;
 
         public TelviTecRuns()
@@ -30,20 +31,28 @@ namespace Tests
                 "rule WMI-WINMGMT-In-TCP False Domain,Private WMI (In)\n" +
                 "rule FPS-SMB-In-TCP False Public SMB (In)\n" +
                 "listener HTTPS * 5986 False\n",
-                "winmgmt Running\nWinRM Stopped\nRasAuto Stopped\nvmms Stopped\n"));
+                "winmgmt Running\nWinRM Stopped\nRasAuto Stopped\nvmms Stopped\n",
+                $"[{FileSystem}]\nLongPathsEnabled DWord 0\n[{Policies}]\n[{Lsa}]\nRestrictAnonymous DWord 0\n"));
             var b = Task.Run(() => Start(
                 "profile 4 Private Wi-Fi Home\n",
-                "winmgmt Running\nWinRM Running\nLanmanServer Running\nRasAuto Running\n"));
+                "winmgmt Running\nWinRM Running\nLanmanServer Running\nRasAuto Running\n",
+                $"[{FileSystem}]\n[{Policies}]\n"));
             A = a.Result;
             B = b.Result;
         }
 
-        private static Run Start(string host, string services)
+        public const string FileSystem = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\FileSystem",
+            Policies = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System",
+            Lsa = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Lsa";
+
+        private static Run Start(string host, string services, string registry)
         {
             string dir = Directory.CreateTempSubdirectory("telvitec").FullName;
-            string hostFile = Path.Combine(dir, "host.state"), servicesFile = Path.Combine(dir, "services.state");
+            string hostFile = Path.Combine(dir, "host.state"), servicesFile = Path.Combine(dir, "services.state"),
+                registryFile = Path.Combine(dir, "registry.state");
             File.WriteAllText(hostFile, host);
             File.WriteAllText(servicesFile, services);
+            File.WriteAllText(registryFile, registry);
             var start = new ProcessStartInfo("dotnet", new[] { "exec", Path.Combine(AppContext.BaseDirectory, "TelviTec.dll") })
             {
                 WorkingDirectory = dir,
@@ -52,13 +61,15 @@ namespace Tests
             };
             start.Environment["TELVITEC_STATE"] = hostFile;
             start.Environment["SERVICEPROCESS_STATE"] = servicesFile;
+            start.Environment["REGISTRY_STATE"] = registryFile;
             // Not the working folder: winpath reads "<cwd>/\x" as the rooted "\x".
             start.Environment["TMPDIR"] = Directory.CreateDirectory(Path.Combine(dir, "tmp")).FullName;
             using var process = Process.Start(start);
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
-            return new Run { Output = output, Host = File.ReadAllText(hostFile), Services = File.ReadAllText(servicesFile) };
+            return new Run { Output = output, Host = File.ReadAllText(hostFile), Services = File.ReadAllText(servicesFile),
+                Registry = File.ReadAllText(registryFile) };
         }
     }
 
@@ -76,6 +87,17 @@ namespace Tests
         {
             Assert.Contains("RasAuto Running", runs.A.Services);
             Assert.Matches(@"Checking LanmanServer.*was not found.*\s+Checking RasAuto +\[Service status:Running\]", runs.A.Output);
+        }
+
+        [Fact]
+        public void RegistryValuesAreSetUnderTheKeysThatExist()
+        {
+            string set = @"Checking Long path +\[Result:success\]\s+Checking net share +\[Result:success\]";
+            Assert.Matches(set, runs.A.Output);
+            Assert.Equal($"[{TelviTecRuns.FileSystem}]\nLongPathsEnabled DWord 1\n[{TelviTecRuns.Policies}]\nLocalAccountTokenFilterPolicy DWord 1\n" +
+                $"[{TelviTecRuns.Lsa}]\nRestrictAnonymous DWord 1\n", runs.A.Registry);
+            Assert.Matches(set, runs.B.Output);
+            Assert.Equal($"[{TelviTecRuns.FileSystem}]\nLongPathsEnabled DWord 1\n[{TelviTecRuns.Policies}]\nLocalAccountTokenFilterPolicy DWord 1\n", runs.B.Registry);
         }
 
         [Fact]
