@@ -93,11 +93,11 @@ namespace Tests
         public void RegistryValuesAreSetUnderTheKeysThatExist()
         {
             string set = @"Checking Long path +\[Result:success\]\s+Checking net share +\[Result:success\]";
+            string longPathAndPolicy = $"[{TelviTecRuns.FileSystem}]\nLongPathsEnabled DWord 1\n[{TelviTecRuns.Policies}]\nLocalAccountTokenFilterPolicy DWord 1\n";
             Assert.Matches(set, runs.A.Output);
-            Assert.Equal($"[{TelviTecRuns.FileSystem}]\nLongPathsEnabled DWord 1\n[{TelviTecRuns.Policies}]\nLocalAccountTokenFilterPolicy DWord 1\n" +
-                $"[{TelviTecRuns.Lsa}]\nRestrictAnonymous DWord 1\n", runs.A.Registry);
+            Assert.Equal(longPathAndPolicy + $"[{TelviTecRuns.Lsa}]\nRestrictAnonymous DWord 1\n", runs.A.Registry);
             Assert.Matches(set, runs.B.Output);
-            Assert.Equal($"[{TelviTecRuns.FileSystem}]\nLongPathsEnabled DWord 1\n[{TelviTecRuns.Policies}]\nLocalAccountTokenFilterPolicy DWord 1\n", runs.B.Registry);
+            Assert.Equal(longPathAndPolicy, runs.B.Registry);
         }
 
         [Fact]
