@@ -118,7 +118,7 @@ namespace GARVEVAN.SshIns
 
         /// <summary>
         /// Replaces the whole file with the given list, so pass every entry that should remain;
-        /// this write is not done under lockObj.
+        /// the write is done under lockObj, like SaveInstantRecoveryHistory's.
         /// </summary>
         public static void UpdateInstantRecoveryHistory(List<InstantVM> instantVMs)
         {
@@ -126,17 +126,20 @@ namespace GARVEVAN.SshIns
             var rows = JsonConvert.SerializeObject(instantVMs);
             var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
             FileStream fs = null;
-            try
+            lock (lockObj)
             {
-                // Create truncates an existing file, so entries left out of instantVMs are
-                // dropped.
-                fs = new FileStream(fullPath, FileMode.Create);
-                fs.Write(bytes, 0, bytes.Length);
-            }
-            finally
-            {
-                if (fs != null)
-                    fs.Dispose();
+                try
+                {
+                    // Create truncates an existing file, so entries left out of instantVMs are
+                    // dropped.
+                    fs = new FileStream(fullPath, FileMode.Create);
+                    fs.Write(bytes, 0, bytes.Length);
+                }
+                finally
+                {
+                    if (fs != null)
+                        fs.Dispose();
+                }
             }
         }
     }
