@@ -58,10 +58,10 @@ namespace CSharpRPC
         }
         public override void SetTaskActionProgress(emVMTaskAction emActionID, int iProgress)
         {
-            // Switching to a different action first closes the previous one as finished with error
-            // 0. Repeating the same id only updates progress. Either way the status goes back to
-            // running.
-            if ((m_eStatus != emStatus.StatusFinnish) && ((int)m_emActionID > 0) && (m_emActionID != emActionID))
+            // Switching to a different action first closes the previous one, unless it was finished
+            // or cancelled, as finished with error 0. Repeating the same id only updates progress.
+            // Either way the status goes back to running.
+            if ((m_eStatus != emStatus.StatusFinnish) && (m_eStatus != emStatus.StatusCancel) && ((int)m_emActionID > 0) && (m_emActionID != emActionID))
             {
                 SetTaskActionFinished(0);
             }

@@ -30,7 +30,8 @@ namespace CSharpRPC
         }
 
         /// <summary>
-        /// Builds a new framed socket transport and client on every call and replaces the old ones.
+        /// Builds a new framed socket transport and client on every call and closes and replaces the
+        /// old ones.
         /// Framing and the multiplexed name RpcTaskCallBackVM must match how the server is set up,
         /// or calls fail. Returns false instead of throwing.
         /// </summary>
@@ -38,11 +39,13 @@ namespace CSharpRPC
         {
             try
             {
+                if (m_pTransport != null)
+                    m_pTransport.Close();
                 m_pTransport = new TFramedTransport(new TSocket(m_strAddr, m_nPort));
                 TMultiplexedProtocol pProtocol = new TMultiplexedProtocol(new TBinaryProtocol(m_pTransport), "RpcTaskCallBackVM");
                 m_pTaskCallBack = new RpcTaskCallBackVM.Client(pProtocol);
                 m_pTransport.Open();
-                // Zero lets the next failure reconnect at once, because TickCount minus 0 is at
+                // Zero lets the next failure reconnect at once, because TickCount64 minus 0 is at
                 // least 8000 once the system has run for 8 seconds.
                 m_nLastTryTime = 0;
                 return m_pTransport.IsOpen;
@@ -80,9 +83,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -98,7 +101,7 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
@@ -106,7 +109,7 @@ namespace CSharpRPC
                     {			            
         		        // Any other error is not retried. The report is lost and the wait
         		        // restarts.
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -141,9 +144,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -156,13 +159,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -193,9 +196,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -208,13 +211,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -246,9 +249,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -261,13 +264,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -298,9 +301,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -313,13 +316,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -355,9 +358,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -370,13 +373,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -408,9 +411,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -423,13 +426,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -460,9 +463,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -475,13 +478,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-                        m_nLastTryTime = Environment.TickCount;
+                        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -512,9 +515,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -527,13 +530,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -564,9 +567,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -579,13 +582,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-        		        m_nLastTryTime = Environment.TickCount;
+        		        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -624,9 +627,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -639,13 +642,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-                        m_nLastTryTime = Environment.TickCount;
+                        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -677,9 +680,9 @@ namespace CSharpRPC
                             return;
                         }
 
-                        if (Environment.TickCount - m_nLastTryTime >= m_nWaitTryTime)
+                        if (Environment.TickCount64 - m_nLastTryTime >= m_nWaitTryTime)
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                             bTry = true;
                         }
                     }
@@ -692,13 +695,13 @@ namespace CSharpRPC
                         }
                         else
                         {
-                            m_nLastTryTime = Environment.TickCount;
+                            m_nLastTryTime = Environment.TickCount64;
                         }
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
                     catch (Exception exp)
                     {
-                        m_nLastTryTime = Environment.TickCount;
+                        m_nLastTryTime = Environment.TickCount64;
                         Debug(MethodBase.GetCurrentMethod().Name, exp);
                     }
 
@@ -771,7 +774,7 @@ namespace CSharpRPC
         private long               m_nLastTryTime;
         /// <summary>
         /// Minimum gap in milliseconds between reconnect attempts, measured with
-        /// Environment.TickCount.
+        /// Environment.TickCount64.
         /// </summary>
         private long               m_nWaitTryTime = 8000;
         private Object             m_lock = new Object();
