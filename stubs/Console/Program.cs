@@ -101,8 +101,12 @@ last one is restored.";
         {
             TMultiplexedProcessor processor = new TMultiplexedProcessor();
             processor.RegisterProcessor("RpcTaskCallBackVM", new RpcTaskCallBackVM.Processor(new Reports()));
-            TThreadedServer server = new TThreadedServer(processor, new TServerSocket(new TcpListener(IPAddress.Loopback, port)),
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            TThreadedServer server = new TThreadedServer(processor, new TServerSocket(listener),
                 new TFramedTransport.Factory(), new TBinaryProtocol.Factory());
+            // Started here, so the line below is printed only once connections are taken (Serve's
+            // own start then finds it started).
+            listener.Start();
             Console.WriteLine("listening on localhost:" + port);
             server.Serve();
             return 0;
