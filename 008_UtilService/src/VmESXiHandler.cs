@@ -192,8 +192,8 @@ namespace UtilService
                     hashVCenter[vCenterIP] = vCenter;           // 确保hash表中保留合法的vCenter对象
                 }
                 // A connect failure drops the cache entry so the next call builds a fresh object.
-                // The rethrow then reaches the outer catch, which switches to a direct host
-                // connection only for the two listed exception types.
+                // The rethrow keeps the exception's type, so the outer catch switches to a direct
+                // host connection for the two listed exception types.
                 try
                 {
                     vCenter.QueryType = CvCenter.QUERY_ESXI;
@@ -204,7 +204,7 @@ namespace UtilService
                     err.attr["Description"] = e1.Message;
                     err.ErrorCode = (int)vCenter.LastError;
                     hashVCenter.Remove(vCenterIP);
-                    throw new Exception("获取vCenter失败", e1);
+                    throw;
                 }
                 if (vCenter.LastError == EMThreadExecR.ERR_SUCCESS)
                 {
@@ -274,11 +274,8 @@ namespace UtilService
                             break;
                         }
                     }
-                    // The standalone host connection is made only when no vCenter object exists.
-                    // On the shown paths vCenter is always assigned before this point, so a failed
-                    // vCenter host lookup returns err at the check below without a direct
-                    // connection.
-                    if (exsi == null &&null == vCenter)
+                    // The standalone host connection is made when the vCenter gave no host.
+                    if (exsi == null)
                     {
                         CvExsi tempExsi = new CvExsi();
                         tempExsi.setAttribute("IP", strExsiIp);
@@ -290,8 +287,9 @@ namespace UtilService
                         // Connect all run under this lock to keep check and insert atomic.
                         lock (m_hashVmObj)
                         {
-                            // exsi is null on every path that reaches this lock, so the Add branch
-                            // runs. Add throws if vHostIP is already a key in m_hashVmObj.
+                            // A cached host with the same IP, user name, password and port is
+                            // reused; a differing one is replaced; with none, one is added.
+                            exsi = (CvExsi)m_hashVmObj[vHostIP];
                             if (null != exsi)
                             {
                                 if (CvExsi.isEquals(tempExsi, exsi))
