@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -23,6 +24,9 @@ namespace Tests
         public readonly Run A;
         // B: all running, vmms missing, a private profile, no listener, no Lsa key.
         public readonly Run B;
+        // C: WinRM still stopping when the services are restarted; it stops 14 s after winmgmt is
+        // stopped, 4 s after the second pass reaches it.
+        public readonly Run C;
 
         public TelviTecRuns()
         {
@@ -37,15 +41,27 @@ namespace Tests
                 "profile 4 Private Wi-Fi Home\n",
                 "winmgmt Running\nWinRM Running\nLanmanServer Running\nRasAuto Running\n",
                 $"[{FileSystem}]\n[{Policies}]\n"));
+            var c = Task.Run(() => Start(
+                "profile 4 Private Wi-Fi Home\n",
+                "winmgmt Running\nWinRM StopPending\nvmms Running\n",
+                $"[{FileSystem}]\n[{Policies}]\n", services =>
+                {
+                    while (!File.ReadAllText(services).Contains("winmgmt Stopped"))
+                        Thread.Sleep(100);
+                    Thread.Sleep(14000);
+                    File.WriteAllText(services + ".new", File.ReadAllText(services).Replace("WinRM StopPending", "WinRM Stopped"));
+                    File.Move(services + ".new", services, true);
+                }));
             A = a.Result;
             B = b.Result;
+            C = c.Result;
         }
 
         public const string FileSystem = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\FileSystem",
             Policies = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Policies\System",
             Lsa = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Lsa";
 
-        private static Run Start(string host, string services, string registry)
+        private static Run Start(string host, string services, string registry, Action<string> alongside = null)
         {
             string dir = Directory.CreateTempSubdirectory("telvitec").FullName;
             string hostFile = Path.Combine(dir, "host.state"), servicesFile = Path.Combine(dir, "services.state"),
@@ -66,6 +82,8 @@ namespace Tests
             start.Environment["TMPDIR"] = Directory.CreateDirectory(Path.Combine(dir, "tmp")).FullName;
             using var process = Process.Start(start);
             process.StandardInput.Close();
+            if (alongside != null)
+                Task.Run(() => alongside(servicesFile));
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             return new Run { Output = output, Host = File.ReadAllText(hostFile), Services = File.ReadAllText(servicesFile),
@@ -136,6 +154,8 @@ namespace Tests
                 Assert.Contains("    " + service + "->status:Running", runs.A.Output);
             Assert.Equal("winmgmt Running\nWinRM Running\nRasAuto Running\nvmms Running\n", runs.A.Services);
             Assert.Contains("vmms was not found on this computer. Please check whether the Hyper-V service is installed locally", runs.B.Output);
+            Assert.Contains("    WinRM->status:Running", runs.C.Output);
+            Assert.Equal("winmgmt Running\nWinRM Running\nvmms Running\n", runs.C.Services);
         }
     }
 }

@@ -36,16 +36,17 @@ namespace TelviTec
                 try
                 {
                     ServiceController sc = new ServiceController(servicename);
-                    // Only a stopped service is started. Paused or pending services are left as
-                    // they are.
+                    // Only a stopped service is started, and Running is printed once it runs. Paused
+                    // or pending services are left as they are and their status is printed.
                     if (sc.Status.Equals(ServiceControllerStatus.Stopped))
                     {
                         sc.Start();
+                        sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                         Console.Write((spacePad.Substring(0, (maxLen - info.Length))) + "[Service status:" + ServiceControllerStatus.Running.ToString() + "]");
                     }
                     else
                     {
-                        Console.Write((spacePad.Substring(0, (maxLen - info.Length))) + "[Service status:" + ServiceControllerStatus.Running.ToString() + "]");
+                        Console.Write((spacePad.Substring(0, (maxLen - info.Length))) + "[Service status:" + sc.Status.ToString() + "]");
                     }
                 }
                 catch (Exception ee)
@@ -201,8 +202,8 @@ namespace TelviTec
             }
         }
         /// <summary>
-        /// Runs the given script text. Exceptions are printed with a prefix. Non-terminating
-        /// PowerShell errors go to the error stream rather than throwing.
+        /// Runs the given script text. Exceptions, and the non-terminating PowerShell errors that
+        /// go to the error stream rather than throwing, are printed with a prefix.
         /// </summary>
         static void SetFirewall(string commandText)
         {
@@ -216,6 +217,8 @@ namespace TelviTec
                     powerShellInstance.Runspace = runspace;
                     powerShellInstance.AddScript(commandText);
                     powerShellInstance.Invoke();
+                    foreach (ErrorRecord error in powerShellInstance.Streams.Error)
+                        Console.WriteLine("setfirewall:" + error);
                 }
             }
             catch (Exception ee)

@@ -85,10 +85,12 @@ namespace TelviTec
             Pipe.StartInfo.RedirectStandardInput = true;
             Pipe.StartInfo.RedirectStandardOutput = true;
             Pipe.OutputDataReceived += Pipe_OutputDataReceived;
+            Pipe.ErrorDataReceived += Pipe_OutputDataReceived;
             Pipe.Start();
             // AutoFlush makes each WriteLine reach the shell immediately.
             Pipe.StandardInput.AutoFlush = true;
             Pipe.BeginOutputReadLine();
+            Pipe.BeginErrorReadLine();
             Pipe.StandardInput.WriteLine("powershell Enable-PSRemoting -Force");
             // Fixed sleeps pace the commands because nothing waits for a command to finish. The
             // order of the printed output depends on these delays.
@@ -154,10 +156,10 @@ namespace TelviTec
                 }
                 File.Delete(file);
             }
-            // This wait lets the queued commands finish before the shell is closed.
+            // This wait lets the queued commands finish before the shell is killed and closed.
             Thread.Sleep(10 * 1000);
-            Pipe.Close();
             Close();
+            Pipe.Close();
             Console.WriteLine("");
             Console.WriteLine("Restart Service...");
             RestartService();
@@ -168,8 +170,8 @@ namespace TelviTec
 
         /// <summary>
         /// Works in two passes. The first pass stops running services, except vmms, which is only
-        /// started when stopped. The second pass starts anything that is stopped or stopping, so
-        /// winmgmt and WinRM come back up with the new settings.
+        /// started when stopped. The second pass starts anything that is stopped or stopping (once it
+        /// has stopped), so winmgmt and WinRM come back up with the new settings.
         /// </summary>
         private void RestartService()
         {
@@ -209,7 +211,9 @@ namespace TelviTec
                     sc.Refresh();
                     if (sc.Status.Equals(ServiceControllerStatus.Stopped) || sc.Status.Equals(ServiceControllerStatus.StopPending))
                     {
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                         sc.Start();
+                        sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                         Console.WriteLine("    " + servicename + "->status:" + ServiceControllerStatus.Running.ToString());
                         Thread.Sleep(2000);
                     }

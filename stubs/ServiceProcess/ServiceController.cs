@@ -38,6 +38,19 @@ namespace System.ServiceProcess
             Write(ServiceControllerStatus.Running);
         }
 
+        /// <summary>Reads the state file every 250 ms until the service has the status; past the
+        /// timeout it throws, as the real one does.</summary>
+        public void WaitForStatus(ServiceControllerStatus desired, TimeSpan timeout)
+        {
+            DateTime end = DateTime.UtcNow + timeout;
+            while ((status = Read()) != desired)
+            {
+                if (DateTime.UtcNow > end)
+                    throw new TimeoutException($"Time out has expired and service {name} is not {desired}.");
+                Threading.Thread.Sleep(250);
+            }
+        }
+
         public void Stop()
         {
             if (Read() == ServiceControllerStatus.Stopped)
