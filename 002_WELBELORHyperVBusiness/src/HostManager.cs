@@ -25,8 +25,8 @@ namespace WELBELOR.HyperV.Business
         static HostManager instance = null;
 
         /// <summary>
-        /// Guards the manager dictionary during InitHyperVManager only; the other methods that read
-        /// or remove entries do not take this lock.
+        /// Guards the manager dictionary: InitHyperVManager, DeinitHyperVManager and GetManager
+        /// take this lock.
         /// </summary>
         static object lockMgr = new object();
 
@@ -86,8 +86,7 @@ namespace WELBELOR.HyperV.Business
         /// <summary>
         /// Creates and registers a manager for a new address; for an address already known, it
         /// re-runs Init on the existing manager, so event handlers are not attached twice. A new
-        /// manager is always initialised with port 0, whatever port is passed, and it is added only
-        /// when Init succeeds.
+        /// manager is added only when Init succeeds.
         /// </summary>
         public bool InitHyperVManager(string ipaddress, string userName, string password, int port = 0)
         {
@@ -97,7 +96,7 @@ namespace WELBELOR.HyperV.Business
                 {
                     LogManager.Instance.WriteInfo("init", "noContains:" + ipaddress);
                     HyperVManager newMgr = new HyperVManager();
-                    if (!newMgr.Init(ipaddress, userName, password, 0))
+                    if (!newMgr.Init(ipaddress, userName, password, port))
                     {
                         return false;
                     }
@@ -108,8 +107,6 @@ namespace WELBELOR.HyperV.Business
                 else
                 {
                     LogManager.Instance.WriteInfo("init", "hasContains:" + ipaddress);
-                    // Re-initialising here passes the caller's port, unlike the first-time path
-                    // above.
                     return dicHyperVManagers[ipaddress].Init(ipaddress, userName, password, port);
                 }
             }
@@ -146,10 +143,13 @@ namespace WELBELOR.HyperV.Business
         /// </summary>
         public void DeinitHyperVManager(string iPAddress)
         {
-            if (dicHyperVManagers.ContainsKey(iPAddress))
+            lock (lockMgr)
             {
-                dicHyperVManagers[iPAddress].OperationNotice -= HyMgr_OperationNotice;
-                dicHyperVManagers.Remove(iPAddress);
+                if (dicHyperVManagers.ContainsKey(iPAddress))
+                {
+                    dicHyperVManagers[iPAddress].OperationNotice -= HyMgr_OperationNotice;
+                    dicHyperVManagers.Remove(iPAddress);
+                }
             }
         }
 
@@ -159,9 +159,12 @@ namespace WELBELOR.HyperV.Business
         /// </summary>
         private HyperVManager GetManager(string ip)
         {
-            if (dicHyperVManagers.ContainsKey(ip))
+            lock (lockMgr)
             {
-                return dicHyperVManagers[ip];
+                if (dicHyperVManagers.ContainsKey(ip))
+                {
+                    return dicHyperVManagers[ip];
+                }
             }
             return null;
         }
@@ -287,15 +290,15 @@ namespace WELBELOR.HyperV.Business
             {
                 if (conMgr != null)
                 {
-                    try
+                    foreach (var key in connectIds)
                     {
-                        foreach (var key in connectIds)
+                        try
                         {
                             conMgr.Disconnect(key);
                         }
-                    }
-                    catch (Exception ex)
-                    {
+                        catch (Exception ex)
+                        {
+                        }
                     }
                 }
             }
@@ -373,7 +376,12 @@ namespace WELBELOR.HyperV.Business
 
             string logmessage = "";
             //验证主机连通性
-            if (!onlineTasks.Exists((Tuple<string, int> t) => { return t.Item1 == hostIp; }))
+            bool hostTested;
+            lock (lockTask)
+            {
+                hostTested = onlineTasks.Exists((Tuple<string, int> t) => { return t.Item1 == hostIp; });
+            }
+            if (!hostTested)
             {
                 //只验证一次主机连通性。
 
@@ -394,10 +402,12 @@ namespace WELBELOR.HyperV.Business
                 }
             }
 
-            // Registered without lockTask, while RemoveTask takes that lock; the finally block
-            // removes the entry. The early returns above run before this line, so they leave
-            // nothing behind.
-            onlineTasks.Add(new Tuple<string, int>(hostIp, context.iTaskID));
+            // Registered under lockTask, which RemoveTask takes too; the finally block removes the
+            // entry. The early returns above run before this line, so they leave nothing behind.
+            lock (lockTask)
+            {
+                onlineTasks.Add(new Tuple<string, int>(hostIp, context.iTaskID));
+            }
 
             vm.TotalPercent = 3;
             OnBackupNotice(hostIp, vm.VmID, vm.Name, "Init", "check back log", 3, context.iTaskID);
@@ -560,7 +570,12 @@ namespace WELBELOR.HyperV.Business
 
             string logmessage = "";
             //验证主机连通性
-            if (!onlineTasks.Exists((Tuple<string, int> t) => { return t.Item1 == hostIp; }))
+            bool hostTested;
+            lock (lockTask)
+            {
+                hostTested = onlineTasks.Exists((Tuple<string, int> t) => { return t.Item1 == hostIp; });
+            }
+            if (!hostTested)
             {
                 //只验证一次主机连通性。
                 try
@@ -578,7 +593,10 @@ namespace WELBELOR.HyperV.Business
                     context.Logs.Add("test wsman failed:" + ex.Message);
                 }
             }
-            onlineTasks.Add(new Tuple<string, int>(hostIp, context.iTaskID));
+            lock (lockTask)
+            {
+                onlineTasks.Add(new Tuple<string, int>(hostIp, context.iTaskID));
+            }
 
             OnBackupNotice(hostIp, context.VMId, context.VmName, "RestoreVM", "正在获取虚拟机的信息", -2, context.iTaskID);
 
