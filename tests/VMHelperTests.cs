@@ -87,6 +87,9 @@ namespace Tests
             Assert.Equal("Powered off", State(id));
             Assert.Null(helper.ReloadConfig(id));
             Assert.Equal("Powered on", State(id));
+            Ssh("echo 'pciBridge0.present=' >> /vmfs/volumes/ds1/vmpower/vmpower.vmx");
+            Assert.Contains("vim.fault.InvalidVmConfig", helper.ReloadConfig(id));
+            Assert.False(helper.DestroyVM(id)); // powered on
 
             Assert.True(helper.CloseVM(id));
             Assert.True(helper.DestroyVM(id));

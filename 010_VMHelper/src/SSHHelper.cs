@@ -343,7 +343,7 @@ namespace VMHelper
                 if (outs.Contains("Powered off"))
                 {
                     outs = ExecuteSSH($"vim-cmd vmsvc/power.on {id}");
-                    if (outs?.StartsWith("Retrieved runtime") == true)
+                    if (outs?.Trim() == "Retrieved runtime info")
                     {
                         sta = true;
                     }
@@ -367,7 +367,7 @@ namespace VMHelper
             {
                 //重新读取虚拟机配置
                 errorMsg = ExecuteSSH($"vim-cmd vmsvc/reload {id}");
-                if (PowerOnVM(id)) return null;
+                if (PowerOnVM(id)) return errorMsg.IsNoE() ? null : errorMsg;
                 errorMsg += "|开启机器失败";
             }
             else errorMsg = "关闭机器失败";
@@ -788,8 +788,9 @@ namespace VMHelper
         {
             var sta = false;
             var outs = ExecuteSSH($"vim-cmd vmsvc/destroy {id}");
-            // Success depends on the text ExecuteSSH returns starting with "Retrieved runtime".
-            if (outs?.StartsWith("Retrieved runtime") == true)
+            // Success is the runtime line alone on stderr; a failure (such as a powered-on
+            // machine) follows it with the fault text.
+            if (outs?.Trim() == "Retrieved runtime info")
             {
                 sta = true;
             }
