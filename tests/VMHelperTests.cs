@@ -114,6 +114,21 @@ namespace Tests
         }
 
         [Fact]
+        public void UploadsConfigAndReportsAFailedMove()
+        {
+            int id = NewVm("vmup");
+            var vm = new VmEntity { Id = id, Name = "vmup", ConfigPath = "/vmfs/volumes/ds1/vmup/vmup.vmx" };
+            Ssh($"mkdir -p /vmfs/volumes/Test; printf 'displayName = \"vmup\"\\n' > /vmfs/volumes/Test/{id}_vmup.vmx");
+            Assert.Equal((true, ""), helper.UploadConfig(vm, "vmup.vmx").ToValueTuple());
+            Assert.Equal("displayName = \"vmup\"\n", Ssh("cat /vmfs/volumes/ds1/vmup/vmup.vmx"));
+
+            var (ok, error) = helper.UploadConfig(vm, "vmup.vmx"); // nothing uploaded this time
+            Assert.False(ok);
+            Assert.StartsWith("mv: ", error);
+            Ssh("rm -rf /vmfs/volumes/ds1/vmup /tmp/vmup.vmx");
+        }
+
+        [Fact]
         public void SftpPutsListsGetsMovesAndDeletes()
         {
             var dir = "/vmfs/volumes/ds1/sftp";

@@ -498,9 +498,9 @@ namespace VMHelper
                     }
                     string local2 = local.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
                     File.Copy(local, local2, true);
-                    UploadConfig(vm, local2);
+                    errorMessage = UploadConfig(vm, local2).Item2;
                 }
-                status = true;
+                status = errorMessage.IsNoE();
             }
             else
             {
@@ -578,7 +578,7 @@ namespace VMHelper
 
             errorMessage = ExecuteSSH($"mv {ShellQuote(vm.ConfigPath)} {ShellQuote("/tmp/" + vm.Name + ".vmx")} &&" +
                                       $"mv {ShellQuote("/vmfs/volumes/Test/" + vm.Id + "_" + vm.Name + ".vmx")} {ShellQuote(vm.ConfigPath)} ");
-            status = true;
+            status = errorMessage.IsNoE();
             return Tuple.Create(status, errorMessage);
         }
 
