@@ -620,8 +620,9 @@ namespace VMHelper
         }
 
         /// <summary>
-        /// With '=', returns the text after '=' up to the last double quote. Otherwise it returns
-        /// the text between the first and last single quotes. Any substring error yields null.
+        /// With '=', returns the text between the first double quote after '=' and the last double
+        /// quote. Otherwise it returns the text between the first and last single quotes. Any
+        /// substring error yields null.
         /// </summary>
         private string GetSnapshotValue(string rowV)
         {
@@ -633,9 +634,8 @@ namespace VMHelper
                 int r;
                 if (rowV.Contains("="))
                 {
-                    n = rowV.IndexOf("=", StringComparison.Ordinal) + 1;
-                    r = rowV.LastIndexOf("\"", StringComparison.Ordinal) -
-                        rowV.IndexOf("=", StringComparison.Ordinal) - 2;
+                    n = rowV.IndexOf("\"", rowV.IndexOf("=", StringComparison.Ordinal), StringComparison.Ordinal) + 1;
+                    r = rowV.LastIndexOf("\"", StringComparison.Ordinal) - n;
                 }
                 else
                 {
