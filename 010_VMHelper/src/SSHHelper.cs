@@ -759,12 +759,14 @@ namespace VMHelper
             {
                 if (result.Item3.Any(f => f.Id == snapshotId))
                 {
-                    ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
+                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
+                    if (!removed.IsNoE()) errorMessage = removed;
                 }
                 else if (result.Item3.Any())
                 {
                     snapshotId = result.Item3.Last().Id;
-                    ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
+                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
+                    if (!removed.IsNoE()) errorMessage = removed;
                 }
             }
             result = GetVmSnapshot(vmid);
