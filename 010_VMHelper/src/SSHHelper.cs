@@ -61,7 +61,7 @@ namespace VMHelper
             try
             {
                 //实例化SSH客户端
-                var client = new SshClient(hostIP, userName, password);
+                using var client = new SshClient(hostIP, userName, password);
                 client.Connect();
                 client.Disconnect();
                 client.Dispose();
@@ -89,7 +89,7 @@ namespace VMHelper
                 var ki = new KeyboardInteractiveAuthenticationMethod(userName);
                 ki.AuthenticationPrompt += HandleKeyEvent;
                 // Always uses port 22, whatever port was passed to the constructor.
-                var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
+                using var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
                 client.ConnectionInfo.Timeout = TimeSpan.FromMinutes(60);
                 //连接
                 client.Connect();
@@ -139,7 +139,7 @@ namespace VMHelper
                     if (i > 0)
                     {
                         var filePath = string.Join("/", array.Take(i));
-                        var client = new SshClient(hostIP, userName, password);
+                        using var client = new SshClient(hostIP, userName, password);
                         client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
                         //连接
                         client.Connect();
@@ -194,7 +194,7 @@ namespace VMHelper
             var vm = new VmEntity();
             vm.Id = vmid;
             var path = string.Empty;
-            var client = new SshClient(hostIP, userName, password);
+            using var client = new SshClient(hostIP, userName, password);
             client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             client.Connect();
@@ -382,7 +382,7 @@ namespace VMHelper
         {
             var vms = new List<VmEntity>();
             var errorMessage = string.Empty;
-            var client = new SshClient(hostIP, userName, password);
+            using var client = new SshClient(hostIP, userName, password);
             client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             client.Connect();
@@ -428,7 +428,6 @@ namespace VMHelper
             {
                 errorMessage = $"连接服务器{this.hostIP}失败";
             }
-            // Disconnects without disposing the client.
             client.Disconnect();
             return Tuple.Create(vms, errorMessage);
         }
@@ -532,7 +531,7 @@ namespace VMHelper
         internal Tuple<bool, List<string>> GetFileList(string path, string suffix)
         {
             var files = new List<string>();
-            var client = new SshClient(hostIP, userName, password);
+            using var client = new SshClient(hostIP, userName, password);
             client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             client.Connect();
@@ -661,7 +660,7 @@ namespace VMHelper
             var rid = 0;
             var msg = string.Empty;
             var esxiSnapshots = new List<EsxiSnapshot>();
-            var shortClient = new SshClient(hostIP, userName, password);
+            using var shortClient = new SshClient(hostIP, userName, password);
             shortClient.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             shortClient.Connect();
