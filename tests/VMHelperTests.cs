@@ -87,6 +87,9 @@ namespace Tests
             Assert.Equal("Powered off", State(id));
             Assert.Null(helper.ReloadConfig(id));
             Assert.Equal("Powered on", State(id));
+            Ssh("echo 'pciBridge0.present=' >> /vmfs/volumes/ds1/vmpower/vmpower.vmx");
+            Assert.Contains("vim.fault.InvalidVmConfig", helper.ReloadConfig(id));
+            Assert.False(helper.DestroyVM(id)); // powered on
 
             Assert.True(helper.CloseVM(id));
             Assert.True(helper.DestroyVM(id));
@@ -108,6 +111,21 @@ namespace Tests
             var (ok, files) = helper.GetFileList("/vmfs/volumes/ds1/vmfiles", ".vm");
             Assert.True(ok);
             Assert.Equal(new[] { "vmfiles-flat.vmdk", "vmfiles.vmdk", "vmfiles.vmx" }, files.OrderBy(f => f, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void UploadsConfigAndReportsAFailedMove()
+        {
+            int id = NewVm("vmup");
+            var vm = new VmEntity { Id = id, Name = "vmup", ConfigPath = "/vmfs/volumes/ds1/vmup/vmup.vmx" };
+            Ssh($"mkdir -p /vmfs/volumes/Test; printf 'displayName = \"vmup\"\\n' > /vmfs/volumes/Test/{id}_vmup.vmx");
+            Assert.Equal((true, ""), helper.UploadConfig(vm, "vmup.vmx").ToValueTuple());
+            Assert.Equal("displayName = \"vmup\"\n", Ssh("cat /vmfs/volumes/ds1/vmup/vmup.vmx"));
+
+            var (ok, error) = helper.UploadConfig(vm, "vmup.vmx"); // nothing uploaded this time
+            Assert.False(ok);
+            Assert.StartsWith("mv: ", error);
+            Ssh("rm -rf /vmfs/volumes/ds1/vmup /tmp/vmup.vmx");
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace VMHelper
             try
             {
                 //实例化SSH客户端
-                var client = new SshClient(hostIP, userName, password);
+                using var client = new SshClient(hostIP, userName, password);
                 client.Connect();
                 client.Disconnect();
                 client.Dispose();
@@ -89,7 +89,7 @@ namespace VMHelper
                 var ki = new KeyboardInteractiveAuthenticationMethod(userName);
                 ki.AuthenticationPrompt += HandleKeyEvent;
                 // Always uses port 22, whatever port was passed to the constructor.
-                var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
+                using var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
                 client.ConnectionInfo.Timeout = TimeSpan.FromMinutes(60);
                 //连接
                 client.Connect();
@@ -139,7 +139,7 @@ namespace VMHelper
                     if (i > 0)
                     {
                         var filePath = string.Join("/", array.Take(i));
-                        var client = new SshClient(hostIP, userName, password);
+                        using var client = new SshClient(hostIP, userName, password);
                         client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
                         //连接
                         client.Connect();
@@ -194,7 +194,7 @@ namespace VMHelper
             var vm = new VmEntity();
             vm.Id = vmid;
             var path = string.Empty;
-            var client = new SshClient(hostIP, userName, password);
+            using var client = new SshClient(hostIP, userName, password);
             client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             client.Connect();
@@ -343,7 +343,7 @@ namespace VMHelper
                 if (outs.Contains("Powered off"))
                 {
                     outs = ExecuteSSH($"vim-cmd vmsvc/power.on {id}");
-                    if (outs?.StartsWith("Retrieved runtime") == true)
+                    if (outs?.Trim() == "Retrieved runtime info")
                     {
                         sta = true;
                     }
@@ -367,7 +367,7 @@ namespace VMHelper
             {
                 //重新读取虚拟机配置
                 errorMsg = ExecuteSSH($"vim-cmd vmsvc/reload {id}");
-                if (PowerOnVM(id)) return null;
+                if (PowerOnVM(id)) return errorMsg.IsNoE() ? null : errorMsg;
                 errorMsg += "|开启机器失败";
             }
             else errorMsg = "关闭机器失败";
@@ -382,7 +382,7 @@ namespace VMHelper
         {
             var vms = new List<VmEntity>();
             var errorMessage = string.Empty;
-            var client = new SshClient(hostIP, userName, password);
+            using var client = new SshClient(hostIP, userName, password);
             client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             client.Connect();
@@ -428,7 +428,6 @@ namespace VMHelper
             {
                 errorMessage = $"连接服务器{this.hostIP}失败";
             }
-            // Disconnects without disposing the client.
             client.Disconnect();
             return Tuple.Create(vms, errorMessage);
         }
@@ -498,9 +497,9 @@ namespace VMHelper
                     }
                     string local2 = local.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
                     File.Copy(local, local2, true);
-                    UploadConfig(vm, local2);
+                    errorMessage = UploadConfig(vm, local2).Item2;
                 }
-                status = true;
+                status = errorMessage.IsNoE();
             }
             else
             {
@@ -532,7 +531,7 @@ namespace VMHelper
         internal Tuple<bool, List<string>> GetFileList(string path, string suffix)
         {
             var files = new List<string>();
-            var client = new SshClient(hostIP, userName, password);
+            using var client = new SshClient(hostIP, userName, password);
             client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             client.Connect();
@@ -578,7 +577,7 @@ namespace VMHelper
 
             errorMessage = ExecuteSSH($"mv {ShellQuote(vm.ConfigPath)} {ShellQuote("/tmp/" + vm.Name + ".vmx")} &&" +
                                       $"mv {ShellQuote("/vmfs/volumes/Test/" + vm.Id + "_" + vm.Name + ".vmx")} {ShellQuote(vm.ConfigPath)} ");
-            status = true;
+            status = errorMessage.IsNoE();
             return Tuple.Create(status, errorMessage);
         }
 
@@ -620,8 +619,9 @@ namespace VMHelper
         }
 
         /// <summary>
-        /// With '=', returns the text after '=' up to the last double quote. Otherwise it returns
-        /// the text between the first and last single quotes. Any substring error yields null.
+        /// With '=', returns the text between the first double quote after '=' and the last double
+        /// quote. Otherwise it returns the text between the first and last single quotes. Any
+        /// substring error yields null.
         /// </summary>
         private string GetSnapshotValue(string rowV)
         {
@@ -633,9 +633,8 @@ namespace VMHelper
                 int r;
                 if (rowV.Contains("="))
                 {
-                    n = rowV.IndexOf("=", StringComparison.Ordinal) + 1;
-                    r = rowV.LastIndexOf("\"", StringComparison.Ordinal) -
-                        rowV.IndexOf("=", StringComparison.Ordinal) - 2;
+                    n = rowV.IndexOf("\"", rowV.IndexOf("=", StringComparison.Ordinal), StringComparison.Ordinal) + 1;
+                    r = rowV.LastIndexOf("\"", StringComparison.Ordinal) - n;
                 }
                 else
                 {
@@ -661,7 +660,7 @@ namespace VMHelper
             var rid = 0;
             var msg = string.Empty;
             var esxiSnapshots = new List<EsxiSnapshot>();
-            var shortClient = new SshClient(hostIP, userName, password);
+            using var shortClient = new SshClient(hostIP, userName, password);
             shortClient.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
             shortClient.Connect();
@@ -759,12 +758,14 @@ namespace VMHelper
             {
                 if (result.Item3.Any(f => f.Id == snapshotId))
                 {
-                    ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
+                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
+                    if (!removed.IsNoE()) errorMessage = removed;
                 }
                 else if (result.Item3.Any())
                 {
                     snapshotId = result.Item3.Last().Id;
-                    ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
+                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
+                    if (!removed.IsNoE()) errorMessage = removed;
                 }
             }
             result = GetVmSnapshot(vmid);
@@ -788,8 +789,9 @@ namespace VMHelper
         {
             var sta = false;
             var outs = ExecuteSSH($"vim-cmd vmsvc/destroy {id}");
-            // Success depends on the text ExecuteSSH returns starting with "Retrieved runtime".
-            if (outs?.StartsWith("Retrieved runtime") == true)
+            // Success is the runtime line alone on stderr; a failure (such as a powered-on
+            // machine) follows it with the fault text.
+            if (outs?.Trim() == "Retrieved runtime info")
             {
                 sta = true;
             }
