@@ -203,5 +203,11 @@ namespace Tests
             Assert.Equal("no such disk", PSHelper.ExecuteCommandWithProcess(local, "Write-Error 'no such disk'; 'output'"));
             Assert.Equal("abc", PSHelper.ExecuteCommandWithProcess(local, "[pscustomobject]@{vmid = 'abc'}", true));
         }
+
+        [Fact]
+        public void VmStatesEachHaveTheirOwnValue()
+        {
+            Assert.Equal(Enum.GetNames<VMState>().Length, Enum.GetValues<VMState>().Distinct().Count());
+        }
     }
 }

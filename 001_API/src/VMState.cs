@@ -16,9 +16,5 @@ public enum VMState
     Stopping = 9,
     Pausing = 10,
     Resuming = 11,
-    /// <summary>
-    /// Saved and Starting share the value 6, so they compare equal, a switch cannot list both, and
-    /// casting 6 back to VMState cannot tell them apart.
-    /// </summary>
-    Saved = 6
+    Saved = 12
 };
