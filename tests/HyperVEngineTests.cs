@@ -197,6 +197,8 @@ namespace Tests
 
             var typed = PSHelper.ExecuteCommand<HostStorage>(local, "[pscustomobject]@{StorageName = 'C:\\'; SizeTotal = [long]100}");
             Assert.Equal(("C:\\", 100L), (typed.Data.StorageName, typed.Data.SizeTotal));
+            var cim = PSHelper.ExecuteCommand<SnapshotInfo>(local, "[pscustomobject]@{CreationTime = '20161024000000.000000+480'}");
+            Assert.Equal(new DateTimeOffset(2016, 10, 24, 0, 0, 0, TimeSpan.FromHours(8)).LocalDateTime, cim.Data.CreationTime);
             var list = PSHelper.ExecuteCommands<PSSnapShot>(local, "1..3 | ForEach-Object { [pscustomobject]@{Name = \"s$_\"} }");
             Assert.Equal(new[] { "s1", "s2", "s3" }, list.Datas.Select(s => s.Name));
             Assert.Equal("a|b", PSHelper.ExecuteCommand(local, "'a'; 'b'"));

@@ -55,7 +55,7 @@ namespace WELBELOR.HyperV.API
         }
         /// <summary>
         /// Error records collected from running pipelines, keyed by PowerShell instance id. This
-        /// map is static, shared by every caller and not locked.
+        /// map is static and shared by every caller, so each use of it holds its lock.
         /// </summary>
         private static Dictionary<string , List<ErrorRecord>> dicErrors;
         static PSHelper()
@@ -192,8 +192,9 @@ namespace WELBELOR.HyperV.API
                     // in-process before giving up.
                     if (connection.ComputerName.ToLower() == "localhost")
                     {
-                        // The first runspace is replaced without being disposed, and the finally
-                        // block only disposes the second one.
+                        // The first runspace is disposed before it is replaced; the finally block
+                        // disposes the second one.
+                        runspace?.Dispose();
                         runspace = RunspaceFactory.CreateRunspace();   //Creates a Runspace using the specified Runspace ConnectionInfo.
                         runspace.Open();               //calls WSManConnection object and open socket connection
                     }
@@ -258,6 +259,7 @@ namespace WELBELOR.HyperV.API
                     // CreateRunspace(null) fails and ends up as an error result.
                     if (connection.ComputerName.ToLower() == "localhost")
                     {
+                        runspace?.Dispose();
                         runspace = RunspaceFactory.CreateRunspace();   //Creates a Runspace using the specified Runspace ConnectionInfo.
                         runspace.Open();               //calls WSManConnection object and open socket connection
                     }
@@ -475,10 +477,11 @@ namespace WELBELOR.HyperV.API
         private static object ConvertToDateTime(string v)
         {
             //20161024000000.000000+480
+            TimeSpan offset = TimeSpan.FromMinutes(int.Parse(v.Substring(21)));
+            v = v.Substring(0, 21) + (offset < TimeSpan.Zero ? "-" : "+") + offset.ToString(@"hh\:mm");
             v = v.Insert(4, "-").Insert(7, "-").Insert(10, " ").Insert(13, ":").Insert(16, ":");
-            // "20161024000000.000000+480" becomes "2016-10-24 00:00:00.000000+480". The "+480"
-            // minute offset is left in the text for Convert.ToDateTime, which may throw. In the
-            // caller that exception is caught and the property is left unset.
+            // The "+480" minute offset is written as "+08:00", so "20161024000000.000000+480"
+            // becomes "2016-10-24 00:00:00.000000+08:00", which Convert.ToDateTime reads.
             return Convert.ToDateTime(v);
         }
 
@@ -496,7 +499,7 @@ namespace WELBELOR.HyperV.API
             outputCollection.DataAdded += new EventHandler<DataAddedEventArgs>(Output_DataAdded);
             try
             {
-                PowerShell ps = PowerShell.Create();
+                using PowerShell ps = PowerShell.Create();
                 ps.AddScript(commandText);
                 // Error records are gathered through the shared dicErrors map, keyed by this
                 // instance's id.
@@ -535,13 +538,15 @@ namespace WELBELOR.HyperV.API
                 // Any error record wins over the output, even a non-terminating one from a script
                 // that otherwise completed. The messages are joined with commas and returned
                 // without the "Error:" prefix.
-                if (dicErrors.ContainsKey(ps.InstanceId.ToString()))
+                lock (dicErrors)
                 {
-                    var errors = dicErrors[ps.InstanceId.ToString()];
-                    dicErrors.Remove(ps.InstanceId.ToString());
+                    if (dicErrors.ContainsKey(ps.InstanceId.ToString()))
+                    {
+                        var errors = dicErrors[ps.InstanceId.ToString()];
+                        dicErrors.Remove(ps.InstanceId.ToString());
 
-                    return string.Join(",", errors.Select(e => e.Exception.Message).ToArray());
-                        
+                        return string.Join(",", errors.Select(e => e.Exception.Message).ToArray());
+                    }
                 }
 
                 // Failed or stopped pipelines with no recorded errors report a fixed message.
@@ -594,12 +599,14 @@ namespace WELBELOR.HyperV.API
             // it was added at.
             ErrorRecord error = ((PSDataCollection<ErrorRecord>)sender)[e.Index];
 
-            // Check-then-add on the static dictionary is not atomic; concurrent pipelines can race
-            // here.
-            if (!dicErrors.ContainsKey(e.PowerShellInstanceId.ToString()))
-                dicErrors.Add(e.PowerShellInstanceId.ToString(), new List<ErrorRecord>());
+            // Concurrent pipelines add here, so the check-then-add holds the map's lock.
+            lock (dicErrors)
+            {
+                if (!dicErrors.ContainsKey(e.PowerShellInstanceId.ToString()))
+                    dicErrors.Add(e.PowerShellInstanceId.ToString(), new List<ErrorRecord>());
 
-            dicErrors[e.PowerShellInstanceId.ToString()].Add(error);
+                dicErrors[e.PowerShellInstanceId.ToString()].Add(error);
+            }
         }
 
         private static void Output_DataAdded(object sender, DataAddedEventArgs e)
