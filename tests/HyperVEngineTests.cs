@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using WELBELOR.HyperV.API;
 using WELBELOR.HyperV.Common;
@@ -43,14 +46,14 @@ namespace Tests
             RecordsAfter = File.ReadAllLines($"{DataDir}/{VmId}.txt");
         }
 
-        /// <summary>Creates the VM (disks vm.vhdx and data.vhdx, checkpoint "user1") and an empty store folder.</summary>
-        public static string NewVm(out string store)
+        /// <summary>Creates the VM (disks vm.vhdx and data.vhdx, checkpoint "user1" unless told not to) and an empty store folder.</summary>
+        public static string NewVm(out string store, bool checkpoint = true)
         {
             string name = "eng" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string dir = Environment.GetEnvironmentVariable("HYPERV_STATE") + "/engine-tests/" + name;
             string id = PSHelper.ExecuteCommandWithProcess(null, $"$vm = New-VM -Name '{name}' -Path '{dir}' -NewVHDPath '{dir}/disks/vm.vhdx' -NewVHDSizeBytes 1GB; " +
                 $"New-VHD -Path '{dir}/disks/data.vhdx' -SizeBytes 1GB | Out-Null; Add-VMHardDiskDrive -VM $vm -Path '{dir}/disks/data.vhdx'; " +
-                "Checkpoint-VM -VM $vm -SnapshotName user1; [pscustomobject]@{vmid = \"$($vm.Id)\"}", true);
+                (checkpoint ? "Checkpoint-VM -VM $vm -SnapshotName user1; " : "") + "[pscustomobject]@{vmid = \"$($vm.Id)\"}", true);
             Assert.True(Guid.TryParse(id, out _), id);
             store = Path.Combine(Path.GetTempPath(), "hvstore-" + name);
             created.Add(new[] { id, dir, store });
@@ -167,6 +170,37 @@ namespace Tests
 
             Assert.Equal((int)ErrCodes.EC_BACKUP_USER_CANCEL_FAILED, ret.Item1);
             Assert.Empty(Directory.GetDirectories(store));
+        }
+
+        [Fact]
+        public async Task DiskUnreadableThroughTheFirstChainReadIsStillBackedUp()
+        {
+            string vmId = FullBackupFixture.NewVm(out string store, false);
+            string data = full.Mgr.GetVMHardDrive(null, vmId, null).Select(d => d.Path).Single(p => p.EndsWith("data.vhdx"));
+            var ctx = FullBackupFixture.NewContext(store, vmId, 36, DateTime.Now);
+            var exporter = full.Mgr.GetExporter(true, ctx);
+            var logs = (List<string>)exporter.GetType().GetField("logs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(exporter);
+            File.Move(data, data + ".away");
+            // The disk comes back once its first ten reads have failed and the drive list is read again.
+            bool done = false;
+            var back = Task.Run(() =>
+            {
+                while (!done)
+                {
+                    // The exporter adds to its log meanwhile; a copy taken mid-add is read again.
+                    try { if (logs.ToArray().Contains("get vhd failed=>reget.")) break; } catch (ArgumentException) { }
+                    Thread.Sleep(100);
+                }
+                File.Move(data + ".away", data);
+            });
+
+            var ret = exporter.BackupFull(new VmMachineInfo { VmID = vmId });
+            done = true;
+            await back;
+
+            Assert.Equal(0, ret.Item1);
+            string folder = Path.Combine(store, ctx.BackupDate.ToString("yyyy-MM-dd HH-mm-ss") + " FULL");
+            Assert.Equal(new[] { "data.vhdx", "vm.vhdx" }, FullBackupFixture.Names(folder + "/Virtual Hard Disks"));
         }
 
         [Fact]

@@ -299,7 +299,8 @@ namespace WELBELOR.HyperV.API
 				virtualMachine.TotalPercent += 1;
 				OnOperationNotice("Backup", "Export", "commit cfg", virtualMachine.TotalPercent);
 
-				RecordConfig(virtualMachine, psVm, retCD.Item3, retSaveSnapshot.Item3);
+				int retRC = RecordConfig(virtualMachine, psVm, retCD.Item3, retSaveSnapshot.Item3);
+				if (retRC != 0) return new Tuple<int, string>(retRC, "record config failed.");
 
 				virtualMachine.TotalPercent = 100;
 				OnOperationNotice("Backup", "BackupFinish", "Backup Finish, The backup path is:" + this.Context.BackupPath, virtualMachine.TotalPercent);
@@ -857,7 +858,7 @@ namespace WELBELOR.HyperV.API
         /// Copies the parents of currentDisk recursively, one level per call, until it reaches a
         /// disk without a parent, a base disk in incremental mode, or a disk that was already
         /// copied. Problems such as a disk missing from the chain return "pass" (code 0) so that
-        /// the caller goes on. Exceptions are logged and also end in code 0.
+        /// the caller goes on. An exception fails the copy with EC_BACKUP_READ_VM_DATA_FAILED.
         /// </summary>
         private Tuple<int, string> CopyContinus(VmMachineInfo vm, List<DiskChain> diskChain, CopyContext copyContext, string currentDisk, string[] snapshotRemovedDisks,List<string> copyList, bool isIncreament = false)
         {
@@ -975,6 +976,7 @@ namespace WELBELOR.HyperV.API
             catch(Exception e)
             {
                 logs.Add("Execute copy continus failed:" + e.Message);
+                return WelbelorEnum.GetErrorCode(ErrCodes.EC_BACKUP_READ_VM_DATA_FAILED, "Execute copy continus failed:" + e.Message);
             }
 
             return new Tuple<int, string>(0, "success");
@@ -1206,7 +1208,7 @@ namespace WELBELOR.HyperV.API
                 {
                     string path = cfgPath.Substring(2);
                     if (path.StartsWith("?")) path = path.Substring(2);
-                    if (path.ToLower().StartsWith(("unc"))) path = path.Substring(3);
+                    if (path.ToLower().StartsWith(("unc"))) path = path.Substring(4);
                     path = path.Substring(path.Split('\\')[0].Length + 1);
                     logs.Add("  " + path);
                     mgr.ConnectNetShare(this.cnet, path, sharePaths, null, null, logs,true);
@@ -1272,7 +1274,7 @@ namespace WELBELOR.HyperV.API
 
 				// isAppend false rewrites the file and true adds to it. Every file now in the
 				// destination Virtual Hard Disks folder is listed, one name per line.
-				StreamWriter sw = new StreamWriter(path, isAppend);
+				using StreamWriter sw = new StreamWriter(path, isAppend);
 
 				foreach (var file in ret.Datas)
 				{
@@ -1423,14 +1425,14 @@ namespace WELBELOR.HyperV.API
 					}
 
 					// With isInit set, a disk that cannot be read causes one fresh read of the
-					// drive list and a restart from scratch. A second failure only logs, and that
-					// drive is left out of the chain.
+					// drive list and a restart from scratch; the caller's list is left as it is. A
+					// second failure fails the chain, as without isInit.
 					if (isInit && diskFile == null)
 					{
 						//尝试重新获取磁盘信息
 						if (!reTry)
 						{
-							diskInfos.Clear();
+							diskInfos = null;
 							reTry = true;
 							list.Clear();
 							logs.Add("get vhd failed=>reget.");
@@ -1439,6 +1441,7 @@ namespace WELBELOR.HyperV.API
 						}
 						else {
 							logs.Add("get vhd failed.");
+							return new Tuple<int, List<DiskChain>, string>(WelbelorEnum.EC_BACKUP_GET_VM_HARD_DISK_FAILED, null, ret);
 						}
 					}
 					else
@@ -2169,6 +2172,7 @@ namespace WELBELOR.HyperV.API
 
 				//获取增量相对于上次备份后快照列表中的增量磁盘列表
 				PSResult<string> ret = CompareDiskToGetMergeInfo(virtualMachine, diskRet.Item3);
+				if (!ret.Succeeded) return new Tuple<int, string>(ret.ErrorCode, ret.ErrorMessage);
 				if (Context.CurrentTask.TaskStatus == WelbelorEnum.TASK_STATUS_CANCEL)
 				{
 					this.logs.Add("Task has been cancelled.");
@@ -2234,7 +2238,8 @@ namespace WELBELOR.HyperV.API
 
 				OnOperationNotice("Backup", "Export", "commit cfg", virtualMachine.TotalPercent);
 
-				RecordConfig(virtualMachine, psVm, retCD.Item3, retSaveSnapshot.Item3);
+				int retRC = RecordConfig(virtualMachine, psVm, retCD.Item3, retSaveSnapshot.Item3);
+				if (retRC != 0) return new Tuple<int, string>(retRC, "record config failed.");
 				logs.Add("backup complete.");
 
 				if (Context.CurrentTask.TaskStatus == WelbelorEnum.TASK_STATUS_CANCEL)
