@@ -343,6 +343,8 @@ namespace WELBELOR.HyperVClient
                     catch (Exception ex)
                     {
                         error = (int)CommonReturnCode.INVOKE_CALLBACK_SERVER_FAILED;
+                        lock (dicTask)
+                            task.FailedCount++;
                         backupCtx.Logs.Add(string.Format("taskID:{0}, ErrorCode:{1} =>backup VM:{2} failed: Invoke callback failed:{3}", iTaskID, error, backupItem.StrRealUuid, ex.Message));
                     }
                     int backupResult = -1;
@@ -378,7 +380,8 @@ namespace WELBELOR.HyperVClient
                     {
                         // A negative result means the backup call never ran, either because the
                         // callback setup failed or the login branch was never reached. Such a
-                        // machine gets no item state or result, only the percent below.
+                        // machine, counted as failed where its setup failed, gets no item state or
+                        // result, only the percent below.
                         if (backupResult >= 0)
                         {
                             // Skips all reporting only when the backup says it was cancelled and
@@ -637,6 +640,8 @@ namespace WELBELOR.HyperVClient
                     catch (Exception ex)
                     {
                         error = (int)CommonReturnCode.INVOKE_CALLBACK_SERVER_FAILED;
+                        lock (dicTask)
+                            task.FailedCount++;
                         ctx.Logs.Add(string.Format("taskID:{0}, ErrorCode:{1} =>Restore VM:{2} failed: Invoke callback failed:{3}", iTaskID, error, vmItem.StrSrcRealUuid, ex.Message));
                     }
                     int restoreResult = -1;
