@@ -229,6 +229,51 @@ namespace Tests
             Assert.Equal(4113, Proxy.RecoveryExec(613, new VMRestoreExecParam()));
         }
 
+        /// <summary>
+        /// A VM on "localhost" next to one on a host that cannot be reached: the VM waits at its
+        /// first notice until the other host's group has ended, then must still be reported under
+        /// its uuid (631 backs it up, asked incrementally so it turns full; 632 restores one).
+        /// 633 lists the VM twice: the second entry cannot be set up and counts as failed.
+        /// </summary>
+        [Fact]
+        public void MachinesOnTwoHostsKeepTheirIdsAndARepeatedVmCountsAsFailed()
+        {
+            Assert.Equal((0, 0), (px.FullRet, px.IncrRet));
+            string vm = px.NewVm(), other = Guid.NewGuid().ToString(), name = "px" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            EventHandler<BackupProcessNoticeEvent> wait = (s, e) =>
+            {
+                if ((e.TaskID == 631 && e.VMID == vm && e.Message == "check vm") || (e.TaskID == 632 && e.VMID == px.Vms[0] && e.Message == "check host"))
+                {
+                    px.Console.WaitFor($"SetTaskCompletedSize task={e.TaskID} size=50");
+                    Thread.Sleep(1000);
+                }
+            };
+            var backup = px.Backup(DateTime.Now, new[] { 2, 1 }, vm, other);
+            backup.BackupVMs[1].StrVCenterIP = "unreachable.invalid";
+            var restore = Restore(px.Vms[0], true, name, px.Store + "/" + name, 1, 1024);
+            restore.ListVMs.Add(Restore(other, true, name, "", 1, 1024).ListVMs[0]);
+            restore.ListVMs[1].StrTargetVCenterIP = "unreachable.invalid";
+            HostManager.Instance.TaskProcessNotice += wait;
+            try
+            {
+                Assert.Equal((0, 0), (Proxy.BackupExec(631, backup), Proxy.RecoveryExec(632, restore)));
+            }
+            finally
+            {
+                HostManager.Instance.TaskProcessNotice -= wait;
+            }
+            var lines = px.Lines(631, "SetTaskResult task=631 result=emTASK_RESULT_PART_SUCCESS error=0 message=");
+            Assert.Contains($"SetTaskItemBackupMode task=631 uuid=c-{vm} mode=1", lines);
+            Assert.Contains($"SetTaskItemResult task=631 uuid=c-{vm} result=emTASK_RESULT_SUCCESS error=0 message=success", lines);
+            Assert.Contains(lines, l => l.StartsWith($"SetTaskItemResult task=631 uuid=c-{other} result=emTASK_RESULT_FAIL error=4071 "));
+            lines = px.Lines(632, "SetTaskResult task=632 result=emTASK_RESULT_PART_SUCCESS error=0 message=");
+            Assert.Contains($"SetTaskItemCompletedSize task=632 uuid=c-{px.Vms[0]} size=100", lines);
+            Assert.Contains($"SetTaskItemResult task=632 uuid=c-{px.Vms[0]} result=emTASK_RESULT_SUCCESS error=0 message=success", lines);
+
+            Assert.Equal(0, Proxy.BackupExec(633, px.Backup(DateTime.Now, new[] { 1, 1 }, vm, vm)));
+            px.Lines(633, "SetTaskResult task=633 result=emTASK_RESULT_PART_SUCCESS error=0 message=");
+        }
+
         [Fact]
         public void CancelStopsARunningBackupAndALateCancelRemovesTheFinishedOne()
         {

@@ -295,7 +295,9 @@ namespace WELBELOR.HyperVClient
             {
                 return result;
             }
-            WelbelorTask task = dicTask[iTaskID];
+            WelbelorTask task;
+            lock (dicTask)
+                task = dicTask[iTaskID];
             // Machines are grouped by host address. Each host's machines run one after another,
             // and up to 10 hosts run at the same time.
             var centers = execParam.BackupVMs.GroupBy(vm => vm.StrVCenterIP).ToList();
@@ -338,7 +340,8 @@ namespace WELBELOR.HyperVClient
                         // Maps the hypervisor machine id to the caller's uuid so progress events
                         // can be reported under the uuid. Add throws on a duplicate key, and that
                         // shows up as a callback failure for this machine.
-                        dicVMachineIDMapUuid.Add(backupItem.StrRealUuid, backupItem.StrUuid);
+                        lock (dicTask)
+                            dicVMachineIDMapUuid.Add(backupItem.StrRealUuid, backupItem.StrUuid);
                     }
                     catch (Exception ex)
                     {
@@ -395,13 +398,15 @@ namespace WELBELOR.HyperVClient
                                     task.CallBack.SetTaskItemTotalSize(iTaskID, backupItem.StrUuid, backupCtx.TotalSize);
                                     task.CallBack.SetTaskItemResult(iTaskID, backupItem.StrUuid, RPC.CMN.emTaskResult.emTASK_RESULT_SUCCESS, 0, "success");
                                     task.CallBack.SetTaskItemBackupDetail(iTaskID, GetMachineDetail(backupItem, backupCtx));
-                                    task.SuccessCount++;
+                                    lock (dicTask)
+                                        task.SuccessCount++;
                                     task.AddTotalSize(backupCtx.TotalSize);
                                 }
                                 else
                                 {
                                     task.CallBack.SetTaskItemResult(iTaskID, backupItem.StrUuid, emTaskResult.emTASK_RESULT_FAIL, backupResult, errorMessage);
-                                    task.FailedCount++;
+                                    lock (dicTask)
+                                        task.FailedCount++;
                                 }
                             }
                         }
@@ -436,9 +441,11 @@ namespace WELBELOR.HyperVClient
                     backupCtx = null;
                     WinAPI.ClearMemory();
                 }
-                // Clears the shared id map when one host's group ends, while groups for other
-                // hosts may still be running and reading it.
-                dicVMachineIDMapUuid.Clear();
+                // Removes only this host group's ids from the shared map; groups for other hosts
+                // may still be running and reading theirs.
+                lock (dicTask)
+                    foreach (var item in center)
+                        dicVMachineIDMapUuid.Remove(item.StrRealUuid);
             });
 
             try
@@ -583,10 +590,13 @@ namespace WELBELOR.HyperVClient
                 taskCallBack.End();
                 taskCallBack = null;
             }
-            if (dicTask.ContainsKey(iTaskID))
+            lock (dicTask)
             {
-                WelbelorTask task = dicTask[iTaskID];
-                dicTask.Remove(iTaskID);
+                if (dicTask.ContainsKey(iTaskID))
+                {
+                    WelbelorTask task = dicTask[iTaskID];
+                    dicTask.Remove(iTaskID);
+                }
             }
 
             GC.Collect();
@@ -615,7 +625,9 @@ namespace WELBELOR.HyperVClient
             {
                 return result;
             }
-            var task = dicTask[iTaskID];
+            WelbelorTask task;
+            lock (dicTask)
+                task = dicTask[iTaskID];
             var centers = execParam.ListVMs.GroupBy(vm => vm.StrTargetVCenterIP).ToList();
             ParallelOptions pop = new ParallelOptions();
             pop.MaxDegreeOfParallelism = 10;
@@ -635,7 +647,8 @@ namespace WELBELOR.HyperVClient
                     {
                         task.CallBack.SetTaskItemStat(iTaskID, vmItem.StrSrcUuid, emTaskStat.emTASK_STAT_RUN);
                         task.CallBack.SetTaskItemTotalSize(iTaskID, vmItem.StrSrcUuid, 100);
-                        dicVMachineIDMapUuid.Add(vmItem.StrSrcRealUuid, vmItem.StrSrcUuid);
+                        lock (dicTask)
+                            dicVMachineIDMapUuid.Add(vmItem.StrSrcRealUuid, vmItem.StrSrcUuid);
                     }
                     catch (Exception ex)
                     {
@@ -675,14 +688,16 @@ namespace WELBELOR.HyperVClient
                                 task.CallBack.SetTaskItemStat(iTaskID, vmItem.StrSrcUuid, emTaskStat.emTASK_STAT_EXIT);
                                 if (restoreResult == 0)
                                 {
-                                    task.SuccessCount++;
+                                    lock (dicTask)
+                                        task.SuccessCount++;
                                     task.AddTotalSize(ctx.TotalSize);
                                     task.CallBack.SetTaskItemTotalSize(iTaskID, vmItem.StrSrcUuid, ctx.TotalSize);
                                     task.CallBack.SetTaskItemResult(iTaskID, vmItem.StrSrcUuid, emTaskResult.emTASK_RESULT_SUCCESS, 0, "success");
                                 }
                                 else
                                 {
-                                    task.FailedCount++;
+                                    lock (dicTask)
+                                        task.FailedCount++;
                                     task.CallBack.SetTaskItemResult(iTaskID, vmItem.StrSrcUuid, emTaskResult.emTASK_RESULT_FAIL, restoreResult, errorMsg);
                                 }
                             }
@@ -707,9 +722,10 @@ namespace WELBELOR.HyperVClient
                     ctx.Logs.Clear();
                     GC.Collect();
                 }
-                // The shared id map is cleared per host group while other groups may still be
-                // using it, the same as in backup.
-                dicVMachineIDMapUuid.Clear();
+                // Only this host group's ids leave the shared map, the same as in backup.
+                lock (dicTask)
+                    foreach (var item in center)
+                        dicVMachineIDMapUuid.Remove(item.StrSrcRealUuid);
             });
             try
             {
@@ -1050,32 +1066,37 @@ namespace WELBELOR.HyperVClient
         private static Dictionary<string, string> dicVMachineIDMapUuid = new Dictionary<string, string>();
         /// <summary>
         /// Handles progress events from the host manager for every task. Events with no progress,
-        /// for unknown or aborted tasks, are dropped.
+        /// for unknown or aborted tasks, or for machines not in the id map, are dropped.
         /// </summary>
         private static void Instance_TaskProcessNotice(object sender, WELBELOR.HyperV.Business.BackupProcessNoticeEvent e)
         {
             if (e.CompletePercent <= 0)
                 return;
-            if (!dicTask.ContainsKey(e.TaskID))
-                return;
-            var task = dicTask[e.TaskID];
+            WelbelorTask task;
+            string uuid;
+            lock (dicTask)
+            {
+                if (!dicTask.ContainsKey(e.TaskID) || !dicVMachineIDMapUuid.TryGetValue(e.VMID, out uuid))
+                    return;
+                task = dicTask[e.TaskID];
+            }
             if (task == null)
                 return;
             if (task.TaskStatus == (int)emTaskStat.emTASK_STAT_ABORT)
                 return;
             if (e.Action == "ChangeToFulBackup")
             {
-                // Lies outside the try block. A machine id missing from the map throws here,
-                // straight to the event raiser.
-                task.CallBack.SetTaskItemRealBackupMode(e.TaskID, dicVMachineIDMapUuid[e.VMID], (int)BackupMode.FULL);
+                // Lies outside the try block. A callback failure throws here, straight to the
+                // event raiser.
+                task.CallBack.SetTaskItemRealBackupMode(e.TaskID, uuid, (int)BackupMode.FULL);
             }
 
             try
             {
-                // Callback or lookup failures for progress updates are swallowed so one bad update
-                // does not stop the backup.
-                task.CallBack.SetTaskItemCompletedSize(e.TaskID, dicVMachineIDMapUuid[e.VMID], e.CompletePercent);
-                CalTotalPercent(task, e.CompletePercent, dicVMachineIDMapUuid[e.VMID]);
+                // Callback failures for progress updates are swallowed so one bad update does not
+                // stop the backup.
+                task.CallBack.SetTaskItemCompletedSize(e.TaskID, uuid, e.CompletePercent);
+                CalTotalPercent(task, e.CompletePercent, uuid);
                 task.CallBack.SetTaskCompletedSize(e.TaskID, task.TotalPercent);
             }
             catch
@@ -1094,21 +1115,24 @@ namespace WELBELOR.HyperVClient
             decimal currentVmPercent = Math.Floor(task.VMPercent * vmCurrentPercent / 100m);
             if (currentVmPercent > task.VMPercent)
                 currentVmPercent = task.VMPercent;
-            var finishvmProcess = task.VmPercents.Find(v => v.VMID == VMID);
-            if (finishvmProcess == null)
+            lock (dicTask)
             {
-                finishvmProcess = new VmProcess()
+                var finishvmProcess = task.VmPercents.Find(v => v.VMID == VMID);
+                if (finishvmProcess == null)
                 {
-                    VMID = VMID,
-                    Percent = currentVmPercent
-                };
-                task.VmPercents.Add(finishvmProcess);
+                    finishvmProcess = new VmProcess()
+                    {
+                        VMID = VMID,
+                        Percent = currentVmPercent
+                    };
+                    task.VmPercents.Add(finishvmProcess);
+                }
+                else
+                {
+                    finishvmProcess.Percent = currentVmPercent;
+                }
+                task.TotalPercent = task.GetTotoalPercent();
             }
-            else
-            {
-                finishvmProcess.Percent = currentVmPercent;
-            }
-            task.TotalPercent = task.GetTotoalPercent();
         }
         #endregion
     }
