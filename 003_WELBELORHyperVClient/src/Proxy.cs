@@ -902,7 +902,7 @@ namespace WELBELOR.HyperVClient
         #region Check input param
         /// <summary>
         /// Checks a restore request. Backup time and mode must be non-zero, and name, uuid, target
-        /// host and user must be set, for every machine.
+        /// host, user and backup storage path must be set, for every machine.
         /// </summary>
         private static bool DataCheck(RPC.VM.VMRestoreExecParam execParam, RestoreContext context)
         {
@@ -946,6 +946,11 @@ namespace WELBELOR.HyperVClient
                 if (string.IsNullOrEmpty(item.StrTargetVCenterUserName))
                 {
                     context.Logs.Add("Target vcenter user name can not be null.");
+                    return false;
+                }
+                if (item.BackupStorage == null || string.IsNullOrEmpty(item.BackupStorage.StrUriPath))
+                {
+                    context.Logs.Add("backup storage is null || backup storage path is empty.");
                     return false;
                 }
             }
