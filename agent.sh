@@ -20,8 +20,8 @@ case "$cmd" in
         LD_PRELOAD="$WINPATH_LIB" dotnet test VMAgent.sln --no-build "$@" ;;
     telvitec)
         telvitec_fresh_host
-        dotnet build 005_TelviTec -v q -nologo
-        LD_PRELOAD="$WINPATH_LIB" dotnet 005_TelviTec/bin/Debug/net10.0/TelviTec.dll "$@" ;;
+        dotnet build TelviTec -v q -nologo
+        LD_PRELOAD="$WINPATH_LIB" dotnet TelviTec/bin/Debug/net10.0/TelviTec.dll "$@" ;;
     console)
         dotnet run --project stubs/Console -- "$@" ;;
     service)
