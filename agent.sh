@@ -25,8 +25,8 @@ case "$cmd" in
     console)
         dotnet run --project stubs/Console -- "$@" ;;
     service)
-        dotnet build 008_UtilService -v q -nologo
-        LD_PRELOAD="$WINPATH_LIB" exec dotnet 008_UtilService/bin/Debug/net10.0/UtilService.dll "$@" ;;
+        dotnet build UtilService -v q -nologo
+        LD_PRELOAD="$WINPATH_LIB" exec dotnet UtilService/bin/Debug/net10.0/UtilService.dll "$@" ;;
     *)
         echo "usage: $0 test|telvitec|console|service" >&2; exit 2 ;;
 esac
