@@ -9,7 +9,7 @@ namespace CSharpRPC
     {
         string _strGuid;
 
-        CVMDiskShareMemroy _shareMem;
+        CVMDiskShareMemory _shareMem;
         string _strVMName;
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace CSharpRPC
             _strVMName = "";
 
             _strVMName = strVMName;
-            _shareMem = new CVMDiskShareMemroy(_strGuid);
+            _shareMem = new CVMDiskShareMemory(_strGuid);
             
             byte[] buffer = Encoding.UTF8.GetBytes(strJsonParam);
 

@@ -6,9 +6,9 @@ namespace CSharpRPC
     /// Named shared memory block. Allocate must run before any Read or Write, because _mmf is set
     /// only there.
     /// </summary>
-    public class CVMDiskShareMemroy
+    public class CVMDiskShareMemory
     {
-        public CVMDiskShareMemroy(string strGuid)
+        public CVMDiskShareMemory(string strGuid)
         {
             // The Global\ prefix puts the name in the system-wide namespace, so processes in other
             // sessions can open the same block.
