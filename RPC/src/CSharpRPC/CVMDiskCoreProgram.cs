@@ -24,8 +24,7 @@ namespace CSharpRPC
         int _offsetTotalSize = 12;
         public CVMDiskCoreProgram(string strVMName, string strJsonParam)
         {
-            Guid guid = System.Guid.NewGuid();
-            _strGuid = guid.ToString();
+            _strGuid = Guid.NewGuid().ToString();
             _strVMName = "";
 
             _strVMName = strVMName;
