@@ -9,7 +9,7 @@ namespace CSharpRPC
     {
         string _strGuid;
 
-        CVMDiskShareMemroy _shareMem;
+        CVMDiskShareMemory _shareMem;
         string _strVMName;
 
         /// <summary>
@@ -24,12 +24,11 @@ namespace CSharpRPC
         int _offsetTotalSize = 12;
         public CVMDiskCoreProgram(string strVMName, string strJsonParam)
         {
-            Guid guid = System.Guid.NewGuid();
-            _strGuid = guid.ToString();
+            _strGuid = Guid.NewGuid().ToString();
             _strVMName = "";
 
             _strVMName = strVMName;
-            _shareMem = new CVMDiskShareMemroy(_strGuid);
+            _shareMem = new CVMDiskShareMemory(_strGuid);
             
             byte[] buffer = Encoding.UTF8.GetBytes(strJsonParam);
 
