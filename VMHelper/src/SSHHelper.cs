@@ -26,7 +26,7 @@ namespace VMHelper
         /// 连接宿主机密码
         /// </summary>
         string password;
-        int Port;
+        int port;
         #endregion
 
         #region 基础方法
@@ -48,7 +48,7 @@ namespace VMHelper
             this.hostIP = ip;
             this.userName = username;
             this.password = password;
-            this.Port = port;
+            this.port = port;
         }
         /// <summary>
         /// 测试连接
