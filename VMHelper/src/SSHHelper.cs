@@ -82,7 +82,7 @@ namespace VMHelper
             // Returns only the command's standard error text, or the exception message. An empty
             // string therefore means the command wrote nothing to stderr, not that it produced
             // output.
-            string tor;
+            string error;
             try
             {
                 //实例化SSH客户端
@@ -96,15 +96,15 @@ namespace VMHelper
                 //执行命令
                 var output = client.RunCommand(command);
                 //输出执行结果
-                tor = output.Error;
+                error = output.Error;
                 client.Disconnect();
                 client.Dispose();
             }
             catch (Exception exception)
             {
-                tor = exception.Message;
+                error = exception.Message;
             }
-            return tor;
+            return error;
         }
 
         private void HandleKeyEvent(object sender, AuthenticationPromptEventArgs e)
