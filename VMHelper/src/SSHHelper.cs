@@ -133,12 +133,12 @@ namespace VMHelper
                 // Tries each leading part of the path as the folder holding vmware.log. For
                 // example, "[ds] vm/vm.vmx" gives the candidate "[ds] vm". A new SSH session is
                 // opened for every candidate.
-                var array = path.Split('/');
-                for (int i = 0; i < array.Length; i++)
+                var pathParts = path.Split('/');
+                for (int i = 0; i < pathParts.Length; i++)
                 {
                     if (i > 0)
                     {
-                        var filePath = string.Join("/", array.Take(i));
+                        var filePath = string.Join("/", pathParts.Take(i));
                         using var client = new SshClient(hostIP, userName, password);
                         client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
                         //连接
@@ -158,12 +158,12 @@ namespace VMHelper
                                     if (!string.IsNullOrEmpty(outrow))
                                     {
                                         string value = GetSnapshotValue(outrow);
-                                        int cnt = Convert.ToInt32(value);
+                                        int slotNumber = Convert.ToInt32(value);
                                         client.Disconnect();
                                         client.Dispose();
                                         // A slot number of 32 or more is taken to mean a 64-bit
                                         // guest.
-                                        if (cnt >= 32)
+                                        if (slotNumber >= 32)
                                         {
                                             return osName + "_64";
                                         }
