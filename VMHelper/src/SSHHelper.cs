@@ -205,9 +205,9 @@ namespace VMHelper
                 SshCommand cmd = client.RunCommand($"vim-cmd vmsvc/get.config {vmid}");
                 if (string.IsNullOrEmpty(cmd.Error))
                 {
-                    var outrow = cmd.Result;
+                    var output = cmd.Result;
                     //输出执行结果
-                    string[] outs = outrow.Split('\n');
+                    string[] outs = output.Split('\n');
                     if (outs.Any())
                     {
                         for (int i = 0; i < outs.Length; i++)
