@@ -250,7 +250,7 @@ namespace VMHelper
                                 // check. This can change whether the row still contains vmName.
                                 if (row.Contains($"vmx-{vmName}-{vmid}"))
                                 {
-                                    row = SpecificChar(row);
+                                    row = EscapeSpecialChars(row);
                                 }
                                 if (row.Contains(vmName))
                                 {
@@ -274,7 +274,7 @@ namespace VMHelper
         /// Puts a backslash before the first occurrence only of each listed character. For example,
         /// "a_b_c" becomes "a\_b_c".
         /// </summary>
-        private string SpecificChar(string vmName)
+        private string EscapeSpecialChars(string value)
         {
             char[] specChars = new char[] {
                 '*',//匹配前面的字符任意次， 
@@ -286,13 +286,13 @@ namespace VMHelper
             };
             foreach (var chr in specChars)
             {
-                if (vmName.Contains(chr))
+                if (value.Contains(chr))
                 {
-                    var num = vmName.IndexOf(chr);
-                    vmName = vmName.Substring(0, num) + "\\" + vmName.Substring(num, vmName.Length - num);
+                    var index = value.IndexOf(chr);
+                    value = value.Substring(0, index) + "\\" + value.Substring(index, value.Length - index);
                 }
             }
-            return vmName;
+            return value;
         }
         /// <summary>
         /// 关闭虚拟机
