@@ -309,19 +309,19 @@ namespace VMHelper
                 client.Connect();
                 if (client.IsConnected)
                 {
-                    var cmdT = $"vim-cmd vmsvc/power.getstate {id}";
+                    var getStateCommand = $"vim-cmd vmsvc/power.getstate {id}";
                     SshCommand cmd;
-                    string outstr;
+                    string state;
                     //开始操作
-                    cmd = client.RunCommand(cmdT);
-                    outstr = cmd.Result;
-                    if (outstr.Contains("Powered on"))
+                    cmd = client.RunCommand(getStateCommand);
+                    state = cmd.Result;
+                    if (state.Contains("Powered on"))
                     {
                         cmd = client.RunCommand($"vim-cmd vmsvc/power.off {id}");
                     }
-                    cmd = client.RunCommand(cmdT);
-                    outstr = cmd.Result;
-                    if (outstr.Contains("Powered off"))
+                    cmd = client.RunCommand(getStateCommand);
+                    state = cmd.Result;
+                    if (state.Contains("Powered off"))
                     {
                         status = true;
                     }
@@ -336,24 +336,24 @@ namespace VMHelper
         /// <returns>操作结果</returns>
         internal bool PowerOnVM(int id)
         {
-            var sta = false;
-            var outs = ExecuteSSH($"vim-cmd vmsvc/power.getstate {id} 1>&2");
-            if (outs?.StartsWith("Retrieved runtime") == true)
+            var poweredOn = false;
+            var output = ExecuteSSH($"vim-cmd vmsvc/power.getstate {id} 1>&2");
+            if (output?.StartsWith("Retrieved runtime") == true)
             {
-                if (outs.Contains("Powered off"))
+                if (output.Contains("Powered off"))
                 {
-                    outs = ExecuteSSH($"vim-cmd vmsvc/power.on {id}");
-                    if (outs?.Trim() == "Retrieved runtime info")
+                    output = ExecuteSSH($"vim-cmd vmsvc/power.on {id}");
+                    if (output?.Trim() == "Retrieved runtime info")
                     {
-                        sta = true;
+                        poweredOn = true;
                     }
                 }
                 else
                 {
-                    sta = true;
+                    poweredOn = true;
                 }
             }
-            return sta;
+            return poweredOn;
         }
         /// <summary>
         /// 重新读取虚拟机配置文件
@@ -787,15 +787,15 @@ namespace VMHelper
         /// <returns>操作结果</returns>
         internal bool DestroyVM(int id)
         {
-            var sta = false;
-            var outs = ExecuteSSH($"vim-cmd vmsvc/destroy {id}");
+            var destroyed = false;
+            var output = ExecuteSSH($"vim-cmd vmsvc/destroy {id}");
             // Success is the runtime line alone on stderr; a failure (such as a powered-on
             // machine) follows it with the fault text.
-            if (outs?.Trim() == "Retrieved runtime info")
+            if (output?.Trim() == "Retrieved runtime info")
             {
-                sta = true;
+                destroyed = true;
             }
-            return sta;
+            return destroyed;
         }
 
         /// <summary>
