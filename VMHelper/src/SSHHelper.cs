@@ -390,9 +390,9 @@ namespace VMHelper
             {
                 //执行命令
                 SshCommand cmd = client.RunCommand("vim-cmd vmsvc/getallvms");
-                var outrow = cmd.Result;
+                var output = cmd.Result;
                 //输出执行结果
-                string[] outs = outrow.Split('\n');
+                string[] outs = output.Split('\n');
                 if (outs.Any())
                 {
                     foreach (var row in outs)
@@ -403,20 +403,20 @@ namespace VMHelper
                         // Treats the first 10 characters as the Vmid column. For example, "1
                         // vm1 [ds1] vm1/vm1.vmx ..." gives id 1, name "vm1", datastore "ds1" and
                         // path "[ds1] vm1/vm1.vmx".
-                        var vmprefix = row.Substring(0, 10);
-                        var p = row.Substring(10, row.Length - 10);
+                        var idColumn = row.Substring(0, 10);
+                        var rest = row.Substring(10, row.Length - 10);
                         //数字
-                        var i = vmprefix.TrimStart(' ').TrimEnd(' ').ToInt();
+                        var id = idColumn.TrimStart(' ').TrimEnd(' ').ToInt();
 
-                        var p1 = p.Split('[');
-                        var p2 = p.Split('/');
-                        var name = p1.FirstOrDefault().TrimEnd(' ');
-                        var dataStore = p1.LastOrDefault().Split(']').FirstOrDefault();
-                        var vmdk = p2.LastOrDefault().Split(' ').FirstOrDefault();
-                        var path = $"[{dataStore}] {name}/{vmdk}";
+                        var bracketParts = rest.Split('[');
+                        var slashParts = rest.Split('/');
+                        var name = bracketParts.FirstOrDefault().TrimEnd(' ');
+                        var dataStore = bracketParts.LastOrDefault().Split(']').FirstOrDefault();
+                        var vmxFile = slashParts.LastOrDefault().Split(' ').FirstOrDefault();
+                        var path = $"[{dataStore}] {name}/{vmxFile}";
                         vms.Add(new VmEntity()
                         {
-                            Id = i,
+                            Id = id,
                             Name = name,
                             DataStore = dataStore,
                             ConfigPath = path
