@@ -444,9 +444,9 @@ namespace VMHelper
             var errorMessage = string.Empty;
             if (vm.ConfigPath.IsNoE() == false)
             {
-                var text = string.Empty;
-                var msg = options.Keys.Aggregate(string.Empty, (cur, key) => cur + $",{key}");
-                MyLogHelper.log.Info($"ChangeConfig => 虚拟机 {vm.Name} 配置变更 {msg}");
+                var lines = string.Empty;
+                var keys = options.Keys.Aggregate(string.Empty, (cur, key) => cur + $",{key}");
+                MyLogHelper.log.Info($"ChangeConfig => 虚拟机 {vm.Name} 配置变更 {keys}");
                 foreach (var op in options)
                 {
                     var value = op.Value;
@@ -465,39 +465,39 @@ namespace VMHelper
                     {
                         if (value == "")
                         {
-                            text += $"{op.Key}=\n";
+                            lines += $"{op.Key}=\n";
                         }
                         else
                         {
-                            text += $"{op.Key}=\"{value}\"\n";
+                            lines += $"{op.Key}=\"{value}\"\n";
                         }
                     }
                 }
                 // Writes a shell script whose heredoc replaces the whole remote .vmx with only the
                 // keys given here.
-                var txtOutWinLinux = $"#!/bin/sh\ncat <<EOF>{ShellQuote(vm.ConfigPath)}\n" + text + "EOF";
-                string local;
+                var script = $"#!/bin/sh\ncat <<EOF>{ShellQuote(vm.ConfigPath)}\n" + lines + "EOF";
+                string scriptPath;
                 if (isLocal)
                 {
                     // In local mode the script is only written to disk; nothing is uploaded or
                     // run.
-                    local = $"{Environment.CurrentDirectory}\\change_conf.sh";
-                    File.WriteAllText(local, txtOutWinLinux);
+                    scriptPath = $"{Environment.CurrentDirectory}\\change_conf.sh";
+                    File.WriteAllText(scriptPath, script);
                 }
                 else
                 {
                     // The script and its copy are written under a fixed local folder, named with
                     // the machine id as a prefix.
-                    local = "E:/vmLog/" + vm.Id + "_" + "change_conf.sh";
-                    string writeText = txtOutWinLinux;
-                    using (StreamWriter writer = new StreamWriter(local, false))
+                    scriptPath = "E:/vmLog/" + vm.Id + "_" + "change_conf.sh";
+                    string writeText = script;
+                    using (StreamWriter writer = new StreamWriter(scriptPath, false))
                     {
                         writer.Write(writeText);
                         writer.Close();
                     }
-                    string local2 = local.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
-                    File.Copy(local, local2, true);
-                    errorMessage = UploadConfig(vm, local2).Item2;
+                    string configCopyPath = scriptPath.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
+                    File.Copy(scriptPath, configCopyPath, true);
+                    errorMessage = UploadConfig(vm, configCopyPath).Item2;
                 }
                 status = errorMessage.IsNoE();
             }
