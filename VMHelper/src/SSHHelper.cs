@@ -489,10 +489,9 @@ namespace VMHelper
                     // The script and its copy are written under a fixed local folder, named with
                     // the machine id as a prefix.
                     scriptPath = "E:/vmLog/" + vm.Id + "_" + "change_conf.sh";
-                    string writeText = script;
                     using (StreamWriter writer = new StreamWriter(scriptPath, false))
                     {
-                        writer.Write(writeText);
+                        writer.Write(script);
                         writer.Close();
                     }
                     string configCopyPath = scriptPath.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
