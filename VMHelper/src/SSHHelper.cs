@@ -541,21 +541,21 @@ namespace VMHelper
                 var output = cmd.Result;
                 //输出执行结果
                 string[] outs = output.Split('\n');
-                foreach (var up in outs)
+                foreach (var line in outs)
                 {
-                    if (up.Length < 25) continue;
+                    if (line.Length < 25) continue;
                     //group      
-                    var filep = up.Substring(25);
-                    var fileof = filep.IndexOf(" ", StringComparison.Ordinal);
-                    var f = (filep.Substring(fileof, filep.Length - fileof)).TrimStart(' ');
+                    var fromGroup = line.Substring(25);
+                    var groupEnd = fromGroup.IndexOf(" ", StringComparison.Ordinal);
+                    var fromSize = (fromGroup.Substring(groupEnd, fromGroup.Length - groupEnd)).TrimStart(' ');
                     //time                    
-                    var fileof2 = f.IndexOf(" ", StringComparison.Ordinal);
-                    var f2 = f.Substring(8 + fileof2).TrimStart(' ');
-                    var fileof3 = f2.IndexOf(" ", StringComparison.Ordinal);
-                    var f3 = f2.Substring(fileof3, f2.Length - fileof3).TrimStart(' ');
-                    if (new[] { ".vmdk", ".hlog", "-flat.vmdk", ".vmx" }.Any(n => f3.EndsWith(n)))
+                    var sizeEnd = fromSize.IndexOf(" ", StringComparison.Ordinal);
+                    var fromTime = fromSize.Substring(8 + sizeEnd).TrimStart(' ');
+                    var timeEnd = fromTime.IndexOf(" ", StringComparison.Ordinal);
+                    var fileName = fromTime.Substring(timeEnd, fromTime.Length - timeEnd).TrimStart(' ');
+                    if (new[] { ".vmdk", ".hlog", "-flat.vmdk", ".vmx" }.Any(n => fileName.EndsWith(n)))
                     {
-                        files.Add(f3.TrimEnd(' '));
+                        files.Add(fileName.TrimEnd(' '));
                     }
                 }
             }
