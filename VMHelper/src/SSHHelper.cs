@@ -622,26 +622,26 @@ namespace VMHelper
         /// quote. Otherwise it returns the text between the first and last single quotes. Any
         /// substring error yields null.
         /// </summary>
-        private string GetSnapshotValue(string rowV)
+        private string GetSnapshotValue(string row)
         {
             //数据存储
             //FsName : 文件系统
             try
             {
-                int n;
-                int r;
-                if (rowV.Contains("="))
+                int start;
+                int length;
+                if (row.Contains("="))
                 {
-                    n = rowV.IndexOf("\"", rowV.IndexOf("=", StringComparison.Ordinal), StringComparison.Ordinal) + 1;
-                    r = rowV.LastIndexOf("\"", StringComparison.Ordinal) - n;
+                    start = row.IndexOf("\"", row.IndexOf("=", StringComparison.Ordinal), StringComparison.Ordinal) + 1;
+                    length = row.LastIndexOf("\"", StringComparison.Ordinal) - start;
                 }
                 else
                 {
-                    n = rowV.IndexOf("'", StringComparison.Ordinal) + 1;
-                    r = rowV.LastIndexOf("'", StringComparison.Ordinal) -
-                        rowV.IndexOf("'", StringComparison.Ordinal) - 1;
+                    start = row.IndexOf("'", StringComparison.Ordinal) + 1;
+                    length = row.LastIndexOf("'", StringComparison.Ordinal) -
+                        row.IndexOf("'", StringComparison.Ordinal) - 1;
                 }
-                return rowV.Substring(n, r).TrimStart(' ');
+                return row.Substring(start, length).TrimStart(' ');
             }
             catch (Exception ex)
             {
