@@ -157,7 +157,7 @@ namespace VMHelper
                                     var outrow = outs.FirstOrDefault(o => o.Contains("pciBridge0.pciSlotNumber") || o.Contains("pciBridge6.pciSlotNumber"));
                                     if (!string.IsNullOrEmpty(outrow))
                                     {
-                                        string value = GetSnapshotValue(outrow);
+                                        string value = GetQuotedValue(outrow);
                                         int slotNumber = Convert.ToInt32(value);
                                         client.Disconnect();
                                         client.Dispose();
@@ -622,7 +622,7 @@ namespace VMHelper
         /// quote. Otherwise it returns the text between the first and last single quotes. Any
         /// substring error yields null.
         /// </summary>
-        private string GetSnapshotValue(string row)
+        private string GetQuotedValue(string row)
         {
             //数据存储
             //FsName : 文件系统
@@ -679,18 +679,18 @@ namespace VMHelper
                             var row = outs[j];
                             if (row.StartsWith("Snapshot "))
                             {
-                                var st = GetSnapshotValue(row);
+                                var st = GetQuotedValue(row);
                                 //昨天 22:11:26
                                 DateTime createTime = DateTime.Now;
                                 // Snapshot blocks come in several layouts. The row two lines below
                                 // "Snapshot " decides whether the name sits one line above, or the
                                 // date sits one or four lines below.
                                 var rowname = outs[j + 2];
-                                var name = GetSnapshotValue(rowname);
+                                var name = GetQuotedValue(rowname);
                                 if (rowname.Contains("createTime"))
                                 {
-                                    name = GetSnapshotValue(outs[j - 1]);
-                                    var time = GetSnapshotValue(rowname)?.Split(' ').LastOrDefault()?.Split(':');
+                                    name = GetQuotedValue(outs[j - 1]);
+                                    var time = GetQuotedValue(rowname)?.Split(' ').LastOrDefault()?.Split(':');
                                     if (time?.Length == 3)
                                     {
                                         // Only the time of day is parsed, and it is applied to
@@ -703,13 +703,13 @@ namespace VMHelper
                                 {
                                     j = j + 1;
                                     row = outs[j];
-                                    if (DateTime.TryParse(GetSnapshotValue(row), out var parsedTime)) createTime = parsedTime;
+                                    if (DateTime.TryParse(GetQuotedValue(row), out var parsedTime)) createTime = parsedTime;
                                 }
                                 else
                                 {
                                     j = j + 4;
                                     row = outs[j];
-                                    if (DateTime.TryParse(GetSnapshotValue(row), out var parsedTime)) createTime = parsedTime;
+                                    if (DateTime.TryParse(GetQuotedValue(row), out var parsedTime)) createTime = parsedTime;
                                 }
 
                                 esxiSnapshots.Add(new EsxiSnapshot()
