@@ -656,17 +656,17 @@ namespace VMHelper
         /// </summary>
         public Tuple<int, string, List<EsxiSnapshot>> GetVmSnapshot(string vmid)
         {
-            var rid = 0;
+            var resultCode = 0;
             var msg = string.Empty;
             var esxiSnapshots = new List<EsxiSnapshot>();
-            using var shortClient = new SshClient(hostIP, userName, password);
-            shortClient.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
+            using var client = new SshClient(hostIP, userName, password);
+            client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
-            shortClient.Connect();
-            if (shortClient.IsConnected)
+            client.Connect();
+            if (client.IsConnected)
             {
                 //执行命令
-                SshCommand cmd = shortClient.RunCommand($"vim-cmd vmsvc/snapshot.get {ShellQuote(vmid)}");
+                SshCommand cmd = client.RunCommand($"vim-cmd vmsvc/snapshot.get {ShellQuote(vmid)}");
                 if (string.IsNullOrEmpty(cmd.Error))
                 {
                     var output = cmd.Result;
@@ -679,7 +679,7 @@ namespace VMHelper
                             var row = outs[j];
                             if (row.StartsWith("Snapshot "))
                             {
-                                var st = GetQuotedValue(row);
+                                var snapshotId = GetQuotedValue(row);
                                 //昨天 22:11:26
                                 DateTime createTime = DateTime.Now;
                                 // Snapshot blocks come in several layouts. The row two lines below
@@ -714,7 +714,7 @@ namespace VMHelper
 
                                 esxiSnapshots.Add(new EsxiSnapshot()
                                 {
-                                    Id = st.ToInt(),
+                                    Id = snapshotId.ToInt(),
                                     Name = name,
                                     CreateTime = createTime.ToString()
                                 });
@@ -724,23 +724,23 @@ namespace VMHelper
                     else
                     {
                         msg = output;
-                        rid = 1;
+                        resultCode = 1;
                     }
                 }
                 else
                 {
-                    rid = 2;
+                    resultCode = 2;
                     msg = cmd.Error;
                 }
             }
             else
             {
-                rid = 3;
-                msg = $"连接{this.hostIP}失败：{shortClient.ConnectionInfo} {shortClient.IsConnected}";
+                resultCode = 3;
+                msg = $"连接{this.hostIP}失败：{client.ConnectionInfo} {client.IsConnected}";
             }
-            shortClient.Disconnect();
-            shortClient.Dispose();
-            return Tuple.Create(rid, msg, esxiSnapshots);
+            client.Disconnect();
+            client.Dispose();
+            return Tuple.Create(resultCode, msg, esxiSnapshots);
         }
 
         /// <summary>
