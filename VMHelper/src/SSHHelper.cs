@@ -595,8 +595,8 @@ namespace VMHelper
                 //存在快照
                 if (result.Item3 != null && result.Item3.Count > 0)
                 {
-                    var ary = result.Item3.Select(s => s.Name).ToList();
-                    if (ary.All(s => s != newSnapshotName)) snapshotId = result.Item3.Last().Id + 1;
+                    var names = result.Item3.Select(s => s.Name).ToList();
+                    if (names.All(s => s != newSnapshotName)) snapshotId = result.Item3.Last().Id + 1;
                     else
                     {
                         //失败，新建同名的快照
@@ -607,10 +607,10 @@ namespace VMHelper
                 if (snapshotId > 0)
                 {
                     //新建快照
-                    var result1 = ExecuteSSH($"vim-cmd vmsvc/snapshot.create {vmid} {ShellQuote(newSnapshotName)} ");
-                    if (!string.IsNullOrEmpty(result1))
+                    var createError = ExecuteSSH($"vim-cmd vmsvc/snapshot.create {vmid} {ShellQuote(newSnapshotName)} ");
+                    if (!string.IsNullOrEmpty(createError))
                     {
-                        errorMessage = result1;
+                        errorMessage = createError;
                     }
                 }
             }
