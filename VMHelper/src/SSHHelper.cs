@@ -757,14 +757,14 @@ namespace VMHelper
             {
                 if (result.Item3.Any(f => f.Id == snapshotId))
                 {
-                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
-                    if (!removed.IsNoE()) errorMessage = removed;
+                    var removeError = ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
+                    if (!removeError.IsNoE()) errorMessage = removeError;
                 }
                 else if (result.Item3.Any())
                 {
                     snapshotId = result.Item3.Last().Id;
-                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
-                    if (!removed.IsNoE()) errorMessage = removed;
+                    var removeError = ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
+                    if (!removeError.IsNoE()) errorMessage = removeError;
                 }
             }
             result = GetVmSnapshot(vmid);
