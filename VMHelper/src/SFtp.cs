@@ -23,11 +23,11 @@ namespace VMHelper
             this.pwd = password;
             // Keyboard-interactive is the only method offered. A host that accepts only plain
             // password or key authentication will refuse the login.
-            var ki1 = new KeyboardInteractiveAuthenticationMethod(username);
-            ki1.AuthenticationPrompt += this.HandleKeyEvent;
+            var keyboardInteractive = new KeyboardInteractiveAuthenticationMethod(username);
+            keyboardInteractive.AuthenticationPrompt += this.HandleKeyEvent;
             this.sftp = new SftpClient(new ConnectionInfo(host, port, username, new AuthenticationMethod[]
             {
-                ki1,
+                keyboardInteractive,
             }));
             // Large transfers can take a long time, so one SFTP operation may run for up to an
             // hour before it times out.
@@ -42,11 +42,11 @@ namespace VMHelper
         /// </summary>
         private void HandleKeyEvent(object sender, Renci.SshNet.Common.AuthenticationPromptEventArgs e)
         {
-            foreach (var f in e.Prompts)
+            foreach (var prompt in e.Prompts)
             {
-                if (f.Request.ToLower().Contains("password"))
+                if (prompt.Request.ToLower().Contains("password"))
                 {
-                    f.Response = this.pwd;
+                    prompt.Response = this.pwd;
                 }
             }
         }
