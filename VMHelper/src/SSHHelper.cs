@@ -86,10 +86,10 @@ namespace VMHelper
             try
             {
                 //实例化SSH客户端
-                var ki = new KeyboardInteractiveAuthenticationMethod(userName);
-                ki.AuthenticationPrompt += HandleKeyEvent;
+                var keyboardInteractive = new KeyboardInteractiveAuthenticationMethod(userName);
+                keyboardInteractive.AuthenticationPrompt += HandleKeyEvent;
                 // Always uses port 22, whatever port was passed to the constructor.
-                using var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
+                using var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, keyboardInteractive));
                 client.ConnectionInfo.Timeout = TimeSpan.FromMinutes(60);
                 //连接
                 client.Connect();
