@@ -97,7 +97,7 @@ namespace VMHelper
         {
             return (from m in this.sftp.ListDirectory(remotePath)
                     where m.Name.EndsWith(fileSuffix)
-                    select m.Name).ToList<string>();
+                    select m.Name).ToList();
         }
         public void Move(string oldRemotePath, string newRemotePath)
         {
