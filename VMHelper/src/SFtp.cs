@@ -33,7 +33,6 @@ namespace VMHelper
             // hour before it times out.
             this.sftp.OperationTimeout = TimeSpan.FromMinutes(60.0);
             this.sftp.KeepAliveInterval = TimeSpan.FromSeconds(60.0);
-
         }
 
         /// <summary>
@@ -65,7 +64,6 @@ namespace VMHelper
         }
         public void Put(string localPath, string remotePath)
         {
-            
             using (FileStream fileStream = new FileStream(localPath, FileMode.Open))
             {
                 sftp.UploadFile(fileStream, remotePath);
@@ -73,12 +71,10 @@ namespace VMHelper
         }
         public void Put(byte[] fileByteArr, string remotePath)
         {
-            
             this.sftp.UploadFile(new MemoryStream(fileByteArr), remotePath);
         }
         public void Get(string remotePath, string localPath)
         {
-            
             using (Stream output = File.Create(localPath))
             {
                 this.sftp.DownloadFile(remotePath, output);
@@ -86,7 +82,6 @@ namespace VMHelper
         }
         public void Delete(string remoteFile)
         {
-            
             this.sftp.DeleteFile(remoteFile);
         }
         /// <summary>
