@@ -23,17 +23,16 @@ namespace VMHelper
             this.pwd = password;
             // Keyboard-interactive is the only method offered. A host that accepts only plain
             // password or key authentication will refuse the login.
-            var ki1 = new KeyboardInteractiveAuthenticationMethod(username);
-            ki1.AuthenticationPrompt += this.HandleKeyEvent;
+            var keyboardInteractive = new KeyboardInteractiveAuthenticationMethod(username);
+            keyboardInteractive.AuthenticationPrompt += this.HandleKeyEvent;
             this.sftp = new SftpClient(new ConnectionInfo(host, port, username, new AuthenticationMethod[]
             {
-                ki1,
+                keyboardInteractive,
             }));
             // Large transfers can take a long time, so one SFTP operation may run for up to an
             // hour before it times out.
             this.sftp.OperationTimeout = TimeSpan.FromMinutes(60.0);
             this.sftp.KeepAliveInterval = TimeSpan.FromSeconds(60.0);
-
         }
 
         /// <summary>
@@ -42,11 +41,11 @@ namespace VMHelper
         /// </summary>
         private void HandleKeyEvent(object sender, Renci.SshNet.Common.AuthenticationPromptEventArgs e)
         {
-            foreach (var f in e.Prompts)
+            foreach (var prompt in e.Prompts)
             {
-                if (f.Request.ToLower().Contains("password"))
+                if (prompt.Request.ToLower().Contains("password"))
                 {
-                    f.Response = this.pwd;
+                    prompt.Response = this.pwd;
                 }
             }
         }
@@ -65,7 +64,6 @@ namespace VMHelper
         }
         public void Put(string localPath, string remotePath)
         {
-            
             using (FileStream fileStream = new FileStream(localPath, FileMode.Open))
             {
                 sftp.UploadFile(fileStream, remotePath);
@@ -73,12 +71,10 @@ namespace VMHelper
         }
         public void Put(byte[] fileByteArr, string remotePath)
         {
-            
             this.sftp.UploadFile(new MemoryStream(fileByteArr), remotePath);
         }
         public void Get(string remotePath, string localPath)
         {
-            
             using (Stream output = File.Create(localPath))
             {
                 this.sftp.DownloadFile(remotePath, output);
@@ -86,7 +82,6 @@ namespace VMHelper
         }
         public void Delete(string remoteFile)
         {
-            
             this.sftp.DeleteFile(remoteFile);
         }
         /// <summary>
@@ -97,7 +92,7 @@ namespace VMHelper
         {
             return (from m in this.sftp.ListDirectory(remotePath)
                     where m.Name.EndsWith(fileSuffix)
-                    select m.Name).ToList<string>();
+                    select m.Name).ToList();
         }
         public void Move(string oldRemotePath, string newRemotePath)
         {

@@ -26,7 +26,7 @@ namespace VMHelper
         /// 连接宿主机密码
         /// </summary>
         string password;
-        int Port;
+        int port;
         #endregion
 
         #region 基础方法
@@ -48,7 +48,7 @@ namespace VMHelper
             this.hostIP = ip;
             this.userName = username;
             this.password = password;
-            this.Port = port;
+            this.port = port;
         }
         /// <summary>
         /// 测试连接
@@ -82,29 +82,29 @@ namespace VMHelper
             // Returns only the command's standard error text, or the exception message. An empty
             // string therefore means the command wrote nothing to stderr, not that it produced
             // output.
-            string tor;
+            string error;
             try
             {
                 //实例化SSH客户端
-                var ki = new KeyboardInteractiveAuthenticationMethod(userName);
-                ki.AuthenticationPrompt += HandleKeyEvent;
+                var keyboardInteractive = new KeyboardInteractiveAuthenticationMethod(userName);
+                keyboardInteractive.AuthenticationPrompt += HandleKeyEvent;
                 // Always uses port 22, whatever port was passed to the constructor.
-                using var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, ki));
+                using var client = new SshClient(new ConnectionInfo(hostIP, 22, userName, keyboardInteractive));
                 client.ConnectionInfo.Timeout = TimeSpan.FromMinutes(60);
                 //连接
                 client.Connect();
                 //执行命令
                 var output = client.RunCommand(command);
                 //输出执行结果
-                tor = output.Error;
+                error = output.Error;
                 client.Disconnect();
                 client.Dispose();
             }
             catch (Exception exception)
             {
-                tor = exception.Message;
+                error = exception.Message;
             }
-            return tor;
+            return error;
         }
 
         private void HandleKeyEvent(object sender, AuthenticationPromptEventArgs e)
@@ -133,12 +133,12 @@ namespace VMHelper
                 // Tries each leading part of the path as the folder holding vmware.log. For
                 // example, "[ds] vm/vm.vmx" gives the candidate "[ds] vm". A new SSH session is
                 // opened for every candidate.
-                var array = path.Split('/');
-                for (int i = 0; i < array.Length; i++)
+                var pathParts = path.Split('/');
+                for (int i = 0; i < pathParts.Length; i++)
                 {
                     if (i > 0)
                     {
-                        var filePath = string.Join("/", array.Take(i));
+                        var filePath = string.Join("/", pathParts.Take(i));
                         using var client = new SshClient(hostIP, userName, password);
                         client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
                         //连接
@@ -157,13 +157,13 @@ namespace VMHelper
                                     var outrow = outs.FirstOrDefault(o => o.Contains("pciBridge0.pciSlotNumber") || o.Contains("pciBridge6.pciSlotNumber"));
                                     if (!string.IsNullOrEmpty(outrow))
                                     {
-                                        string value = GetSnapshotValue(outrow);
-                                        int cnt = Convert.ToInt32(value);
+                                        string value = GetQuotedValue(outrow);
+                                        int slotNumber = Convert.ToInt32(value);
                                         client.Disconnect();
                                         client.Dispose();
                                         // A slot number of 32 or more is taken to mean a 64-bit
                                         // guest.
-                                        if (cnt >= 32)
+                                        if (slotNumber >= 32)
                                         {
                                             return osName + "_64";
                                         }
@@ -205,9 +205,9 @@ namespace VMHelper
                 SshCommand cmd = client.RunCommand($"vim-cmd vmsvc/get.config {vmid}");
                 if (string.IsNullOrEmpty(cmd.Error))
                 {
-                    var outrow = cmd.Result;
+                    var output = cmd.Result;
                     //输出执行结果
-                    string[] outs = outrow.Split('\n');
+                    string[] outs = output.Split('\n');
                     if (outs.Any())
                     {
                         for (int i = 0; i < outs.Length; i++)
@@ -250,7 +250,7 @@ namespace VMHelper
                                 // check. This can change whether the row still contains vmName.
                                 if (row.Contains($"vmx-{vmName}-{vmid}"))
                                 {
-                                    row = SpecificChar(row);
+                                    row = EscapeSpecialChars(row);
                                 }
                                 if (row.Contains(vmName))
                                 {
@@ -274,7 +274,7 @@ namespace VMHelper
         /// Puts a backslash before the first occurrence only of each listed character. For example,
         /// "a_b_c" becomes "a\_b_c".
         /// </summary>
-        private string SpecificChar(string vmName)
+        private string EscapeSpecialChars(string value)
         {
             char[] specChars = new char[] {
                 '*',//匹配前面的字符任意次， 
@@ -286,13 +286,13 @@ namespace VMHelper
             };
             foreach (var chr in specChars)
             {
-                if (vmName.Contains(chr))
+                if (value.Contains(chr))
                 {
-                    var num = vmName.IndexOf(chr);
-                    vmName = vmName.Substring(0, num) + "\\" + vmName.Substring(num, vmName.Length - num);
+                    var index = value.IndexOf(chr);
+                    value = value.Substring(0, index) + "\\" + value.Substring(index, value.Length - index);
                 }
             }
-            return vmName;
+            return value;
         }
         /// <summary>
         /// 关闭虚拟机
@@ -309,19 +309,19 @@ namespace VMHelper
                 client.Connect();
                 if (client.IsConnected)
                 {
-                    var cmdT = $"vim-cmd vmsvc/power.getstate {id}";
+                    var getStateCommand = $"vim-cmd vmsvc/power.getstate {id}";
                     SshCommand cmd;
-                    string outstr;
+                    string state;
                     //开始操作
-                    cmd = client.RunCommand(cmdT);
-                    outstr = cmd.Result;
-                    if (outstr.Contains("Powered on"))
+                    cmd = client.RunCommand(getStateCommand);
+                    state = cmd.Result;
+                    if (state.Contains("Powered on"))
                     {
                         cmd = client.RunCommand($"vim-cmd vmsvc/power.off {id}");
                     }
-                    cmd = client.RunCommand(cmdT);
-                    outstr = cmd.Result;
-                    if (outstr.Contains("Powered off"))
+                    cmd = client.RunCommand(getStateCommand);
+                    state = cmd.Result;
+                    if (state.Contains("Powered off"))
                     {
                         status = true;
                     }
@@ -336,24 +336,24 @@ namespace VMHelper
         /// <returns>操作结果</returns>
         internal bool PowerOnVM(int id)
         {
-            var sta = false;
-            var outs = ExecuteSSH($"vim-cmd vmsvc/power.getstate {id} 1>&2");
-            if (outs?.StartsWith("Retrieved runtime") == true)
+            var poweredOn = false;
+            var output = ExecuteSSH($"vim-cmd vmsvc/power.getstate {id} 1>&2");
+            if (output?.StartsWith("Retrieved runtime") == true)
             {
-                if (outs.Contains("Powered off"))
+                if (output.Contains("Powered off"))
                 {
-                    outs = ExecuteSSH($"vim-cmd vmsvc/power.on {id}");
-                    if (outs?.Trim() == "Retrieved runtime info")
+                    output = ExecuteSSH($"vim-cmd vmsvc/power.on {id}");
+                    if (output?.Trim() == "Retrieved runtime info")
                     {
-                        sta = true;
+                        poweredOn = true;
                     }
                 }
                 else
                 {
-                    sta = true;
+                    poweredOn = true;
                 }
             }
-            return sta;
+            return poweredOn;
         }
         /// <summary>
         /// 重新读取虚拟机配置文件
@@ -390,9 +390,9 @@ namespace VMHelper
             {
                 //执行命令
                 SshCommand cmd = client.RunCommand("vim-cmd vmsvc/getallvms");
-                var outrow = cmd.Result;
+                var output = cmd.Result;
                 //输出执行结果
-                string[] outs = outrow.Split('\n');
+                string[] outs = output.Split('\n');
                 if (outs.Any())
                 {
                     foreach (var row in outs)
@@ -403,20 +403,20 @@ namespace VMHelper
                         // Treats the first 10 characters as the Vmid column. For example, "1
                         // vm1 [ds1] vm1/vm1.vmx ..." gives id 1, name "vm1", datastore "ds1" and
                         // path "[ds1] vm1/vm1.vmx".
-                        var vmprefix = row.Substring(0, 10);
-                        var p = row.Substring(10, row.Length - 10);
+                        var idColumn = row.Substring(0, 10);
+                        var rest = row.Substring(10, row.Length - 10);
                         //数字
-                        var i = vmprefix.TrimStart(' ').TrimEnd(' ').ToInt();
+                        var id = idColumn.TrimStart(' ').TrimEnd(' ').ToInt();
 
-                        var p1 = p.Split('[');
-                        var p2 = p.Split('/');
-                        var name = p1.FirstOrDefault().TrimEnd(' ');
-                        var dataStore = p1.LastOrDefault().Split(']').FirstOrDefault();
-                        var vmdk = p2.LastOrDefault().Split(' ').FirstOrDefault();
-                        var path = $"[{dataStore}] {name}/{vmdk}";
+                        var bracketParts = rest.Split('[');
+                        var slashParts = rest.Split('/');
+                        var name = bracketParts.FirstOrDefault().TrimEnd(' ');
+                        var dataStore = bracketParts.LastOrDefault().Split(']').FirstOrDefault();
+                        var vmxFile = slashParts.LastOrDefault().Split(' ').FirstOrDefault();
+                        var path = $"[{dataStore}] {name}/{vmxFile}";
                         vms.Add(new VmEntity()
                         {
-                            Id = i,
+                            Id = id,
                             Name = name,
                             DataStore = dataStore,
                             ConfigPath = path
@@ -444,9 +444,9 @@ namespace VMHelper
             var errorMessage = string.Empty;
             if (vm.ConfigPath.IsNoE() == false)
             {
-                var text = string.Empty;
-                var msg = options.Keys.Aggregate(string.Empty, (cur, key) => cur + $",{key}");
-                MyLogHelper.log.Info($"ChangeConfig => 虚拟机 {vm.Name} 配置变更 {msg}");
+                var lines = string.Empty;
+                var keys = options.Keys.Aggregate(string.Empty, (cur, key) => cur + $",{key}");
+                MyLogHelper.log.Info($"ChangeConfig => 虚拟机 {vm.Name} 配置变更 {keys}");
                 foreach (var op in options)
                 {
                     var value = op.Value;
@@ -465,39 +465,38 @@ namespace VMHelper
                     {
                         if (value == "")
                         {
-                            text += $"{op.Key}=\n";
+                            lines += $"{op.Key}=\n";
                         }
                         else
                         {
-                            text += $"{op.Key}=\"{value}\"\n";
+                            lines += $"{op.Key}=\"{value}\"\n";
                         }
                     }
                 }
                 // Writes a shell script whose heredoc replaces the whole remote .vmx with only the
                 // keys given here.
-                var txtOutWinLinux = $"#!/bin/sh\ncat <<EOF>{ShellQuote(vm.ConfigPath)}\n" + text + "EOF";
-                string local;
+                var script = $"#!/bin/sh\ncat <<EOF>{ShellQuote(vm.ConfigPath)}\n" + lines + "EOF";
+                string scriptPath;
                 if (isLocal)
                 {
                     // In local mode the script is only written to disk; nothing is uploaded or
                     // run.
-                    local = $"{Environment.CurrentDirectory}\\change_conf.sh";
-                    File.WriteAllText(local, txtOutWinLinux);
+                    scriptPath = $"{Environment.CurrentDirectory}\\change_conf.sh";
+                    File.WriteAllText(scriptPath, script);
                 }
                 else
                 {
                     // The script and its copy are written under a fixed local folder, named with
                     // the machine id as a prefix.
-                    local = "E:/vmLog/" + vm.Id + "_" + "change_conf.sh";
-                    string writeText = txtOutWinLinux;
-                    using (StreamWriter writer = new StreamWriter(local, false))
+                    scriptPath = "E:/vmLog/" + vm.Id + "_" + "change_conf.sh";
+                    using (StreamWriter writer = new StreamWriter(scriptPath, false))
                     {
-                        writer.Write(writeText);
+                        writer.Write(script);
                         writer.Close();
                     }
-                    string local2 = local.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
-                    File.Copy(local, local2, true);
-                    errorMessage = UploadConfig(vm, local2).Item2;
+                    string configCopyPath = scriptPath.Replace("change_conf.sh", vm.Id + "_" + vm.ConfigPath.Split('/').LastOrDefault());
+                    File.Copy(scriptPath, configCopyPath, true);
+                    errorMessage = UploadConfig(vm, configCopyPath).Item2;
                 }
                 status = errorMessage.IsNoE();
             }
@@ -542,21 +541,21 @@ namespace VMHelper
                 var output = cmd.Result;
                 //输出执行结果
                 string[] outs = output.Split('\n');
-                foreach (var up in outs)
+                foreach (var line in outs)
                 {
-                    if (up.Length < 25) continue;
+                    if (line.Length < 25) continue;
                     //group      
-                    var filep = up.Substring(25);
-                    var fileof = filep.IndexOf(" ", StringComparison.Ordinal);
-                    var f = (filep.Substring(fileof, filep.Length - fileof)).TrimStart(' ');
+                    var fromGroup = line.Substring(25);
+                    var groupEnd = fromGroup.IndexOf(" ", StringComparison.Ordinal);
+                    var fromSize = (fromGroup.Substring(groupEnd, fromGroup.Length - groupEnd)).TrimStart(' ');
                     //time                    
-                    var fileof2 = f.IndexOf(" ", StringComparison.Ordinal);
-                    var f2 = f.Substring(8 + fileof2).TrimStart(' ');
-                    var fileof3 = f2.IndexOf(" ", StringComparison.Ordinal);
-                    var f3 = f2.Substring(fileof3, f2.Length - fileof3).TrimStart(' ');
-                    if (new[] { ".vmdk", ".hlog", "-flat.vmdk", ".vmx" }.Any(n => f3.EndsWith(n)))
+                    var sizeEnd = fromSize.IndexOf(" ", StringComparison.Ordinal);
+                    var fromTime = fromSize.Substring(8 + sizeEnd).TrimStart(' ');
+                    var timeEnd = fromTime.IndexOf(" ", StringComparison.Ordinal);
+                    var fileName = fromTime.Substring(timeEnd, fromTime.Length - timeEnd).TrimStart(' ');
+                    if (new[] { ".vmdk", ".hlog", "-flat.vmdk", ".vmx" }.Any(n => fileName.EndsWith(n)))
                     {
-                        files.Add(f3.TrimEnd(' '));
+                        files.Add(fileName.TrimEnd(' '));
                     }
                 }
             }
@@ -596,8 +595,8 @@ namespace VMHelper
                 //存在快照
                 if (result.Item3 != null && result.Item3.Count > 0)
                 {
-                    var ary = result.Item3.Select(s => s.Name).ToList();
-                    if (ary.All(s => s != newSnapshotName)) snapshotId = result.Item3.Last().Id + 1;
+                    var names = result.Item3.Select(s => s.Name).ToList();
+                    if (names.All(s => s != newSnapshotName)) snapshotId = result.Item3.Last().Id + 1;
                     else
                     {
                         //失败，新建同名的快照
@@ -608,10 +607,10 @@ namespace VMHelper
                 if (snapshotId > 0)
                 {
                     //新建快照
-                    var result1 = ExecuteSSH($"vim-cmd vmsvc/snapshot.create {vmid} {ShellQuote(newSnapshotName)} ");
-                    if (!string.IsNullOrEmpty(result1))
+                    var createError = ExecuteSSH($"vim-cmd vmsvc/snapshot.create {vmid} {ShellQuote(newSnapshotName)} ");
+                    if (!string.IsNullOrEmpty(createError))
                     {
-                        errorMessage = result1;
+                        errorMessage = createError;
                     }
                 }
             }
@@ -623,26 +622,26 @@ namespace VMHelper
         /// quote. Otherwise it returns the text between the first and last single quotes. Any
         /// substring error yields null.
         /// </summary>
-        private string GetSnapshotValue(string rowV)
+        private string GetQuotedValue(string row)
         {
             //数据存储
             //FsName : 文件系统
             try
             {
-                int n;
-                int r;
-                if (rowV.Contains("="))
+                int start;
+                int length;
+                if (row.Contains("="))
                 {
-                    n = rowV.IndexOf("\"", rowV.IndexOf("=", StringComparison.Ordinal), StringComparison.Ordinal) + 1;
-                    r = rowV.LastIndexOf("\"", StringComparison.Ordinal) - n;
+                    start = row.IndexOf("\"", row.IndexOf("=", StringComparison.Ordinal), StringComparison.Ordinal) + 1;
+                    length = row.LastIndexOf("\"", StringComparison.Ordinal) - start;
                 }
                 else
                 {
-                    n = rowV.IndexOf("'", StringComparison.Ordinal) + 1;
-                    r = rowV.LastIndexOf("'", StringComparison.Ordinal) -
-                        rowV.IndexOf("'", StringComparison.Ordinal) - 1;
+                    start = row.IndexOf("'", StringComparison.Ordinal) + 1;
+                    length = row.LastIndexOf("'", StringComparison.Ordinal) -
+                        row.IndexOf("'", StringComparison.Ordinal) - 1;
                 }
-                return rowV.Substring(n, r).TrimStart(' ');
+                return row.Substring(start, length).TrimStart(' ');
             }
             catch (Exception ex)
             {
@@ -657,17 +656,17 @@ namespace VMHelper
         /// </summary>
         public Tuple<int, string, List<EsxiSnapshot>> GetVmSnapshot(string vmid)
         {
-            var rid = 0;
+            var resultCode = 0;
             var msg = string.Empty;
             var esxiSnapshots = new List<EsxiSnapshot>();
-            using var shortClient = new SshClient(hostIP, userName, password);
-            shortClient.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
+            using var client = new SshClient(hostIP, userName, password);
+            client.ConnectionInfo.Timeout = new TimeSpan(0, 10, 0);
             //连接
-            shortClient.Connect();
-            if (shortClient.IsConnected)
+            client.Connect();
+            if (client.IsConnected)
             {
                 //执行命令
-                SshCommand cmd = shortClient.RunCommand($"vim-cmd vmsvc/snapshot.get {ShellQuote(vmid)}");
+                SshCommand cmd = client.RunCommand($"vim-cmd vmsvc/snapshot.get {ShellQuote(vmid)}");
                 if (string.IsNullOrEmpty(cmd.Error))
                 {
                     var output = cmd.Result;
@@ -680,18 +679,18 @@ namespace VMHelper
                             var row = outs[j];
                             if (row.StartsWith("Snapshot "))
                             {
-                                var st = GetSnapshotValue(row);
+                                var snapshotId = GetQuotedValue(row);
                                 //昨天 22:11:26
                                 DateTime createTime = DateTime.Now;
                                 // Snapshot blocks come in several layouts. The row two lines below
                                 // "Snapshot " decides whether the name sits one line above, or the
                                 // date sits one or four lines below.
                                 var rowname = outs[j + 2];
-                                var name = GetSnapshotValue(rowname);
+                                var name = GetQuotedValue(rowname);
                                 if (rowname.Contains("createTime"))
                                 {
-                                    name = GetSnapshotValue(outs[j - 1]);
-                                    var time = GetSnapshotValue(rowname)?.Split(' ').LastOrDefault()?.Split(':');
+                                    name = GetQuotedValue(outs[j - 1]);
+                                    var time = GetQuotedValue(rowname)?.Split(' ').LastOrDefault()?.Split(':');
                                     if (time?.Length == 3)
                                     {
                                         // Only the time of day is parsed, and it is applied to
@@ -704,18 +703,18 @@ namespace VMHelper
                                 {
                                     j = j + 1;
                                     row = outs[j];
-                                    if (DateTime.TryParse(GetSnapshotValue(row), out var parsedTime)) createTime = parsedTime;
+                                    if (DateTime.TryParse(GetQuotedValue(row), out var parsedTime)) createTime = parsedTime;
                                 }
                                 else
                                 {
                                     j = j + 4;
                                     row = outs[j];
-                                    if (DateTime.TryParse(GetSnapshotValue(row), out var parsedTime)) createTime = parsedTime;
+                                    if (DateTime.TryParse(GetQuotedValue(row), out var parsedTime)) createTime = parsedTime;
                                 }
 
                                 esxiSnapshots.Add(new EsxiSnapshot()
                                 {
-                                    Id = st.ToInt(),
+                                    Id = snapshotId.ToInt(),
                                     Name = name,
                                     CreateTime = createTime.ToString()
                                 });
@@ -725,23 +724,23 @@ namespace VMHelper
                     else
                     {
                         msg = output;
-                        rid = 1;
+                        resultCode = 1;
                     }
                 }
                 else
                 {
-                    rid = 2;
+                    resultCode = 2;
                     msg = cmd.Error;
                 }
             }
             else
             {
-                rid = 3;
-                msg = $"连接{this.hostIP}失败：{shortClient.ConnectionInfo} {shortClient.IsConnected}";
+                resultCode = 3;
+                msg = $"连接{this.hostIP}失败：{client.ConnectionInfo} {client.IsConnected}";
             }
-            shortClient.Disconnect();
-            shortClient.Dispose();
-            return Tuple.Create(rid, msg, esxiSnapshots);
+            client.Disconnect();
+            client.Dispose();
+            return Tuple.Create(resultCode, msg, esxiSnapshots);
         }
 
         /// <summary>
@@ -758,14 +757,14 @@ namespace VMHelper
             {
                 if (result.Item3.Any(f => f.Id == snapshotId))
                 {
-                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
-                    if (!removed.IsNoE()) errorMessage = removed;
+                    var removeError = ExecuteSSH($@"vim-cmd vmsvc/snapshot.removechildren {ShellQuote(vmid)} {snapshotId}");
+                    if (!removeError.IsNoE()) errorMessage = removeError;
                 }
                 else if (result.Item3.Any())
                 {
                     snapshotId = result.Item3.Last().Id;
-                    var removed = ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
-                    if (!removed.IsNoE()) errorMessage = removed;
+                    var removeError = ExecuteSSH($@"vim-cmd vmsvc/snapshot.remove {ShellQuote(vmid)} {snapshotId} 0 ");
+                    if (!removeError.IsNoE()) errorMessage = removeError;
                 }
             }
             result = GetVmSnapshot(vmid);
@@ -787,15 +786,15 @@ namespace VMHelper
         /// <returns>操作结果</returns>
         internal bool DestroyVM(int id)
         {
-            var sta = false;
-            var outs = ExecuteSSH($"vim-cmd vmsvc/destroy {id}");
+            var destroyed = false;
+            var output = ExecuteSSH($"vim-cmd vmsvc/destroy {id}");
             // Success is the runtime line alone on stderr; a failure (such as a powered-on
             // machine) follows it with the fault text.
-            if (outs?.Trim() == "Retrieved runtime info")
+            if (output?.Trim() == "Retrieved runtime info")
             {
-                sta = true;
+                destroyed = true;
             }
-            return sta;
+            return destroyed;
         }
 
         /// <summary>
