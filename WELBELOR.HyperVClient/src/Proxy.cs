@@ -1136,7 +1136,7 @@ namespace WELBELOR.HyperVClient
                 {
                     finishvmProcess.Percent = currentVmPercent;
                 }
-                task.TotalPercent = task.GetTotoalPercent();
+                task.TotalPercent = task.GetTotalPercent();
             }
         }
         #endregion

@@ -20,7 +20,7 @@ namespace WELBELOR.HyperVClient
         public TaskCallBack CallBack { get; set; }
         public List<VmProcess> VmPercents { get; set; }
 
-        public int GetTotoalPercent()
+        public int GetTotalPercent()
         {
             lock (lockObj)
             {
