@@ -92,7 +92,7 @@ namespace WELBELOR.HyperVClient
             if (!WELBELOR.HyperV.Business.HostManager.Instance.InitHyperVManager(ipaddress, addMsg.StrUserName, addMsg.StrPassword, addMsg.IPort))//init commond
             {
                 LogManager.Instance.WriteError("AddDevice", "连接到虚拟主机失败.用户名或密码不正确。");
-                vCenter.Header.IError = 4071;
+                vCenter.Header.IError = (int)CommonReturnCode.HVHOST_LOGIN_FAIL;
                 return vCenter;
             }
             #endregion
@@ -232,7 +232,7 @@ namespace WELBELOR.HyperVClient
             if (!WELBELOR.HyperV.Business.HostManager.Instance.InitHyperVManager(ipaddress, theVM.StrUserName, theVM.StrPassword, theVM.IPort))//init commond
             {
                 LogManager.Instance.WriteError("GetVmDetail", "连接到虚拟主机失败.用户名或密码不正确。");
-                return new Tuple<int, ResponseGetVMDetail>(4071, null);
+                return new Tuple<int, ResponseGetVMDetail>((int)CommonReturnCode.HVHOST_LOGIN_FAIL, null);
             }
             try
             {
@@ -240,7 +240,7 @@ namespace WELBELOR.HyperVClient
                 if (vm == null)
                 {
                     LogManager.Instance.WriteError("GetVmDetail", "指定的虚拟机不存在:" + theVM.StrUuidVM);
-                    return new Tuple<int, ResponseGetVMDetail>(4005, null);
+                    return new Tuple<int, ResponseGetVMDetail>((int)ErrCodes.EC_CAN_NOT_FIND_VM_FAILED, null);
                 }
                 ResponseGetVMDetail res = new ResponseGetVMDetail()
                 {
@@ -321,7 +321,7 @@ namespace WELBELOR.HyperVClient
                         UserName = execParam.BackupStorage.StrUserName,
                         Password = execParam.BackupStorage.StrPassword,
                         StoreType = GetStoreType(execParam.BackupStorage.ITargetType),
-                        IsFullbackup = (backupItem.BackupMode == 1),
+                        IsFullbackup = (backupItem.BackupMode == (int)BackupMode.FULL),
                         iTaskID = iTaskID,
                         VMId = backupItem.StrRealUuid,
                         VmPercent = vmPercent,
@@ -747,7 +747,7 @@ namespace WELBELOR.HyperVClient
                     {
                         // A fully failed restore reports code 4054, while a fully failed backup
                         // reports 0.
-                        task.CallBack.SetTaskResult(iTaskID, emTaskResult.emTASK_RESULT_FAIL, 4054);
+                        task.CallBack.SetTaskResult(iTaskID, emTaskResult.emTASK_RESULT_FAIL, (int)CommonReturnCode.RESTORE_FAIL);
                     }
                 }
                 else
