@@ -182,7 +182,7 @@ namespace WELBELOR.HyperVClient
                     // The host's own entry in the machine list is left out.
                     if (vm.IsHost)
                         continue;
-                    VMMachine vmtmp = new VMMachine()
+                    VMMachine machine = new VMMachine()
                     {
                         ICpuCore = vm.CPUNum,
                         IMemorySize = vm.MemoryNum,
@@ -192,7 +192,7 @@ namespace WELBELOR.HyperVClient
                         StrUuid = vm.VmID,
                         VecDisks = new List<VMDisk>()
                     };
-                    vhost.VecMachines.Add(vmtmp);
+                    vhost.VecMachines.Add(machine);
                 }
                 #endregion
             }
@@ -213,7 +213,7 @@ namespace WELBELOR.HyperVClient
         #endregion
 
         #region Instant recovery
-        public static int RecoveryInstantExec(int iTaskID, VMRestoreExecParam p)
+        public static int RecoveryInstantExec(int iTaskID, VMRestoreExecParam execParam)
         {
             return 0;
         }
@@ -512,7 +512,7 @@ namespace WELBELOR.HyperVClient
 
             foreach (VmVHDisk vd in bakCtx.DiskInfos)
             {
-                RPC.VM.VMDisk vmtmp = new VMDisk()
+                RPC.VM.VMDisk disk = new VMDisk()
                 {
                     IChannel = vd.ControllerNumber,
                     LlSizeAlloc = vd.allocSize,
@@ -521,7 +521,7 @@ namespace WELBELOR.HyperVClient
                     StrUuid = vd.ID,
                     StrName = vd.Name
                 };
-                detail.ListDisks.Add(vmtmp);
+                detail.ListDisks.Add(disk);
             }
             return detail;
         }
@@ -1006,10 +1006,10 @@ namespace WELBELOR.HyperVClient
         /// </summary>
         private static StoreType GetStoreType(int targetType)
         {
-            object obj = System.Enum.ToObject(typeof(emStorageType), targetType);
-            if (obj != null && obj is emStorageType)
+            object storageType = System.Enum.ToObject(typeof(emStorageType), targetType);
+            if (storageType != null && storageType is emStorageType)
             {
-                emStorageType type = (emStorageType)obj;
+                emStorageType type = (emStorageType)storageType;
                 switch (type)
                 {
                     case emStorageType.emBACKUP_STORAGE_TYPE_LOCAL:
@@ -1039,10 +1039,10 @@ namespace WELBELOR.HyperVClient
         /// </summary>
         private static BackupLocationType GetStoreTypeRestore(int targetType)
         {
-            object obj = System.Enum.ToObject(typeof(emStorageType), targetType);
-            if (obj != null && obj is emStorageType)
+            object storageType = System.Enum.ToObject(typeof(emStorageType), targetType);
+            if (storageType != null && storageType is emStorageType)
             {
-                emStorageType type = (emStorageType)obj;
+                emStorageType type = (emStorageType)storageType;
                 switch (type)
                 {
                     case emStorageType.emBACKUP_STORAGE_TYPE_LOCAL:
