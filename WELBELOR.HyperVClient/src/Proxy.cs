@@ -594,7 +594,6 @@ namespace WELBELOR.HyperVClient
             {
                 if (dicTask.ContainsKey(iTaskID))
                 {
-                    WelbelorTask task = dicTask[iTaskID];
                     dicTask.Remove(iTaskID);
                 }
             }
