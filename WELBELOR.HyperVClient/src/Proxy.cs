@@ -92,7 +92,7 @@ namespace WELBELOR.HyperVClient
             if (!WELBELOR.HyperV.Business.HostManager.Instance.InitHyperVManager(ipaddress, addMsg.StrUserName, addMsg.StrPassword, addMsg.IPort))//init commond
             {
                 LogManager.Instance.WriteError("AddDevice", "连接到虚拟主机失败.用户名或密码不正确。");
-                vCenter.Header.IError = 4071;
+                vCenter.Header.IError = (int)CommonReturnCode.HVHOST_LOGIN_FAIL;
                 return vCenter;
             }
             #endregion
@@ -182,7 +182,7 @@ namespace WELBELOR.HyperVClient
                     // The host's own entry in the machine list is left out.
                     if (vm.IsHost)
                         continue;
-                    VMMachine vmtmp = new VMMachine()
+                    VMMachine machine = new VMMachine()
                     {
                         ICpuCore = vm.CPUNum,
                         IMemorySize = vm.MemoryNum,
@@ -192,7 +192,7 @@ namespace WELBELOR.HyperVClient
                         StrUuid = vm.VmID,
                         VecDisks = new List<VMDisk>()
                     };
-                    vhost.VecMachines.Add(vmtmp);
+                    vhost.VecMachines.Add(machine);
                 }
                 #endregion
             }
@@ -213,7 +213,7 @@ namespace WELBELOR.HyperVClient
         #endregion
 
         #region Instant recovery
-        public static int RecoveryInstantExec(int iTaskID, VMRestoreExecParam p)
+        public static int RecoveryInstantExec(int iTaskID, VMRestoreExecParam execParam)
         {
             return 0;
         }
@@ -232,7 +232,7 @@ namespace WELBELOR.HyperVClient
             if (!WELBELOR.HyperV.Business.HostManager.Instance.InitHyperVManager(ipaddress, theVM.StrUserName, theVM.StrPassword, theVM.IPort))//init commond
             {
                 LogManager.Instance.WriteError("GetVmDetail", "连接到虚拟主机失败.用户名或密码不正确。");
-                return new Tuple<int, ResponseGetVMDetail>(4071, null);
+                return new Tuple<int, ResponseGetVMDetail>((int)CommonReturnCode.HVHOST_LOGIN_FAIL, null);
             }
             try
             {
@@ -240,7 +240,7 @@ namespace WELBELOR.HyperVClient
                 if (vm == null)
                 {
                     LogManager.Instance.WriteError("GetVmDetail", "指定的虚拟机不存在:" + theVM.StrUuidVM);
-                    return new Tuple<int, ResponseGetVMDetail>(4005, null);
+                    return new Tuple<int, ResponseGetVMDetail>((int)ErrCodes.EC_CAN_NOT_FIND_VM_FAILED, null);
                 }
                 ResponseGetVMDetail res = new ResponseGetVMDetail()
                 {
@@ -321,7 +321,7 @@ namespace WELBELOR.HyperVClient
                         UserName = execParam.BackupStorage.StrUserName,
                         Password = execParam.BackupStorage.StrPassword,
                         StoreType = GetStoreType(execParam.BackupStorage.ITargetType),
-                        IsFullbackup = (backupItem.BackupMode == 1),
+                        IsFullbackup = (backupItem.BackupMode == (int)BackupMode.FULL),
                         iTaskID = iTaskID,
                         VMId = backupItem.StrRealUuid,
                         VmPercent = vmPercent,
@@ -512,7 +512,7 @@ namespace WELBELOR.HyperVClient
 
             foreach (VmVHDisk vd in bakCtx.DiskInfos)
             {
-                RPC.VM.VMDisk vmtmp = new VMDisk()
+                RPC.VM.VMDisk disk = new VMDisk()
                 {
                     IChannel = vd.ControllerNumber,
                     LlSizeAlloc = vd.allocSize,
@@ -521,7 +521,7 @@ namespace WELBELOR.HyperVClient
                     StrUuid = vd.ID,
                     StrName = vd.Name
                 };
-                detail.ListDisks.Add(vmtmp);
+                detail.ListDisks.Add(disk);
             }
             return detail;
         }
@@ -594,7 +594,6 @@ namespace WELBELOR.HyperVClient
             {
                 if (dicTask.ContainsKey(iTaskID))
                 {
-                    WelbelorTask task = dicTask[iTaskID];
                     dicTask.Remove(iTaskID);
                 }
             }
@@ -747,7 +746,7 @@ namespace WELBELOR.HyperVClient
                     {
                         // A fully failed restore reports code 4054, while a fully failed backup
                         // reports 0.
-                        task.CallBack.SetTaskResult(iTaskID, emTaskResult.emTASK_RESULT_FAIL, 4054);
+                        task.CallBack.SetTaskResult(iTaskID, emTaskResult.emTASK_RESULT_FAIL, (int)CommonReturnCode.RESTORE_FAIL);
                     }
                 }
                 else
@@ -1006,10 +1005,10 @@ namespace WELBELOR.HyperVClient
         /// </summary>
         private static StoreType GetStoreType(int targetType)
         {
-            object obj = System.Enum.ToObject(typeof(emStorageType), targetType);
-            if (obj != null && obj is emStorageType)
+            object storageType = System.Enum.ToObject(typeof(emStorageType), targetType);
+            if (storageType != null && storageType is emStorageType)
             {
-                emStorageType type = (emStorageType)obj;
+                emStorageType type = (emStorageType)storageType;
                 switch (type)
                 {
                     case emStorageType.emBACKUP_STORAGE_TYPE_LOCAL:
@@ -1039,10 +1038,10 @@ namespace WELBELOR.HyperVClient
         /// </summary>
         private static BackupLocationType GetStoreTypeRestore(int targetType)
         {
-            object obj = System.Enum.ToObject(typeof(emStorageType), targetType);
-            if (obj != null && obj is emStorageType)
+            object storageType = System.Enum.ToObject(typeof(emStorageType), targetType);
+            if (storageType != null && storageType is emStorageType)
             {
-                emStorageType type = (emStorageType)obj;
+                emStorageType type = (emStorageType)storageType;
                 switch (type)
                 {
                     case emStorageType.emBACKUP_STORAGE_TYPE_LOCAL:
@@ -1136,7 +1135,7 @@ namespace WELBELOR.HyperVClient
                 {
                     finishvmProcess.Percent = currentVmPercent;
                 }
-                task.TotalPercent = task.GetTotoalPercent();
+                task.TotalPercent = task.GetTotalPercent();
             }
         }
         #endregion
