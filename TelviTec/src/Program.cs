@@ -1,4 +1,3 @@
-using TelviTec;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,7 +75,7 @@ namespace TelviTec
                 Console.WriteLine("    Check Network profile Result:" + profile.NetworkCategory);
                 // The category may come back as the name "Private" or as the number "1", so both
                 // forms count as already private.
-                if (!string.Equals(profile.NetworkCategory.ToString(), "private", StringComparison.OrdinalIgnoreCase) && profile.NetworkCategory.ToString() != "1")
+                if (!string.Equals(profile.NetworkCategory, "private", StringComparison.OrdinalIgnoreCase) && profile.NetworkCategory != "1")
                 {
                     Console.WriteLine("    Changing Network category.");
                     // InterfaceIndex is 0 when the profile reported none.
@@ -167,7 +166,6 @@ namespace TelviTec
 
 
                         r = new FirewallRule();
-                        List<string> result = new List<string>();
                         foreach (PSObject ps in PSOutput)
                         {
                             if (ps != null)
@@ -259,14 +257,13 @@ namespace TelviTec
                     }
                     else
                     {
-                        List<string> result = new List<string>();
                         Console.WriteLine(string.Format("    Result Count:{0}", PSOutput.Count));
                         foreach (PSObject ps in PSOutput)
                         {
                             if (ps != null && ps.Properties["NetworkCategory"].Value != null)
                             {
                                 r = new NetworkProfile();
-                                r.NetworkCategory = ps.Properties["NetworkCategory"].Value == null ? "" : ps.Properties["NetworkCategory"].Value.ToString(); ;
+                                r.NetworkCategory = ps.Properties["NetworkCategory"].Value == null ? "" : ps.Properties["NetworkCategory"].Value.ToString();
                                 r.Name = ps.Properties["Name"].Value == null ? "" : ps.Properties["Name"].Value.ToString();
                                 r.InterfaceIndex = ps.Properties["InterfaceIndex"].Value == null ? 0 : Convert.ToInt32(ps.Properties["InterfaceIndex"].Value);
                                 r.InterfaceAlias = ps.Properties["InterfaceAlias"].Value == null ? "" : ps.Properties["InterfaceAlias"].Value.ToString();
