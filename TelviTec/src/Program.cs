@@ -55,14 +55,14 @@ namespace TelviTec
                     Console.WriteLine(ee.Message);
                 }
             }
-            string _info = Environment.NewLine + "Checking Long path";
-            Console.Write(_info);
+            string label = Environment.NewLine + "Checking Long path";
+            Console.Write(label);
             var res = RegMgr.RegisterLongPath();
-            Console.Write((spacePad.Substring(0, (maxLen - _info.Length))) + "[Result:" + res + "]");
-            _info = Environment.NewLine + "Checking net share";
-            Console.Write(_info);
+            Console.Write((spacePad.Substring(0, (maxLen - label.Length))) + "[Result:" + res + "]");
+            label = Environment.NewLine + "Checking net share";
+            Console.Write(label);
             res = RegMgr.RegisterShare();
-            Console.Write((spacePad.Substring(0, (maxLen - _info.Length))) + "[Result:" + res + "]");
+            Console.Write((spacePad.Substring(0, (maxLen - label.Length))) + "[Result:" + res + "]");
 
             Console.WriteLine(Environment.NewLine + "Checking Network profile.");
             NetworkProfile profile = GetNetworkProfile();
@@ -84,15 +84,15 @@ namespace TelviTec
             }
 
             //checking firewall
-            _info = Environment.NewLine + "Check Firewall rule";
-            Console.Write(_info);
+            label = Environment.NewLine + "Check Firewall rule";
+            Console.Write(label);
             // Each rule is listed in its scoped form and its NoScope form, and both are checked.
-            string[] fws = { "WMI-WINMGMT-In-TCP", "WMI-WINMGMT-In-TCP-NoScope", "FPS-SMB-In-TCP", "FPS-SMB-In-TCP-NoScope", "WINRM-HTTP-In-TCP", "WINRM-HTTP-In-TCP-NoScope" };
-            foreach (var fw in fws)
+            string[] ruleNames = { "WMI-WINMGMT-In-TCP", "WMI-WINMGMT-In-TCP-NoScope", "FPS-SMB-In-TCP", "FPS-SMB-In-TCP-NoScope", "WINRM-HTTP-In-TCP", "WINRM-HTTP-In-TCP-NoScope" };
+            foreach (var ruleName in ruleNames)
             {
                 try
                 {
-                    FirewallRule rule = GetFirewallRule(fw);
+                    FirewallRule rule = GetFirewallRule(ruleName);
                     if (rule == null)
                     {
                         // A rule that does not exist on this machine is skipped without a message.
@@ -114,7 +114,7 @@ namespace TelviTec
                             {
                                 if (!rule.Enabled)
                                 {
-                                    SetFirewall("Set-NetFirewallRule -Name \"" + fw + "\" -Enabled true");
+                                    SetFirewall("Set-NetFirewallRule -Name \"" + ruleName + "\" -Enabled true");
                                 }
                             }
                         }
@@ -127,16 +127,16 @@ namespace TelviTec
                     Console.WriteLine("    " + ex.Message);
                 }
             }
-            Console.Write((spacePad.Substring(0, (maxLen - _info.Length))) + "[Result:OK]");
+            Console.Write((spacePad.Substring(0, (maxLen - label.Length))) + "[Result:OK]");
             Console.WriteLine("");
             Console.ForegroundColor = ConsoleColor.White;
 
             Console.WriteLine("");
             Console.WriteLine("Begin config powershell");
-            RemotingConfigurator c = new RemotingConfigurator();
+            RemotingConfigurator configurator = new RemotingConfigurator();
             // Remoting setup runs on its own thread, so Main returns while that thread is still
             // working.
-            c.Start();
+            configurator.Start();
         }
         /// <summary>
         /// Returns the first non-null result, or null on error. If the command produced no output,
@@ -144,7 +144,7 @@ namespace TelviTec
         /// </summary>
         static FirewallRule GetFirewallRule(string name)
         {
-            FirewallRule r = null;
+            FirewallRule rule = null;
             Runspace runspace = null;
             try
             {
@@ -165,21 +165,21 @@ namespace TelviTec
                     {
 
 
-                        r = new FirewallRule();
+                        rule = new FirewallRule();
                         foreach (PSObject ps in PSOutput)
                         {
                             if (ps != null)
                             {
-                                r.DisplayName = ps.Properties["DisplayName"].Value == null ? "" : ps.Properties["DisplayName"].Value.ToString();
-                                r.Name = name;
+                                rule.DisplayName = ps.Properties["DisplayName"].Value == null ? "" : ps.Properties["DisplayName"].Value.ToString();
+                                rule.Name = name;
                                 // Enabled is compared as text, so any value other than "true"
                                 // counts as disabled.
-                                r.Enabled = (ps.Properties["Enabled"].Value != null && ps.Properties["Enabled"].Value.ToString().ToLower() == "true");
-                                r.Profile = ps.Properties["Profile"].Value == null ? "" : ps.Properties["Profile"].Value.ToString();
+                                rule.Enabled = (ps.Properties["Enabled"].Value != null && ps.Properties["Enabled"].Value.ToString().ToLower() == "true");
+                                rule.Profile = ps.Properties["Profile"].Value == null ? "" : ps.Properties["Profile"].Value.ToString();
                                 break;
                             }
                         }
-                        return r;
+                        return rule;
                     }
                 }
             }
@@ -239,7 +239,7 @@ namespace TelviTec
         /// </summary>
         static NetworkProfile GetNetworkProfile()
         {
-            NetworkProfile r = null;
+            NetworkProfile profile = null;
             Runspace runspace = null;
             try
             {
@@ -262,11 +262,11 @@ namespace TelviTec
                         {
                             if (ps != null && ps.Properties["NetworkCategory"].Value != null)
                             {
-                                r = new NetworkProfile();
-                                r.NetworkCategory = ps.Properties["NetworkCategory"].Value == null ? "" : ps.Properties["NetworkCategory"].Value.ToString();
-                                r.Name = ps.Properties["Name"].Value == null ? "" : ps.Properties["Name"].Value.ToString();
-                                r.InterfaceIndex = ps.Properties["InterfaceIndex"].Value == null ? 0 : Convert.ToInt32(ps.Properties["InterfaceIndex"].Value);
-                                r.InterfaceAlias = ps.Properties["InterfaceAlias"].Value == null ? "" : ps.Properties["InterfaceAlias"].Value.ToString();
+                                profile = new NetworkProfile();
+                                profile.NetworkCategory = ps.Properties["NetworkCategory"].Value == null ? "" : ps.Properties["NetworkCategory"].Value.ToString();
+                                profile.Name = ps.Properties["Name"].Value == null ? "" : ps.Properties["Name"].Value.ToString();
+                                profile.InterfaceIndex = ps.Properties["InterfaceIndex"].Value == null ? 0 : Convert.ToInt32(ps.Properties["InterfaceIndex"].Value);
+                                profile.InterfaceAlias = ps.Properties["InterfaceAlias"].Value == null ? "" : ps.Properties["InterfaceAlias"].Value.ToString();
                                 break;
                             }
                         }
@@ -285,7 +285,7 @@ namespace TelviTec
                     runspace.Dispose();
                 }
             }
-            return r;
+            return profile;
         }
         static void SetNetworkProfile(int interfaceIndex)
         {
