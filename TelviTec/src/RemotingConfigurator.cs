@@ -31,7 +31,7 @@ namespace TelviTec
             }
             catch { }
         }
-        delegate void ApendTextHandeler(string t);
+        delegate void AppendTextHandler(string t);
         private void Pipe_OutputDataReceived(object sender, DataReceivedEventArgs e)
         {
             if (e.Data == null || string.IsNullOrEmpty(e.Data))
