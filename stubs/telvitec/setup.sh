@@ -1,6 +1,6 @@
 # Stand-ins for what TelviTec configures on a Windows host: the firewall and network profile
 # cmdlets (PowerShell modules here, found through PSModulePath), cmd.exe, powershell and winrm
-# (commands/, on PATH). They act on two state files: TELVITEC_STATE (profiles, firewall rules,
+# (commands/, on PATH). They act on three state files: TELVITEC_STATE (profiles, firewall rules,
 # WinRM listeners, remoting), SERVICEPROCESS_STATE (the services, see stubs/ServiceProcess) and
 # REGISTRY_STATE (the registry keys, see stubs/Registry).
 export PATH="$AGENT_ROOT/stubs/telvitec/commands:$PATH"
