@@ -19,7 +19,7 @@ namespace GARVEVAN.SshIns
         private List<string> _diskNames;
         private string _restoreSnapshotName;
         private List<string> _restoreDiskNames;
-        private string _backuptype;
+        private string _backupType;
         /// <summary>
         /// Defaults to the folder holding the running assembly, so each instance starts with the
         /// program's own directory.
@@ -40,7 +40,7 @@ namespace GARVEVAN.SshIns
 
         public List<string> RestoreDiskNames { get { return _restoreDiskNames; } set { _restoreDiskNames = value; } }
 
-        public string BackupType { get { return _backuptype; } set { _backuptype = value; } }
+        public string BackupType { get { return _backupType; } set { _backupType = value; } }
 
         public string SaveDirectory { get { return saveDirectory; } set { saveDirectory = value; } }
 

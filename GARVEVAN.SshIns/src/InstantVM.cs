@@ -36,7 +36,7 @@ namespace GARVEVAN.SshIns
         private List<string> _links;
         private List<string> _truths;
         private long _createTime;
-        private VMSrvInfo _VCenter;
+        private VMSrvInfo _vCenter;
         private VMSrvInfo _esxi;
         /// <summary>
         /// Public and static, so any caller can lock on it; SaveInstantRecoveryHistory uses it to
@@ -58,7 +58,7 @@ namespace GARVEVAN.SshIns
 
         public long CreateTime { get { return _createTime; } set { _createTime = value; } }
 
-        public VMSrvInfo VCenter { get { return _VCenter; } set { _VCenter = value; } }
+        public VMSrvInfo VCenter { get { return _vCenter; } set { _vCenter = value; } }
 
         public VMSrvInfo Esxi { get { return _esxi; } set { _esxi = value; } }
 
