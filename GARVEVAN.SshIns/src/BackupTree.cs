@@ -76,8 +76,8 @@ namespace GARVEVAN.SshIns
         /// </summary>
         public static void SaveBackupHistory(string fullPath, List<BackupTree> bakHistory, bool append = true)
         {
-            var rows = JsonConvert.SerializeObject(append ? GetBackupHistory(fullPath).Concat(bakHistory) : bakHistory);
-            var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
+            var json = JsonConvert.SerializeObject(append ? GetBackupHistory(fullPath).Concat(bakHistory) : bakHistory);
+            var bytes = System.Text.Encoding.Unicode.GetBytes(json);
             FileStream fs = null;
             try
             {

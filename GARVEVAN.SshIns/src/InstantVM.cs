@@ -99,8 +99,8 @@ namespace GARVEVAN.SshIns
             {
                 var instantVms = append ? GetInstantRecoveryHistory() : new List<InstantVM>();
                 instantVms.Add(insVm);
-                var rows = JsonConvert.SerializeObject(instantVms);
-                var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
+                var json = JsonConvert.SerializeObject(instantVms);
+                var bytes = System.Text.Encoding.Unicode.GetBytes(json);
                 FileStream fs = null;
                 var fullPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "InstantMounts.json");
                 try
@@ -123,8 +123,8 @@ namespace GARVEVAN.SshIns
         public static void UpdateInstantRecoveryHistory(List<InstantVM> instantVMs)
         {
             var fullPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "InstantMounts.json");
-            var rows = JsonConvert.SerializeObject(instantVMs);
-            var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
+            var json = JsonConvert.SerializeObject(instantVMs);
+            var bytes = System.Text.Encoding.Unicode.GetBytes(json);
             FileStream fs = null;
             lock (lockObj)
             {
