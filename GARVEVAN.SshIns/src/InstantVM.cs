@@ -36,7 +36,7 @@ namespace GARVEVAN.SshIns
         private List<string> _links;
         private List<string> _truths;
         private long _createTime;
-        private VMSrvInfo _VCenter;
+        private VMSrvInfo _vCenter;
         private VMSrvInfo _esxi;
         /// <summary>
         /// Public and static, so any caller can lock on it; SaveInstantRecoveryHistory uses it to
@@ -58,7 +58,7 @@ namespace GARVEVAN.SshIns
 
         public long CreateTime { get { return _createTime; } set { _createTime = value; } }
 
-        public VMSrvInfo VCenter { get { return _VCenter; } set { _VCenter = value; } }
+        public VMSrvInfo VCenter { get { return _vCenter; } set { _vCenter = value; } }
 
         public VMSrvInfo Esxi { get { return _esxi; } set { _esxi = value; } }
 
@@ -99,8 +99,8 @@ namespace GARVEVAN.SshIns
             {
                 var instantVms = append ? GetInstantRecoveryHistory() : new List<InstantVM>();
                 instantVms.Add(insVm);
-                var rows = JsonConvert.SerializeObject(instantVms);
-                var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
+                var json = JsonConvert.SerializeObject(instantVms);
+                var bytes = System.Text.Encoding.Unicode.GetBytes(json);
                 FileStream fs = null;
                 var fullPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "InstantMounts.json");
                 try
@@ -123,8 +123,8 @@ namespace GARVEVAN.SshIns
         public static void UpdateInstantRecoveryHistory(List<InstantVM> instantVMs)
         {
             var fullPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "InstantMounts.json");
-            var rows = JsonConvert.SerializeObject(instantVMs);
-            var bytes = System.Text.Encoding.Unicode.GetBytes(rows);
+            var json = JsonConvert.SerializeObject(instantVMs);
+            var bytes = System.Text.Encoding.Unicode.GetBytes(json);
             FileStream fs = null;
             lock (lockObj)
             {
