@@ -60,10 +60,10 @@ namespace UtilService
         /// 获取指纹信息
         /// </summary>
         /// <param name="vCenter">vCenter</param>
-        /// <param name="vExsi">vExsi</param>
-        /// <param name="strThumpprint">指纹</param>
+        /// <param name="vEsxi">vEsxi</param>
+        /// <param name="strThumbprint">指纹</param>
         /// <returns>0:成功，-1:失败</returns>
-		public int GetThumbprint(CvCenter vCenter, CvExsi vExsi, ref string strThumpprint)
+		public int GetThumbprint(CvCenter vCenter, CvExsi vEsxi, ref string strThumbprint)
 		{
 			int ret = 0;
             return ret;
@@ -131,20 +131,20 @@ namespace UtilService
         /// <param name="centerPort">端口</param>
         /// <param name="vHostIP">宿主机IP</param>
         /// <param name="vCenter">vCenter对象参数</param>
-        /// <param name="exsi">Esxi对象参数</param>
+        /// <param name="esxi">Esxi对象参数</param>
         private CErrorInfo InitVCenterAndEsxi(Hashtable hashVCenter, string vCenterIP, string centerUserName, string centerPwd, int centerPort,
-                string vHostIP, out CvCenter vCenter, out CvExsi exsi,bool bGetVM=false)
+                string vHostIP, out CvCenter vCenter, out CvExsi esxi,bool bGetVM=false)
         {            
             // Both out values start as null so every early return, including the one after a
-            // failed standalone host connect, leaves them defined; callers must null-check exsi
+            // failed standalone host connect, leaves them defined; callers must null-check esxi
             // and vCenter before use.
             vCenter = null;
-            exsi = null;
+            esxi = null;
             CErrorInfo err = new CErrorInfo();
             bool bEsxiCon = false;
             bool bVCenterCon = false;
 
-            string strExsiIp = vHostIP;
+            string strEsxiIp = vHostIP;
 
             // Only these two exception types are treated as recoverable. They send control to the
             // standalone host fallback in the catch block; any other exception is rethrown to the
@@ -215,19 +215,19 @@ namespace UtilService
                     {
                         // When vHostIP passes IsIPRight against the vCenter address, the lookup
                         // below uses the vCenter address instead of vHostIP. When it does not,
-                        // strExsiIp keeps vHostIP.
+                        // strEsxiIp keeps vHostIP.
                         if (!IsIPRight(vHostIP, vCenter.IpObj.Address.ToString()))
                         {
-                            exsi = null;
+                            esxi = null;
                         }
                         else
                         {
-                            strExsiIp = vCenter.IpObj.Address.ToString();
+                            strEsxiIp = vCenter.IpObj.Address.ToString();
                         }
                     }
                     try
                     {
-                        exsi = vCenter.GetESXiByName(strExsiIp);
+                        esxi = vCenter.GetESXiByName(strEsxiIp);
 
                         DataUtil u = new DataUtil();
                         // If the resolved host IP equals an address of a local network card, the
@@ -237,16 +237,16 @@ namespace UtilService
                         //根据IP匹配本地网卡，如果不匹配则在ESXi上找不到此HOST
                         foreach (NetInfo n in lstNet)
                         {
-                            if (n.ip.Equals(strExsiIp))
+                            if (n.ip.Equals(strEsxiIp))
                             {
-                                exsi = null;
-                                strExsiIp = vHostIP;
+                                esxi = null;
+                                strEsxiIp = vHostIP;
                                 break;
                             }
                         }
                         // The error record is overwritten with the vCenter status only when a host
                         // object was found. A missing host leaves err as returned by Connect.
-                        if (null != exsi)
+                        if (null != esxi)
                         {
                             err.attr["Description"] = "";
                             err.ErrorCode = (int)vCenter.LastError;
@@ -254,63 +254,63 @@ namespace UtilService
                     }
                     catch (Exception)
                     {
-                        exsi = null;
-                        strExsiIp = vHostIP;
+                        esxi = null;
+                        strEsxiIp = vHostIP;
                     }
                 }
 
                 //3) 若vCenter没有获取到合法的有效ESXi服务对象，则单独获取单例一个ESXi
-                if (null == exsi || exsi.LastError != EMThreadExecR.ERR_SUCCESS)
+                if (null == esxi || esxi.LastError != EMThreadExecR.ERR_SUCCESS)
                 {
                     DataUtil u1 = new DataUtil();
                     IList<NetInfo> lstNet1 = u1.GetNetInfoIList();
                     //根据IP匹配本地网卡，如果不匹配则在ESXi上找不到此HOST
                     foreach (NetInfo n in lstNet1)
                     {
-                        if (n.ip.Equals(strExsiIp))
+                        if (n.ip.Equals(strEsxiIp))
                         {
-                            exsi = null;
-                            strExsiIp = vHostIP;
+                            esxi = null;
+                            strEsxiIp = vHostIP;
                             break;
                         }
                     }
                     // The standalone host connection is made when the vCenter gave no host.
-                    if (exsi == null)
+                    if (esxi == null)
                     {
-                        CvExsi tempExsi = new CvExsi();
-                        tempExsi.setAttribute("IP", strExsiIp);
-                        tempExsi.setAttribute("hostUserName", centerUserName);
-                        tempExsi.setAttribute("hostPassword", centerPwd);
-                        tempExsi.setAttribute("port", centerPort.ToString());
-                        tempExsi.Name = vHostIP;
+                        CvExsi tempEsxi = new CvExsi();
+                        tempEsxi.setAttribute("IP", strEsxiIp);
+                        tempEsxi.setAttribute("hostUserName", centerUserName);
+                        tempEsxi.setAttribute("hostPassword", centerPwd);
+                        tempEsxi.setAttribute("port", centerPort.ToString());
+                        tempEsxi.Name = vHostIP;
                         // The host cache is shared across calls, so lookup, replacement, Add and
                         // Connect all run under this lock to keep check and insert atomic.
                         lock (m_hashVmObj)
                         {
                             // A cached host with the same IP, user name, password and port is
                             // reused; a differing one is replaced; with none, one is added.
-                            exsi = (CvExsi)m_hashVmObj[vHostIP];
-                            if (null != exsi)
+                            esxi = (CvExsi)m_hashVmObj[vHostIP];
+                            if (null != esxi)
                             {
-                                if (CvExsi.isEquals(tempExsi, exsi))
+                                if (CvExsi.isEquals(tempEsxi, esxi))
                                 {
-                                    exsi = (CvExsi)m_hashVmObj[vHostIP];
+                                    esxi = (CvExsi)m_hashVmObj[vHostIP];
                                 }
                                 else
                                 {
-                                    exsi = tempExsi;
-                                    m_hashVmObj[vHostIP] = exsi;           // 确保hash表中保留合法的ESXi对象                                   
+                                    esxi = tempEsxi;
+                                    m_hashVmObj[vHostIP] = esxi;           // 确保hash表中保留合法的ESXi对象                                   
                                 }
                             }
                             else
                             {
                                 m_hashVmObj.Add(vHostIP, new CvExsi());
-                                exsi = tempExsi;
-                                m_hashVmObj[vHostIP] = exsi;                    // 确保hash表中保留合法的exsi对象
+                                esxi = tempEsxi;
+                                m_hashVmObj[vHostIP] = esxi;                    // 确保hash表中保留合法的esxi对象
 
                             }
-                            exsi.QueryType = CvExsi.QUERY_VM;
-                            err = exsi.Connect();
+                            esxi.QueryType = CvExsi.QUERY_VM;
+                            err = esxi.Connect();
                             // Any nonzero code removes the entry so a broken connection is never
                             // reused, and the error goes back to the caller.
                             if (err.ErrorCode != 0)
@@ -322,7 +322,7 @@ namespace UtilService
 
                     }
 
-                    if (null == exsi || exsi.LastError != EMThreadExecR.ERR_SUCCESS)
+                    if (null == esxi || esxi.LastError != EMThreadExecR.ERR_SUCCESS)
                     {
                         return err;
                     }
@@ -331,7 +331,7 @@ namespace UtilService
                 }
                 // bGetVM only marks the host; the VM list fetched below is always requested
                 // through the vCenter object, even when the host was reached directly.
-                exsi.IsGetVMInfo = bGetVM;
+                esxi.IsGetVMInfo = bGetVM;
                 if (bGetVM)
                 {
                     IList<CVirtualMachine> vmList = vCenter.GetVirtualMachineList(VMODE_ITEM.VI_GetVirtualMachine_ALL);
@@ -344,12 +344,12 @@ namespace UtilService
                 Type type = ex.GetType();
                 if (lstExceptions.Contains(type))
                 {
-                    exsi = new CvExsi();
-                    exsi.setAttribute("IP", strExsiIp);
-                    exsi.setAttribute("hostUserName", centerUserName);
-                    exsi.setAttribute("hostPassword", centerPwd);
-                    exsi.setAttribute("port", centerPort.ToString());
-                    exsi.Name = vHostIP;
+                    esxi = new CvExsi();
+                    esxi.setAttribute("IP", strEsxiIp);
+                    esxi.setAttribute("hostUserName", centerUserName);
+                    esxi.setAttribute("hostPassword", centerPwd);
+                    esxi.setAttribute("port", centerPort.ToString());
+                    esxi.Name = vHostIP;
                     lock (m_hashVmObj)
                     {
                         // An existing entry with the same IP, user name, password and port is
@@ -357,23 +357,23 @@ namespace UtilService
                         // that replacement is not connected here either.
                         if (null != m_hashVmObj[vHostIP])
                         {
-                            if (CvExsi.isEquals(exsi, (CvExsi)m_hashVmObj[vHostIP]))
+                            if (CvExsi.isEquals(esxi, (CvExsi)m_hashVmObj[vHostIP]))
                             {
-                                exsi = (CvExsi)m_hashVmObj[vHostIP];
+                                esxi = (CvExsi)m_hashVmObj[vHostIP];
                             }
                             else
                             {
-                                m_hashVmObj[vHostIP] = exsi;
+                                m_hashVmObj[vHostIP] = esxi;
 
                             }
                         }
                         else
                         {
                             m_hashVmObj.Add(vHostIP, new CvExsi());
-                            m_hashVmObj[vHostIP] = exsi;
+                            m_hashVmObj[vHostIP] = esxi;
 
-                            exsi.QueryType = CvExsi.QUERY_VM;
-                            err = exsi.Connect();
+                            esxi.QueryType = CvExsi.QUERY_VM;
+                            err = esxi.Connect();
                             if (err.ErrorCode != 0)
                             {
                                 m_hashVmObj.Remove(vHostIP);
@@ -393,7 +393,7 @@ namespace UtilService
             bEsxiCon = false;
             // Success needs at least one connected object, either the host or the vCenter. Both
             // branches return err as it stands, so err can hold the status of an earlier step.
-            if (null != exsi && exsi.LastError == EMThreadExecR.ERR_SUCCESS)
+            if (null != esxi && esxi.LastError == EMThreadExecR.ERR_SUCCESS)
             {
                 bEsxiCon = true;
             }
@@ -523,19 +523,19 @@ namespace UtilService
         /// <summary>
         /// 将Esxi转化为VMHost对象
         /// </summary>
-        /// <param name="exsi"></param>
+        /// <param name="esxi"></param>
         /// <returns></returns>
-        private VMHost TranslateVmExsi(CvExsi exsi)
+        private VMHost TranslateVmEsxi(CvExsi esxi)
         {
             VMHost res = new VMHost();
-            res.HostKey = exsi.getAttribute("id");
+            res.HostKey = esxi.getAttribute("id");
 
-            res.HostTsvcName = exsi.getAttribute("hostName");
-            res.HostIp = exsi.getAttribute("IP");
-            res.HostUserName = exsi.getAttribute("hostUserName");
-            res.HostPassword = exsi.getAttribute("hostPassword");
-            res.VMwareVersion = exsi.esxiVersion;
-            res.VMwareBuildNumber = exsi.esxiBuildNum;
+            res.HostTsvcName = esxi.getAttribute("hostName");
+            res.HostIp = esxi.getAttribute("IP");
+            res.HostUserName = esxi.getAttribute("hostUserName");
+            res.HostPassword = esxi.getAttribute("hostPassword");
+            res.VMwareVersion = esxi.esxiVersion;
+            res.VMwareBuildNumber = esxi.esxiBuildNum;
             return res;
         }
 
