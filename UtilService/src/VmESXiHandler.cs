@@ -491,7 +491,7 @@ namespace UtilService
             return null;
         }
 
-        private VMRelocateReturn MigrateFromInstantVMchine(int iTaskID, VMRelocateExecParam execParam)
+        private VMRelocateReturn MigrateFromInstantVMachine(int iTaskID, VMRelocateExecParam execParam)
         {          
             return null;
         }
@@ -539,7 +539,7 @@ namespace UtilService
             return res;
         }
 
-        private VMHostStroage TranslateHostStroage(CvDatastore ds)
+        private VMHostStroage TranslateHostStorage(CvDatastore ds)
         {
             return null;
         }
