@@ -1,4 +1,4 @@
-  using CSharpRPC;
+using CSharpRPC;
 using RPC.CMN;
 using RPC.MSG;
 using RPC.VM;
