@@ -229,11 +229,11 @@ namespace UtilService
                     {
                         esxi = vCenter.GetESXiByName(strEsxiIp);
 
-                        DataUtil u = new DataUtil();
+                        DataUtil dataUtil = new DataUtil();
                         // If the resolved host IP equals an address of a local network card, the
                         // host cannot be looked up through the vCenter. The result is discarded
                         // and the requested vHostIP is restored.
-                        IList<NetInfo> lstNet = u.GetNetInfoIList();
+                        IList<NetInfo> lstNet = dataUtil.GetNetInfoIList();
                         //根据IP匹配本地网卡，如果不匹配则在ESXi上找不到此HOST
                         foreach (NetInfo n in lstNet)
                         {
@@ -262,10 +262,10 @@ namespace UtilService
                 //3) 若vCenter没有获取到合法的有效ESXi服务对象，则单独获取单例一个ESXi
                 if (null == esxi || esxi.LastError != EMThreadExecR.ERR_SUCCESS)
                 {
-                    DataUtil u1 = new DataUtil();
-                    IList<NetInfo> lstNet1 = u1.GetNetInfoIList();
+                    DataUtil dataUtil = new DataUtil();
+                    IList<NetInfo> lstNet = dataUtil.GetNetInfoIList();
                     //根据IP匹配本地网卡，如果不匹配则在ESXi上找不到此HOST
-                    foreach (NetInfo n in lstNet1)
+                    foreach (NetInfo n in lstNet)
                     {
                         if (n.ip.Equals(strEsxiIp))
                         {
