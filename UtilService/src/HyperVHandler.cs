@@ -88,7 +88,7 @@ namespace UtilService
         /// <summary>
         /// This is evaluated once, when the class is initialized, and is not re-checked afterwards.
         /// </summary>
-        private static bool _isWindwosServer2012ORLater = OSVersionChecker.IsWindowsServer2012OrLater();
+        private static bool _isWindowsServer2012OrLater = OSVersionChecker.IsWindowsServer2012OrLater();
         private Dictionary<int, emTaskStat> _hashTaskStatus;
         private bool _lockTaken;
         private int _taskID;
@@ -151,7 +151,7 @@ namespace UtilService
     {
         private static readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1);
         private static readonly ConcurrentQueue<TaskCompletionSource<bool>> _queue = new ConcurrentQueue<TaskCompletionSource<bool>>();
-        private static bool _isWindwosServer2012ORLater = false;
+        private static bool _isWindowsServer2012OrLater = false;
         private Dictionary<int, emTaskStat> _status;
         private bool _lockTaken;
         private int _taskID;
@@ -194,7 +194,7 @@ namespace UtilService
     {
         private static readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1);
         private static readonly ConcurrentQueue<TaskCompletionSource<bool>> _queue = new ConcurrentQueue<TaskCompletionSource<bool>>();
-        private static bool _isWindwosServer2012ORLater = false;
+        private static bool _isWindowsServer2012OrLater = false;
         private Dictionary<int, emTaskStat> _status;
         private bool _lockTaken;
         private int _taskID;
