@@ -13,7 +13,6 @@ using System.Threading;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 using System.Runtime;
-using System.ServiceProcess;
 using System.Runtime.CompilerServices;
 
 using RPC.CMN;
