@@ -57,7 +57,7 @@ namespace UtilService
 
     public class CATLockV1
     {
-        private static readonly Object m_lockObject2 = new Object();
+        private static readonly Object m_lockObject = new Object();
         private Dictionary<int, emTaskStat> m_hashTaskStatus;
         private bool m_lockTaken;
         private int m_iTaskID;

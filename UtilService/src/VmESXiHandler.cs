@@ -18,7 +18,7 @@ namespace UtilService
 		private static object lockTask = new object();
 		private Dictionary<int, emTaskStat> m_hashTaskStatus;
 		private VmManager m_vmmanager;
-		private static readonly object m_lockObject1 = new object();
+		private static readonly object m_lockObject = new object();
 
         [DllImport("kernel32.dll")]
         public static extern int SetProcessWorkingSetSize(IntPtr process, int minSize, int maxSize);
