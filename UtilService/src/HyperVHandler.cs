@@ -13,7 +13,6 @@ using System.Threading;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 using System.Runtime;
-using System.ServiceProcess;
 using System.Runtime.CompilerServices;
 
 using RPC.CMN;
@@ -58,7 +57,7 @@ namespace UtilService
 
     public class CATLockV1
     {
-        private static readonly Object m_lockObject2 = new Object();
+        private static readonly Object m_lockObject = new Object();
         private Dictionary<int, emTaskStat> m_hashTaskStatus;
         private bool m_lockTaken;
         private int m_iTaskID;
@@ -88,7 +87,7 @@ namespace UtilService
         /// <summary>
         /// This is evaluated once, when the class is initialized, and is not re-checked afterwards.
         /// </summary>
-        private static bool _isWindwosServer2012ORLater = OSVersionChecker.IsWindowsServer2012OrLater();
+        private static bool _isWindowsServer2012OrLater = OSVersionChecker.IsWindowsServer2012OrLater();
         private Dictionary<int, emTaskStat> _hashTaskStatus;
         private bool _lockTaken;
         private int _taskID;
@@ -151,7 +150,7 @@ namespace UtilService
     {
         private static readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1);
         private static readonly ConcurrentQueue<TaskCompletionSource<bool>> _queue = new ConcurrentQueue<TaskCompletionSource<bool>>();
-        private static bool _isWindwosServer2012ORLater = false;
+        private static bool _isWindowsServer2012OrLater = false;
         private Dictionary<int, emTaskStat> _status;
         private bool _lockTaken;
         private int _taskID;
@@ -194,7 +193,7 @@ namespace UtilService
     {
         private static readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1);
         private static readonly ConcurrentQueue<TaskCompletionSource<bool>> _queue = new ConcurrentQueue<TaskCompletionSource<bool>>();
-        private static bool _isWindwosServer2012ORLater = false;
+        private static bool _isWindowsServer2012OrLater = false;
         private Dictionary<int, emTaskStat> _status;
         private bool _lockTaken;
         private int _taskID;
