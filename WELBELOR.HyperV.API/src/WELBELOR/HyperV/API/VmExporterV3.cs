@@ -152,9 +152,9 @@ namespace WELBELOR.HyperV.API
 			{
 				this.logs.Add("begin exec full backup. VMID:" + virtualMachine.VmID + ", VMName:" + virtualMachine.Name);
 
-				string eror = GetExportPath(virtualMachine, "FULL");
-				if (!string.IsNullOrEmpty(eror))
-					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_MAKE_DIRECTORY_FAILED, eror);
+				string error = GetExportPath(virtualMachine, "FULL");
+				if (!string.IsNullOrEmpty(error))
+					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_MAKE_DIRECTORY_FAILED, error);
 
 				//获取虚拟机详细信息
 				int retryInfo = 0;
@@ -273,9 +273,9 @@ namespace WELBELOR.HyperV.API
 						diskRet = GetDiskTree(virtualMachine, retCD.Item4);
 						if (diskRet.Item1 != 0) return new Tuple<int, string>(diskRet.Item1, diskRet.Item2);
 					}
-					catch(Exception e3)
+					catch(Exception e)
                     {
-						logs.Add("retry backup failed:" + e3.Message);
+						logs.Add("retry backup failed:" + e.Message);
 						return esRet;
 					}
 
@@ -285,9 +285,9 @@ namespace WELBELOR.HyperV.API
 				GC.Collect();
 
 				//输出本次备份的磁盘名称
-				string rm = WriteDiskInfo(virtualMachine, false);
-				if (!string.IsNullOrEmpty(rm))
-					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, @"record vm disk failed:" + rm);
+				string recordError = WriteDiskInfo(virtualMachine, false);
+				if (!string.IsNullOrEmpty(recordError))
+					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, @"record vm disk failed:" + recordError);
 
 				virtualMachine.TotalPercent += 1;
 				OnOperationNotice("Backup", "Export", "commit cfg", virtualMachine.TotalPercent);
@@ -404,11 +404,11 @@ namespace WELBELOR.HyperV.API
 				ProcessorCount = psVm.ProcessorCount,
 				SnapshotFileLocation = psVm.SnapshotFileLocation
 			};
-            var net = (mgr.GetVMNetwork(vm.Name,logs,vm.VmID));
+            var net = mgr.GetVMNetwork(vm.Name,logs,vm.VmID);
 			config.SwitchName = net?.SwitchName??"";
 
 
-            string file = AddUncPrefix(pathHead, vm.FullExportPath + "\\cfg.txt"); ;
+            string file = AddUncPrefix(pathHead, vm.FullExportPath + "\\cfg.txt");
             // 248 characters is the directory limit used throughout this file. Longer paths need
             // the long-path form.
             if (file.Length > 248 && IsSupportLongPath)
@@ -581,8 +581,8 @@ namespace WELBELOR.HyperV.API
                 logs.Add(cfgPath + "\\Virtual Machines");
                 // The first listing serves only as an access check and to log the count. The
                 // configuration files are then found by VmID prefix.
-                var aaa = cfgFileNames = Directory.GetFiles(cfgPath);
-                logs.Add("dd" + aaa.Length);
+                cfgFileNames = Directory.GetFiles(cfgPath);
+                logs.Add("dd" + cfgFileNames.Length);
                 cfgFileNames = Directory.GetFiles(cfgPath + "\\Virtual Machines", vm.VmID + "*");
             }
             catch (Exception e)
@@ -605,8 +605,8 @@ namespace WELBELOR.HyperV.API
 
 			//获取虚拟机快照数量，计算虚拟机快照文件大小
 			string snapshotFileLocation = psVm.SnapshotFileLocation;
-            List<SnapshotInfo> sss = mgr.GetVMSnapshotList(vm.Name,logs,vm.VmID);
-            if (sss.Count > 0)
+            List<SnapshotInfo> snapshots = mgr.GetVMSnapshotList(vm.Name,logs,vm.VmID);
+            if (snapshots.Count > 0)
 			{
 				if (!mgr.IsLocal)
 				{
@@ -615,7 +615,7 @@ namespace WELBELOR.HyperV.API
 					snapshotFileLocation = FormatPath(mgr.GetFullNetSharePath(shareName) + "\\" + psVm.SnapshotFileLocation.Substring(2));
 				}
 
-				foreach (var s in sss)
+				foreach (var s in snapshots)
 				{
 					// Snapshot configuration files are matched by snapshot ID, and their sizes are
 					// added to TotalSize.
@@ -836,8 +836,8 @@ namespace WELBELOR.HyperV.API
 				}
 
 				// The disk's own path is recorded, not copyPath. So when an ancestor was copied in
-				// its place, a later tree entry for that ancestor is only skipped by the check at
-				// line 734, not by the one at line 655.
+				// its place, a later tree entry for that ancestor is only skipped by the second check
+				// against copyList, not by the first one.
 				copyList.Add(disk.Path);
 
 				// A differencing disk cannot be restored without its parents, so the parent chain
@@ -1128,10 +1128,10 @@ namespace WELBELOR.HyperV.API
 				return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_MAKE_DIRECTORY_FAILED, "Create ss directory: " + backupSnapshotPath + " failed:" + e.Message);
 			}
 
-			List<SnapshotInfo> snapshotCount = mgr.GetVMSnapshotList(vm.Name, logs, vm.VmID);
+			List<SnapshotInfo> snapshots = mgr.GetVMSnapshotList(vm.Name, logs, vm.VmID);
 			// A VM without snapshots has nothing to copy. The empty Snapshots folder created above
 			// remains.
-			if (snapshotCount.Count == 0) return new Tuple<int, string>(0, "backup snapshot success.");
+			if (snapshots.Count == 0) return new Tuple<int, string>(0, "backup snapshot success.");
 			string fromPath = cfgPath;
             if (string.IsNullOrEmpty(cfgPath))
             {
@@ -1145,7 +1145,7 @@ namespace WELBELOR.HyperV.API
             }
 
             string fromFile = fromPath + @"\Snapshots";
-			foreach (var ss in snapshotCount)
+			foreach (var ss in snapshots)
 			{
 				CopyFiles(fromFile, backupSnapshotPath, vm, copyContext, true, ss.SnapshotID + ".*", false);
 
@@ -1196,19 +1196,19 @@ namespace WELBELOR.HyperV.API
             string fromFile = fromPath + @"\Virtual Machines";
 			try
 			{
-				var files = Directory.GetFiles(fromFile);
+				Directory.GetFiles(fromFile);
 				logs.Add("verify s s.");
 			}
-			catch (Exception e2)
+			catch (Exception e)
 			{
-				logs.Add("verify s f." + e2.Message);
+				logs.Add("verify s f." + e.Message);
                 // If listing fails, the share is connected again. For \\?\UNC\ or \\ paths, the
                 // prefix and server name are removed first.
                 if (cfgPath.StartsWith("\\\\"))
                 {
                     string path = cfgPath.Substring(2);
                     if (path.StartsWith("?")) path = path.Substring(2);
-                    if (path.ToLower().StartsWith(("unc"))) path = path.Substring(4);
+                    if (path.ToLower().StartsWith("unc")) path = path.Substring(4);
                     path = path.Substring(path.Split('\\')[0].Length + 1);
                     logs.Add("  " + path);
                     mgr.ConnectNetShare(this.cnet, path, sharePaths, null, null, logs,true);
@@ -1228,9 +1228,9 @@ namespace WELBELOR.HyperV.API
 				// VmID is removed.
 				if (Directory.Exists(backupCfgPath + "\\" + vm.VmID)) Directory.Delete(backupCfgPath + "\\" + vm.VmID, true);
 			}
-			catch(Exception e1)
+			catch(Exception e)
 			{
-				logs.Add("Remove VMID directory failed:" + e1.Message);
+				logs.Add("Remove VMID directory failed:" + e.Message);
 			}
 
 			if (!copyContext.Success)
@@ -1307,30 +1307,30 @@ namespace WELBELOR.HyperV.API
 			string dir = Local_Data_Dir;
 			if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
 
-			// If no chain was supplied, it is rebuilt from the disks. Error code 4014 covers every
+			// If no chain was supplied, it is rebuilt from the disks. EC_BACKUP_RECORD_VM_DATA_FAILED covers every
 			// failure in this method.
 			if (diskChains == null)
 			{
-				Tuple<int, List<DiskChain>, string> dirInfos = GetVMDiskChain(vm, diskInfos);
-				if (dirInfos.Item1 != 0)
-					return new Tuple<int, string, List<DiskTree>>(4014, "write failed." + dirInfos.Item3, null);
-				diskChains = dirInfos.Item2;
+				Tuple<int, List<DiskChain>, string> chainRet = GetVMDiskChain(vm, diskInfos);
+				if (chainRet.Item1 != 0)
+					return new Tuple<int, string, List<DiskTree>>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, "write failed." + chainRet.Item3, null);
+				diskChains = chainRet.Item2;
 			}
 
 			//记录磁盘链
-			string pt1 = dir + "\\" + vm.VmID + "_cur.txt";
+			string chainPath = dir + "\\" + vm.VmID + "_cur.txt";
 			try
 			{
 				
-				StreamWriter sw1 = new StreamWriter(pt1, false);
-				sw1.WriteLine(JsonConvert.SerializeObject(diskChains));
-				sw1.Close();
+				StreamWriter sw = new StreamWriter(chainPath, false);
+				sw.WriteLine(JsonConvert.SerializeObject(diskChains));
+				sw.Close();
 				logs.Add(" record current disk success.");
 			}
 			catch(Exception e)
 			{
 				logs.Add(" record current disk failed:" + e.Message);
-				return new Tuple<int, string, List<DiskTree>>(4014, "Record current disk failed:" + e.Message,null);
+				return new Tuple<int, string, List<DiskTree>>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, "Record current disk failed:" + e.Message,null);
 			}
 
 
@@ -1343,7 +1343,7 @@ namespace WELBELOR.HyperV.API
 				// The tree is rebuilt from the current disks rather than taken from the export, so
 				// _tree.txt describes the VM after the checkpoint.
 				Tuple<int, string, List<DiskTree>> diskRet = GetDiskTree(vm, diskInfos);
-				if (diskRet.Item1 != 0) return new Tuple<int, string, List<DiskTree>>(4014, diskRet.Item2, null);
+				if (diskRet.Item1 != 0) return new Tuple<int, string, List<DiskTree>>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, diskRet.Item2, null);
 				logs.Add("w to f");
 
 				StreamWriter sw = new StreamWriter(path, false);
@@ -1355,7 +1355,7 @@ namespace WELBELOR.HyperV.API
 			catch (Exception e)
 			{
 				logs.Add(" record current disk tree failed:" + e.Message);
-				return new Tuple<int, string, List<DiskTree>>(4014, "Record current disk tree failed:" + e.Message,null);
+				return new Tuple<int, string, List<DiskTree>>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, "Record current disk tree failed:" + e.Message,null);
 			}
 		}
 
@@ -1403,17 +1403,17 @@ namespace WELBELOR.HyperV.API
 					{
 						logs.Add("fetch disk :" + d.Path);
 
-						PSResult<PSVhdFilecs> ret1 = this.mgr.GetVhdInfo(d.Path);
-						if (ret1.Succeeded && ret1.Data!=null)
+						PSResult<PSVhdFilecs> vhdRet = this.mgr.GetVhdInfo(d.Path);
+						if (vhdRet.Succeeded && vhdRet.Data!=null)
 						{
-							diskFile = ret1.Data;
+							diskFile = vhdRet.Data;
 							break;
 						}
 
 						retry++;
 						if (retry >= 10)
 						{
-                            ret = ret1.Succeeded ? "get vhd:file can not found:" + d.Path : "get vhd:" + (ret1.ErrorMessage??"失败");
+                            ret = vhdRet.Succeeded ? "get vhd:file can not found:" + d.Path : "get vhd:" + (vhdRet.ErrorMessage??"失败");
                             logs.Add(ret);
                             if (isInit)
                             {
@@ -1456,7 +1456,7 @@ namespace WELBELOR.HyperV.API
 							Path = d.Path,
 							ParentPath = diskFile.ParentPath,
 							Sort = 0,
-							DiskIndex = (i),
+							DiskIndex = i,
 							DiskIdentifier = diskFile.DiskIdentifier,
 							FileSize = diskFile.FileSize,
 							Size = diskFile.Size
@@ -1498,7 +1498,7 @@ namespace WELBELOR.HyperV.API
 			int reTry = 0;
 			int retryTimes = 0;
 			List<PSnapshotDisk> ssDisks = null;
-			List<SnapshotInfo> slist = null;
+			List<SnapshotInfo> sortedSnapshots = null;
 
 			while (true)
 			{
@@ -1518,8 +1518,8 @@ namespace WELBELOR.HyperV.API
 						if (diskInfos == null)
 							logs.Add("disk info is nll");
 						//无自动快照
-						int retry4 = 0;
-						int retry5 = 0;
+						int retryVhd = 0;
+						int retryReload = 0;
 						while (true)
 						{
 							if (diskInfos.Count == 0)
@@ -1538,7 +1538,7 @@ namespace WELBELOR.HyperV.API
 								if (string.IsNullOrEmpty(d.Path)) continue;
 								//获取磁盘信息
 								PSResult<PSVhdFilecs> diskRet = null;
-								retry4 = 0;
+								retryVhd = 0;
 								while (true)
 								{
 									diskRet = this.mgr.GetVhdInfo(d.Path);
@@ -1546,22 +1546,22 @@ namespace WELBELOR.HyperV.API
 										logs.Add("get vhd f, ret is null");
 									if (diskRet.Data != null) break;
 
-									retry4++;
-									logs.Add(string.Format("Get Vhd info failed:{0},retry:{1}", d.Path, retry4));
+									retryVhd++;
+									logs.Add(string.Format("Get Vhd info failed:{0},retry:{1}", d.Path, retryVhd));
 
-									if (retry4 >= 10)
+									if (retryVhd >= 10)
 									{
-										retry5++;
-										if (retry5 >= 10)
+										retryReload++;
+										if (retryReload >= 10)
 											return new Tuple<int, string, List<DiskTree>>(WelbelorEnum.EC_BACKUP_GET_VM_HARD_DISK_FAILED, "", new List<DiskTree>());
 
-										logs.Add(string.Format("reget disk info.retry:{0}", retry5));
-										retry4 = 0;
+										logs.Add(string.Format("reget disk info.retry:{0}", retryReload));
+										retryVhd = 0;
 										diskInfos.Clear();
-										var diskss = this.mgr.GetVMHardDrive(vm.Name, vm.VmID, logs);
-										logs.Add(string.Format("reget cnt:{0}", diskss.Count));
-										if (diskss.Count > 0) logs.Add(" diskname:" + diskss[0].Path);
-										diskInfos.AddRange(diskss);
+										var drives = this.mgr.GetVMHardDrive(vm.Name, vm.VmID, logs);
+										logs.Add(string.Format("reget cnt:{0}", drives.Count));
+										if (drives.Count > 0) logs.Add(" diskname:" + drives[0].Path);
+										diskInfos.AddRange(drives);
 										trees.Clear();
 
 										reload = true;
@@ -1606,19 +1606,19 @@ namespace WELBELOR.HyperV.API
 				}
 
 				//获取磁盘列表
-				slist = snapshots.OrderBy(s => s.CreationTime).ToList<SnapshotInfo>();
+				sortedSnapshots = snapshots.OrderBy(s => s.CreationTime).ToList<SnapshotInfo>();
 
 				reTry = 0;
 
 				while (true)
 				{
-					if (slist.Count == 0)
+					if (sortedSnapshots.Count == 0)
 					{
 						logs.Add("ss list is null");
 						break;
 					}
 
-					ssDisks = mgr.GetSnapshotDisk(vm, slist[0].SnapshotID, logs);
+					ssDisks = mgr.GetSnapshotDisk(vm, sortedSnapshots[0].SnapshotID, logs);
 					if (ssDisks != null && ssDisks.Count > 0)
 						break;
 
@@ -1663,9 +1663,9 @@ namespace WELBELOR.HyperV.API
 				var ssTree = new DiskTree()
 				{
 					Level = 0,
-					SnapshotId = slist[0].SnapshotID,
-					SnapshotName = slist[0].Name,
-					SnapshotTime = slist[0].CreationTime,
+					SnapshotId = sortedSnapshots[0].SnapshotID,
+					SnapshotName = sortedSnapshots[0].Name,
+					SnapshotTime = sortedSnapshots[0].CreationTime,
 
 					ParentPath = "",
 					ParentDiskName = "",
@@ -1689,7 +1689,7 @@ namespace WELBELOR.HyperV.API
 				logs.Add("19");
 			}
 
-			GetChildDisk(vm, trees, firstLevel, slist[0]);
+			GetChildDisk(vm, trees, firstLevel, sortedSnapshots[0]);
 
 			// Current drives not yet in the tree, meaning the live differencing disks or base
 			// disks with no snapshot, are attached under the tree entry whose path equals their
@@ -1745,10 +1745,10 @@ namespace WELBELOR.HyperV.API
 		}
 		private void GetChildDisk(VmMachineInfo vm, List<DiskTree> trees, List<DiskTree> ssTrees, SnapshotInfo ss)
 		{
-			List<PSSnapShot> childs = mgr.GetChildSnapshots(ss.SnapshotID, logs);
-			if (childs == null || childs.Count == 0) return;
+			List<PSSnapShot> children = mgr.GetChildSnapshots(ss.SnapshotID, logs);
+			if (children == null || children.Count == 0) return;
 
-			foreach (var c in childs)
+			foreach (var c in children)
 			{
 				//当前快照磁盘
 				var cssDisks = mgr.GetSnapshotDisk(vm, c.Id.ToString(), logs);
@@ -1938,9 +1938,9 @@ namespace WELBELOR.HyperV.API
 
 			logs.Add(" create ss.");
 
-			int retry0 = 0;
+			int retryCreate = 0;
 			Tuple<int, string, PSSnapShot> retCS = new Tuple<int, string, PSSnapShot>(-1, "", null);
-			while (retry0 < 10)
+			while (retryCreate < 10)
 			{
 				// Automatic checkpoints are switched off before every attempt so that Hyper-V does
 				// not create its own checkpoint alongside the backup one.
@@ -1951,8 +1951,8 @@ namespace WELBELOR.HyperV.API
 					// If creation fails, the checkpoint type is set to Standard and creation is
 					// tried once more in the same iteration. Up to 10 iterations run, with 1 s
 					// between them.
-					bool retRe = EnableCheckpoint(virtualMachine.Name, virtualMachine.VmID);
-					if (retRe)
+					bool enabled = EnableCheckpoint(virtualMachine.Name, virtualMachine.VmID);
+					if (enabled)
 					{
 						retCS = CreateSnapshotPS(virtualMachine);
 						if (retCS.Item1 == 0 && retCS.Item3 != null) break;
@@ -1961,9 +1961,9 @@ namespace WELBELOR.HyperV.API
 
 				if (retCS.Item1 == 0 && retCS.Item3 != null) break;
 
-				retry0++;
+				retryCreate++;
 
-				if (retry0 >= 10)
+				if (retryCreate >= 10)
 				{
 					OnOperationNotice("Backup", "CreateSnapshot", "Create snapshot failed", -2);
 					ssRet.ErrorCode = WelbelorEnum.EC_BACKUP_MAKE_SNAPSHOT_FAILED;
@@ -1971,7 +1971,7 @@ namespace WELBELOR.HyperV.API
 					logs.Add(ssRet.ErrorMessage);
 					return ssRet;
 				}
-				logs.Add(string.Format("create ss failed. retry:{0},Error:{1}", retry0 + 1, retCS.Item2 ?? ""));
+				logs.Add(string.Format("create ss failed. retry:{0},Error:{1}", retryCreate + 1, retCS.Item2 ?? ""));
 				System.Threading.Thread.Sleep(1000);
 			}
 
@@ -2003,25 +2003,25 @@ namespace WELBELOR.HyperV.API
 
 			OnOperationNotice("Backup", "CreateSnapshot", "Renameing snapshot", -2);
 
-			int retry1 = 0;
+			int retryRename = 0;
 			int retryMax = 10;
-			bool retR = false;
+			bool renamed = false;
 			// The new snapshot's name is rebuilt as SnapshotAddtionalName plus everything from " -
 			// (" onward, so it carries the marker prefix that RemoveAutoSnapshot later uses to
 			// tell backup snapshots from user snapshots. This requires the name returned by
 			// CreateSnapshotPS to contain " - (". If it does not, IndexOf returns -1 and Substring
 			// throws.
 			string snapshotName = SnapshotAddtionalName + retCS.Item3.Name.Substring(retCS.Item3.Name.IndexOf(" - ("));
-            while (retry1 < retryMax)
+            while (retryRename < retryMax)
 			{
-                var retR1 = this.mgr.RenameSnapshot(virtualMachine.VmID, retCS.Item3.Name, snapshotName, logs);
-				retR = retR1.Item1;
-				if (retR)
+                var renameRet = this.mgr.RenameSnapshot(virtualMachine.VmID, retCS.Item3.Name, snapshotName, logs);
+				renamed = renameRet.Item1;
+				if (renamed)
 				{
 					// A successful rename after earlier failures means up to 20 s per failure have
 					// passed, so the drive list is read again to pick up any change in the VM's
 					// disks since the first read.
-					if (retry1 > 0)
+					if (retryRename > 0)
 					{
 						//刷新虚拟机磁盘：创建快照后虚拟机磁盘会发生变化
 						diskInfos = this.mgr.GetVMHardDrive(virtualMachine.Name, virtualMachine.VmID, logs);
@@ -2037,16 +2037,16 @@ namespace WELBELOR.HyperV.API
 					break;
 				}
 
-				retry1++;
-				if (retry1 >= retryMax)
+				retryRename++;
+				if (retryRename >= retryMax)
 				{
 					//再次尝试获取快照列表
-                    List<SnapshotInfo> ss1 = mgr.GetVMSnapshotList(virtualMachine.Name, logs, virtualMachine.VmID);
-                    if (ss1 != null)
+                    List<SnapshotInfo> snapshotList = mgr.GetVMSnapshotList(virtualMachine.Name, logs, virtualMachine.VmID);
+                    if (snapshotList != null)
                     {
-                        SnapshotInfo me = ss1.Find(sn => sn.Name.ToLower() == retCS.Item3.Name.ToLower());
-						foreach (var m in ss1) logs.Add(m.Name);
-                        if (me == null)
+                        SnapshotInfo created = snapshotList.Find(sn => sn.Name.ToLower() == retCS.Item3.Name.ToLower());
+						foreach (var m in snapshotList) logs.Add(m.Name);
+                        if (created == null)
                         {
                             logs.Add("rename ss failed. Can not found the ss in vm snaplist. ");
                             // The first time the renamed snapshot cannot be found in the list, the
@@ -2074,11 +2074,11 @@ namespace WELBELOR.HyperV.API
 
                     OnOperationNotice("Backup", "CreateSnapshot", "Rename snapshot failed", -2);
 					ssRet.ErrorCode = WelbelorEnum.EC_BACKUP_RENAME_SNAPSHOT_FAILED;
-					ssRet.ErrorMessage = @"Rename snapshot failed:" + retR1.Item2;
+					ssRet.ErrorMessage = @"Rename snapshot failed:" + renameRet.Item2;
 					logs.Add(ssRet.ErrorMessage);
 					return ssRet;
 				}
-				logs.Add(string.Format("Rename ss failed. retry:{0}", retry1 + 1));
+				logs.Add(string.Format("Rename ss failed. retry:{0}", retryRename + 1));
 				System.Threading.Thread.Sleep(20000);
 			}
 
@@ -2088,8 +2088,8 @@ namespace WELBELOR.HyperV.API
 
 			logs.Add("  get vm snapshot list.");
 
-			List<SnapshotInfo> ss = this.mgr.GetVMSnapshotList(virtualMachine.Name, logs, virtualMachine.VmID);
-			if (ss == null)
+			List<SnapshotInfo> snapshots = this.mgr.GetVMSnapshotList(virtualMachine.Name, logs, virtualMachine.VmID);
+			if (snapshots == null)
 			{
 				ssRet.ErrorMessage = "get vm ss failed: " + logs[logs.Count - 1];
 				OnOperationNotice("Backup", "CreateSnapshot", ssRet.ErrorMessage, -2);
@@ -2098,31 +2098,31 @@ namespace WELBELOR.HyperV.API
 				return ssRet;
 			}
 
-			SnapshotInfo thissp = ss.Find(s => s.SnapshotID.ToLower() == retCS.Item3.Id.ToString().ToLower());
+			SnapshotInfo thisSnapshot = snapshots.Find(s => s.SnapshotID.ToLower() == retCS.Item3.Id.ToString().ToLower());
 			logs.Add(" last ss:" + retCS.Item3.Id.ToString()+", name="+snapshotName);
-			if (thissp == null)
+			if (thisSnapshot == null)
 			{
                 logs.Add(" last ss not found.");
-                thissp = new SnapshotInfo() {Name = snapshotName, SnapshotID = retCS.Item3.Id.ToString() };
+                thisSnapshot = new SnapshotInfo() {Name = snapshotName, SnapshotID = retCS.Item3.Id.ToString() };
 			}
 
 			logs.Add("  get vhd file name.");
 
 			// Only drives with a path, such as attached disks rather than empty slots, are
 			// recorded as the VHD files of this snapshot.
-			thissp.VhdFiles = diskInfos.Where(di=> !string.IsNullOrEmpty(di.Path)).Select(d => d.Path).ToList<string>();
-			thissp.VhdFileNames = diskInfos.Where(di => !string.IsNullOrEmpty(di.Path)).Select(d => GetFileLastName(d.Path, false)).ToList<string>();
+			thisSnapshot.VhdFiles = diskInfos.Where(di=> !string.IsNullOrEmpty(di.Path)).Select(d => d.Path).ToList<string>();
+			thisSnapshot.VhdFileNames = diskInfos.Where(di => !string.IsNullOrEmpty(di.Path)).Select(d => GetFileLastName(d.Path, false)).ToList<string>();
 
 			//记录ss.vhd的最后使用磁盘
 			logs.Add("  record disk mp");
 			// Appends a "SnapshotID|name1,name2" line to <VmID>_map.txt in the local data folder.
 			// The file grows with every run and is never rewritten here.
-			WriteSnapshotVhdMapping(virtualMachine, thissp);
+			WriteSnapshotVhdMapping(virtualMachine, thisSnapshot);
 
-			ssRet.LastSnapshot = thissp;
+			ssRet.LastSnapshot = thisSnapshot;
 			virtualMachine.TotalPercent += 1;
 
-			ssRet.Snapshots = ss.OrderByDescending(s => s.CreationTime).ToList<SnapshotInfo>();
+			ssRet.Snapshots = snapshots.OrderByDescending(s => s.CreationTime).ToList<SnapshotInfo>();
 			ssRet.Success = true;
 
 			return ssRet;
@@ -2136,9 +2136,9 @@ namespace WELBELOR.HyperV.API
 				this.logs.Add("begin exec increament backup. VMID:" + virtualMachine.VmID + ", VMName:" + virtualMachine.Name);
 
 				logs.Add("1:export cfg..");
-				string ret1 = GetExportPath(virtualMachine, "INCR");
-				if (!string.IsNullOrEmpty(ret1))
-					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_MAKE_DIRECTORY_FAILED, ret1);
+				string error = GetExportPath(virtualMachine, "INCR");
+				if (!string.IsNullOrEmpty(error))
+					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_MAKE_DIRECTORY_FAILED, error);
 
 
 				//获取虚拟机详细信息
@@ -2220,18 +2220,18 @@ namespace WELBELOR.HyperV.API
 
 				//输出本次备份的磁盘名称
 				logs.Add("record inc disk.");
-				string rm = WriteDiskInfo(virtualMachine, true);
-				if (!string.IsNullOrEmpty(rm))
-					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, rm);
+				string recordError = WriteDiskInfo(virtualMachine, true);
+				if (!string.IsNullOrEmpty(recordError))
+					return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_RECORD_VM_DATA_FAILED, recordError);
 
 				//删除自动快照并合并快照
 				logs.Add("remove ss.");
 				// The backup snapshot is kept so that the next incremental run has a base to work
 				// from. The other auto snapshots are removed and the merge file is written.
-				var rAs = RemoveAutoSnapshot(virtualMachine, ssRet.LastSnapshot, ret.Datas, ssRet.DiskInfos,diskRet.Item3);
-                if (rAs.Item1 != 0) return new Tuple<int, string>(rAs.Item1, rAs.Item3);
+				var removeRet = RemoveAutoSnapshot(virtualMachine, ssRet.LastSnapshot, ret.Datas, ssRet.DiskInfos,diskRet.Item3);
+                if (removeRet.Item1 != 0) return new Tuple<int, string>(removeRet.Item1, removeRet.Item3);
 				//记录磁盘信息快照信息
-				var retSaveSnapshot = WriteCurrentDiskInfo(virtualMachine, ssRet.DiskInfos,rAs.Item2);
+				var retSaveSnapshot = WriteCurrentDiskInfo(virtualMachine, ssRet.DiskInfos,removeRet.Item2);
 				if (retSaveSnapshot.Item1 != 0)
 					return new Tuple<int, string>(retSaveSnapshot.Item1, retSaveSnapshot.Item2);
 				virtualMachine.TotalPercent += 1;
@@ -2375,11 +2375,11 @@ namespace WELBELOR.HyperV.API
 
 			logs.Add("  remove auto ss.");
 			//删除自动生成快照
-			Tuple<int, List<SnapshotInfo>> retRA = RemoveAutoSnapshot(vm, lastSnapshot, sortedSnapshots);
+			Tuple<int, List<SnapshotInfo>> removeRet = RemoveAutoSnapshot(vm, lastSnapshot, sortedSnapshots);
 
-			foreach (var rmS in retRA.Item2)
+			foreach (var removed in removeRet.Item2)
 			{
-				var targetTrees = diskTreeInfo.Item3.Where(d => d.SnapshotId.ToLower() == rmS.SnapshotID.ToLower()).ToList<DiskTree>();
+				var targetTrees = diskTreeInfo.Item3.Where(d => d.SnapshotId.ToLower() == removed.SnapshotID.ToLower()).ToList<DiskTree>();
 				if (targetTrees.Count == 0) continue;
 				foreach (var d in targetTrees)
 				{
@@ -2391,8 +2391,8 @@ namespace WELBELOR.HyperV.API
 					if (childrenNames.Count == 0)
 					{
 						//检查磁盘是否存在,如果不存在则合并磁盘
-						var ret1 = mgr.ListDirectory(d.Path, mgr.IsLocal, logs);
-						if (ret1.Succeeded && (ret1.Datas == null || ret1.Datas.Count == 0))
+						var listRet = mgr.ListDirectory(d.Path, mgr.IsLocal, logs);
+						if (listRet.Succeeded && (listRet.Datas == null || listRet.Datas.Count == 0))
 							sb.AppendLine(d.DiskName + "," + d.ParentDiskName);
 					}
 					else
@@ -2406,14 +2406,14 @@ namespace WELBELOR.HyperV.API
 			if (sb.Length > 0)
 			{
 				logs.Add("  w m.");
-				string mgPath = AddUncPrefix(pathHead,vm.FullExportPath + "\\merge.txt");
+				string mergePath = AddUncPrefix(pathHead,vm.FullExportPath + "\\merge.txt");
 				// Unlike the other writers, this one applies GetLongPath above 248 characters
 				// without checking IsSupportLongPath.
-				if (mgPath.Length > 248)
-					mgPath = GetLongPath(mgPath, IsSupportLongPath, false);
-				StreamWriter sw3 = new StreamWriter(mgPath);
-				sw3.Write(sb.ToString());
-				sw3.Close();
+				if (mergePath.Length > 248)
+					mergePath = GetLongPath(mergePath, IsSupportLongPath, false);
+				StreamWriter sw = new StreamWriter(mergePath);
+				sw.Write(sb.ToString());
+				sw.Close();
 			}
 
 			vm.TotalPercent += 1;
@@ -2421,8 +2421,8 @@ namespace WELBELOR.HyperV.API
 			logs.Add("  remove ss c.");
 			// The chain is read again after the removals. It returns to the caller and becomes the
 			// _cur.txt record.
-			var ret2 = GetVMDiskChain(vm,null);
-			return new Tuple<int, List<DiskChain>, string>(0, ret2.Item2, "success");
+			var chainRet = GetVMDiskChain(vm,null);
+			return new Tuple<int, List<DiskChain>, string>(0, chainRet.Item2, "success");
 		}
 
 		
@@ -2457,20 +2457,20 @@ namespace WELBELOR.HyperV.API
 			// ExportVirtualSystem can treat files that are still merging as gone.
 			foreach (var ss in snapshots)
 			{
-				var dd = mgr.GetSnapshotDisk(vm, ss.SnapshotID, logs);
-				if (dd == null) continue;
+				var disks = mgr.GetSnapshotDisk(vm, ss.SnapshotID, logs);
+				if (disks == null) continue;
 
-				removeDisk.AddRange(dd);
+				removeDisk.AddRange(disks);
 			}
 
 			logs.Add("  order ss.");
 			var sortedSnapshots = snapshots.OrderBy(s => s.CreationTime).ToList<SnapshotInfo>();
 
 			logs.Add("  remove auto ss.");
-			var rra = RemoveAutoSnapshot(vm, null, sortedSnapshots);
+			var removeRet = RemoveAutoSnapshot(vm, null, sortedSnapshots);
 
 			logs.Add("begin check weather disk has been merge complete.");
-			DateTime n = DateTime.Now;
+			DateTime start = DateTime.Now;
 			try
 			{
 				while (true)
@@ -2485,7 +2485,7 @@ namespace WELBELOR.HyperV.API
 					// removed snapshots' .avhd(x) files can be read any more. The check runs once
 					// a second, stops after 5 minutes or on cancel, and the backup proceeds even
 					// when the timeout is reached.
-					if (n.AddMinutes(5) < DateTime.Now)
+					if (start.AddMinutes(5) < DateTime.Now)
 					{
 						logs.Add("wait remove ss overrige 5 min.");
 						break;
@@ -2494,13 +2494,13 @@ namespace WELBELOR.HyperV.API
 					bool exist = false;
 					// The list holds SnapshotInfo entries, and their Path is used to check whether
 					// the files still exist.
-					foreach (var vmRmSs in rra.Item2)
+					foreach (var removed in removeRet.Item2)
 					{
-						if (vmRmSs.Path.ToLower().EndsWith(".vhd") || vmRmSs.Path.ToLower().EndsWith(".vhdx"))
+						if (removed.Path.ToLower().EndsWith(".vhd") || removed.Path.ToLower().EndsWith(".vhdx"))
 							continue;
-						logs.Add("check ss exist:" + vmRmSs.Path);
-						var rd = mgr.GetVhdInfo(vmRmSs.Path);
-						if (rd.Succeeded && rd.Data != null)
+						logs.Add("check ss exist:" + removed.Path);
+						var vhdRet = mgr.GetVhdInfo(removed.Path);
+						if (vhdRet.Succeeded && vhdRet.Data != null)
 						{
 							exist = true;
 							break;
@@ -2575,8 +2575,7 @@ namespace WELBELOR.HyperV.API
 				snapshots.Remove(rm);
 
 			logs.Add("  remove ss complete.");
-			Tuple<int, List<SnapshotInfo>> ret1 = new Tuple<int, List<SnapshotInfo>>(0, removedSnapshots);
-			return ret1;
+			return new Tuple<int, List<SnapshotInfo>>(0, removedSnapshots);
 		}
 
 		/// <summary>
@@ -2591,7 +2590,7 @@ namespace WELBELOR.HyperV.API
 			string storePath = FormatPath(Context.BackupPath);
 			Context.BackupPath = storePath;
 			// The \\?\ prefix lifts the path limit of 260 characters. Network stores use \\?\UNC\
-			// with the leading \\ removed, as at line 2449. A drive mapping returned by
+			// with the leading \\ removed, as AddUncPrefix does. A drive mapping returned by
 			// CreateDirectory, or a missing long-path support, clears the prefix.
 			pathHead = "\\\\?\\";
 
@@ -2672,14 +2671,14 @@ namespace WELBELOR.HyperV.API
 		/// <summary>
 		/// 删除虚拟机快照
 		/// </summary>
-		/// <param name="vmName"></param>
+		/// <param name="vmId"></param>
 		/// <param name="snapshotNames"></param>
 		/// <param name="logs"></param>
 		/// <returns></returns>
-		public bool RemoveSnapshots(string vmName, string[] snapshotNames, List<string> logs = null)
+		public bool RemoveSnapshots(string vmId, string[] snapshotNames, List<string> logs = null)
 		{
 			if (logs == null) logs = new List<string>();
-			logs.Add("begin remove VM snapshot. vmname:" + vmName + ", snapshot names:" + string.Join(", ", snapshotNames));
+			logs.Add("begin remove VM snapshot. vmname:" + vmId + ", snapshot names:" + string.Join(", ", snapshotNames));
 
 			try
 			{
@@ -2687,7 +2686,7 @@ namespace WELBELOR.HyperV.API
 				// A PowerShell error shows up as non-empty output, so empty output means success.
 				// Names and IDs are quoted with EscapePsLiteral so that quotes inside them cannot
 				// break the single-quoted literals.
-				string cmdGet = "$vm=Get-VM -ID '" + EscapePsLiteral(vmName) + "';Get-VMSnapshot -VM $vm | Where-Object {$_.Name -in @(" + names + ") } | Remove-VMSnapshot";
+				string cmdGet = "$vm=Get-VM -ID '" + EscapePsLiteral(vmId) + "';Get-VMSnapshot -VM $vm | Where-Object {$_.Name -in @(" + names + ") } | Remove-VMSnapshot";
                 var ret = PSHelper.ExecuteCommandWithProcess(Context.Connect, cmdGet);
 
 				logs.Add("Remove Snapshot:" + string.Join(",", snapshotNames) + " " + (string.IsNullOrEmpty(ret) ? "success." : "failed.")+", Error:"+ret);
