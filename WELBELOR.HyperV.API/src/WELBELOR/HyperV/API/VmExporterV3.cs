@@ -125,7 +125,7 @@ namespace WELBELOR.HyperV.API
 		/// characters gives 74, which is raised to 83, and a name of 50 characters gives 94. The
 		/// incremental flag is not read here.
 		/// </summary>
-		private void CalcDiskNameMaxLength(VmMachineInfo virtualMachine, bool isIncreament = false)
+		private void CalcDiskNameMaxLength(VmMachineInfo virtualMachine, bool isIncrement = false)
 		{
 			List<PSHardDiskDrive> disks = this.mgr.GetVMHardDrive(virtualMachine.Name, virtualMachine.VmID, logs);
 			if (disks == null || disks.Count == 0) return;
@@ -641,7 +641,7 @@ namespace WELBELOR.HyperV.API
 		/// <param name="vm"></param>
 		/// <param name="copyContext"></param>
 		/// <returns></returns>
-		private Tuple<int, string> ExportVirtualSystem(VmMachineInfo vm, List<DiskChain> diskChain, CopyContext copyContext, List<PSHardDiskDrive> currentDisks, List<DiskTree> diskTrees, bool isIncreament = false)
+		private Tuple<int, string> ExportVirtualSystem(VmMachineInfo vm, List<DiskChain> diskChain, CopyContext copyContext, List<PSHardDiskDrive> currentDisks, List<DiskTree> diskTrees, bool isIncrement = false)
 		{
 			string backupHardDiskPath = AddUncPrefix(pathHead,vm.FullExportPath + @"\Virtual Hard Disks");
 			try
@@ -662,7 +662,7 @@ namespace WELBELOR.HyperV.API
 
 			//复制硬盘
 			string[] snapshotRemovedDisks = new string[0];
-			if (isIncreament)
+			if (isIncrement)
 			{
 				string dir = Local_Data_Dir;
 				if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
@@ -684,7 +684,7 @@ namespace WELBELOR.HyperV.API
 				string name = GetFileLastName(disk.Path, false);
                 // During incremental runs, disks whose file names appear in <VmID>.txt were
                 // already stored by earlier backups and are skipped.
-                if (isIncreament && snapshotRemovedDisks.Contains(name))
+                if (isIncrement && snapshotRemovedDisks.Contains(name))
                 {
 					logs.Add("  exclude:" + name);
 					continue;
@@ -728,7 +728,7 @@ namespace WELBELOR.HyperV.API
 
 						// In incremental runs, a base .vhd/.vhdx parent was already covered by the
 						// full backup, so it is not copied again.
-						if (isIncreament && (copyPath.ToLower().EndsWith(".vhdx") || copyPath.ToLower().EndsWith(".vhd")))
+						if (isIncrement && (copyPath.ToLower().EndsWith(".vhdx") || copyPath.ToLower().EndsWith(".vhd")))
 						{
 							logs.Add("  increament:parent is base disk. ignore");
 							continue;
@@ -799,7 +799,7 @@ namespace WELBELOR.HyperV.API
 				copyContext.Logs.Clear();
 				// The last argument is the copy mode: 3 for incremental runs and 2 for full runs.
 				// The value 0 before it is passed as is.
-				CopyFileV2(switchDiskPath, backupHardDiskPath + "\\" + name, vm, copyContext, 0, isIncreament ? 3 : 2);
+				CopyFileV2(switchDiskPath, backupHardDiskPath + "\\" + name, vm, copyContext, 0, isIncrement ? 3 : 2);
 				logs.AddRange(copyContext.Logs);
 
 				if (!copyContext.Success)
@@ -822,8 +822,8 @@ namespace WELBELOR.HyperV.API
 							//尝试重新拷贝
 							if (File.Exists(backupHardDiskPath + "\\" + name)) File.Delete(backupHardDiskPath + "\\" + name);
 
-							Tuple<int, string> retCopCon =  CopyContinus(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncreament);
-							if (retCopCon.Item1 != 0) return retCopCon;
+							Tuple<int, string> retParents =  CopyParents(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncrement);
+							if (retParents.Item1 != 0) return retParents;
 							continue;
                         }
 						else continue;
@@ -844,8 +844,8 @@ namespace WELBELOR.HyperV.API
 				// is copied as well, stopping at the first base disk in incremental mode.
 				if (copyPath.ToLower().EndsWith(".avhdx") || copyPath.ToLower().EndsWith(".avhd"))
 				{
-					Tuple<int, string> retCopCon = CopyContinus(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncreament);
-					if (retCopCon.Item1 != 0) return retCopCon;
+					Tuple<int, string> retParents = CopyParents(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncrement);
+					if (retParents.Item1 != 0) return retParents;
 				}
             }
 
@@ -860,7 +860,7 @@ namespace WELBELOR.HyperV.API
         /// copied. Problems such as a disk missing from the chain return "pass" (code 0) so that
         /// the caller goes on. An exception fails the copy with EC_BACKUP_READ_VM_DATA_FAILED.
         /// </summary>
-        private Tuple<int, string> CopyContinus(VmMachineInfo vm, List<DiskChain> diskChain, CopyContext copyContext, string currentDisk, string[] snapshotRemovedDisks,List<string> copyList, bool isIncreament = false)
+        private Tuple<int, string> CopyParents(VmMachineInfo vm, List<DiskChain> diskChain, CopyContext copyContext, string currentDisk, string[] snapshotRemovedDisks,List<string> copyList, bool isIncrement = false)
         {
             logs.Add("execute copy continues:" + currentDisk);
 
@@ -873,7 +873,7 @@ namespace WELBELOR.HyperV.API
             try
             {
                 string name = GetFileLastName(currentDisk,false);
-                if (isIncreament && snapshotRemovedDisks.Contains(name))
+                if (isIncrement && snapshotRemovedDisks.Contains(name))
                 {
                     logs.Add("  exclude.:" + name);
                     return new Tuple<int, string>(0, "pass");
@@ -902,7 +902,7 @@ namespace WELBELOR.HyperV.API
                 string copyPath = diskChainDisk.ParentPath;
                 logs.Add(" the parent exist for snapdisk. copy parent:" + copyPath);
 
-                if (isIncreament && (copyPath.ToLower().EndsWith(".vhdx") || copyPath.ToLower().EndsWith(".vhd") || snapshotRemovedDisks.Contains(GetFileLastName(copyPath, false))))
+                if (isIncrement && (copyPath.ToLower().EndsWith(".vhdx") || copyPath.ToLower().EndsWith(".vhd") || snapshotRemovedDisks.Contains(GetFileLastName(copyPath, false))))
                 {
                     logs.Add("  increament:parent is base disk. ignore");
                     return new Tuple<int, string>(0, "pass");
@@ -922,7 +922,7 @@ namespace WELBELOR.HyperV.API
                     logs.Add("check parent disk not exist." + copyPath);
                     if (copyPath.ToLower().EndsWith(".avhdx") || copyPath.ToLower().EndsWith(".avhd"))
                     {
-                        return CopyContinus(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncreament);
+                        return CopyParents(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncrement);
                     }
                     else return new Tuple<int, string>(0, "pass");
                 }
@@ -938,7 +938,7 @@ namespace WELBELOR.HyperV.API
                     mgr.ConnectNetShare(this.cnet, StoreSharePath, sharePaths, Context.UserName, Context.Password, logs, false);
 
                 copyContext.Logs.Clear();
-                CopyFileV2(switchDiskPath, backupHardDiskPath + "\\" + name, vm, copyContext, 0, isIncreament ? 3 : 2);
+                CopyFileV2(switchDiskPath, backupHardDiskPath + "\\" + name, vm, copyContext, 0, isIncrement ? 3 : 2);
                 logs.AddRange(copyContext.Logs);
 
                 if (!copyContext.Success)
@@ -953,7 +953,7 @@ namespace WELBELOR.HyperV.API
                         logs.Add("Copy failed, Check File:" + name + " not exist.");
                         if (copyPath.ToLower().EndsWith(".avhdx") || copyPath.ToLower().EndsWith(".avhd"))
                         {
-                            return CopyContinus(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncreament);
+                            return CopyParents(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncrement);
                         }
                         return WelbelorEnum.GetErrorCode(ErrCodes.EC_BACKUP_READ_VM_DATA_FAILED, copyContext.ErrorMessage);
                     }
@@ -970,7 +970,7 @@ namespace WELBELOR.HyperV.API
 
                 if ( copyPath.ToLower().EndsWith(".avhdx") || copyPath.ToLower().EndsWith(".avhd"))
                 {
-                    return CopyContinus(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncreament);
+                    return CopyParents(vm, diskChain, copyContext, copyPath, snapshotRemovedDisks, copyList, isIncrement);
                 }
             }
             catch(Exception e)
