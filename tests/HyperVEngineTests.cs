@@ -142,7 +142,7 @@ namespace Tests
             string backupCheckpoint = full.Mgr.GetVMSnapshotList(null, null, full.VmId).Single(s => s.Name.StartsWith("DORTAVIKCyberBackup")).SnapshotID;
 
             var ctx = FullBackupFixture.NewContext(full.Store, full.VmId, 32, full.Context.BackupDate.AddMinutes(1));
-            var ret = full.Mgr.GetExporter(true, ctx).BackupIncreament(new VmMachineInfo { VmID = full.VmId });
+            var ret = full.Mgr.GetExporter(true, ctx).BackupIncrement(new VmMachineInfo { VmID = full.VmId });
 
             Assert.Equal(0, ret.Item1);
             string folder = Path.Combine(full.Store, ctx.BackupDate.ToString("yyyy-MM-dd HH-mm-ss") + " INCR");

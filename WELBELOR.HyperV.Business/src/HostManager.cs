@@ -450,7 +450,7 @@ namespace WELBELOR.HyperV.Business
                         OnBackupNotice(hostIp, vm.VmID, vm.Name, "Init", "检查虚拟机", 4, context.iTaskID);
                         LogManager.Instance.WriteInfo("BackupVmStart", "BackupIncreament");
 
-                        return exporter.BackupIncreament(vm);
+                        return exporter.BackupIncrement(vm);
                     }
                 }
                 else

@@ -25,12 +25,12 @@ namespace WELBELOR.HyperV.API
         /// </summary>
         /// <param name="virtualMachine">虚拟机实体</param>
         /// <returns>备份成功 200 OK</returns>
-        Tuple<int, string> BackupIncreament(VmMachineInfo virtualMachine);
+        Tuple<int, string> BackupIncrement(VmMachineInfo virtualMachine);
 
 
         /// <summary>
         /// Carries ExportNoticeEvent progress notices for backups. Subscribe before calling
-        /// BackupFull or BackupIncreament, since a C# event reaches only the handlers attached when
+        /// BackupFull or BackupIncrement, since a C# event reaches only the handlers attached when
         /// it is raised.
         /// </summary>
         event EventHandler<ExportNoticeEvent> OperationNotice;

@@ -2128,7 +2128,7 @@ namespace WELBELOR.HyperV.API
 			return ssRet;
 		}
 
-		public Tuple<int, string> BackupIncreament(VmMachineInfo virtualMachine)
+		public Tuple<int, string> BackupIncrement(VmMachineInfo virtualMachine)
 		{
 			bool isSuccess = false;
 			try
@@ -2257,7 +2257,7 @@ namespace WELBELOR.HyperV.API
 				string log = "increament backup failed:" + ex.Message;
 				logs.Add(log);
 				OnOperationNotice("Backup", "backup", log, -2);
-				return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_INCREAMENT_BACKUP_FAILED, log);
+				return new Tuple<int, string>(WelbelorEnum.EC_BACKUP_INCREMENT_BACKUP_FAILED, log);
 			}
 			finally
 			{

@@ -20,7 +20,7 @@ namespace WELBELOR.HyperV.Common
         public const int EC_BACKUP_READ_VM_DATA_FAILED = (int)ErrCodes.EC_BACKUP_READ_VM_DATA_FAILED;
         public const int EC_BACKUP_MAKE_CFG_FAILED = 4018;
         public const int EC_BACKUP_EXPORT_VM_FAILED = 4019;
-        public const int EC_BACKUP_INCREAMENT_BACKUP_FAILED = 4020;
+        public const int EC_BACKUP_INCREMENT_BACKUP_FAILED = 4020;
         public const int EC_BACKUP_READ_PRE_DISK_FAILED = 4021;
         public const int EC_MAKE_STORE_NET_MAPPING_FAILED = 4023;
 
