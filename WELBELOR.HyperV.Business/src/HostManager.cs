@@ -465,7 +465,7 @@ namespace WELBELOR.HyperV.Business
                 vm = null;
                 if (exporter != null)
                 {
-                    mgr.DistroyExporter(exporter);
+                    mgr.DestroyExporter(exporter);
                 }
                 RemoveTask(hostIp, context.iTaskID);
                 GC.Collect();
@@ -662,7 +662,7 @@ namespace WELBELOR.HyperV.Business
                 vm = null;
                 if (resotre != null)
                 {
-                    mgr.DistroyRestorer(resotre);
+                    mgr.DestroyRestorer(resotre);
                 }
                 RemoveTask(hostIp, context.iTaskID);
                 GC.Collect();

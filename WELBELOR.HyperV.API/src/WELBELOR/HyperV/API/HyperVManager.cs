@@ -368,7 +368,7 @@ namespace WELBELOR.HyperV.API
             return exporter;
         }
 
-        public void DistroyExporter(IVmExporter exporter)
+        public void DestroyExporter(IVmExporter exporter)
         {
             if (exporter != null) exporter.OperationNotice -= Engine_OperationNotice;
         }
@@ -385,7 +385,7 @@ namespace WELBELOR.HyperV.API
             return restorer;
         }
 
-        public void DistroyRestorer(IVmRestorer restorer)
+        public void DestroyRestorer(IVmRestorer restorer)
         {
             var engine = restorer as BackupBase;
             if (engine != null) engine.OperationNotice -= Engine_OperationNotice;
