@@ -18,7 +18,7 @@ namespace WELBELOR.HyperV.API
         private readonly HyperVManager manager;
 
         /// <summary>Checkpoints whose names start with this are the backup's own.</summary>
-        public string SnapshotAddtionalName = "DORTAVIKCyberBackup";
+        public string SnapshotAdditionalName = "DORTAVIKCyberBackup";
 
         /// <summary>Extensions of the VM's disks and of their differencing disks.</summary>
         public string DiskExtension = ".vhdx";

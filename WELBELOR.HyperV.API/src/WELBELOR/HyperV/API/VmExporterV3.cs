@@ -2006,12 +2006,12 @@ namespace WELBELOR.HyperV.API
 			int retryRename = 0;
 			int retryMax = 10;
 			bool renamed = false;
-			// The new snapshot's name is rebuilt as SnapshotAddtionalName plus everything from " -
+			// The new snapshot's name is rebuilt as SnapshotAdditionalName plus everything from " -
 			// (" onward, so it carries the marker prefix that RemoveAutoSnapshot later uses to
 			// tell backup snapshots from user snapshots. This requires the name returned by
 			// CreateSnapshotPS to contain " - (". If it does not, IndexOf returns -1 and Substring
 			// throws.
-			string snapshotName = SnapshotAddtionalName + retCS.Item3.Name.Substring(retCS.Item3.Name.IndexOf(" - ("));
+			string snapshotName = SnapshotAdditionalName + retCS.Item3.Name.Substring(retCS.Item3.Name.IndexOf(" - ("));
             while (retryRename < retryMax)
 			{
                 var renameRet = this.mgr.RenameSnapshot(virtualMachine.VmID, retCS.Item3.Name, snapshotName, logs);
@@ -2549,10 +2549,10 @@ namespace WELBELOR.HyperV.API
 					continue;
 				}
 
-				// Only snapshots whose names start with SnapshotAddtionalName are removed.
+				// Only snapshots whose names start with SnapshotAdditionalName are removed.
 				// Snapshots made by users are logged and left alone, and so is lastSnapshot, which
 				// is the checkpoint the current disks still depend on.
-				if (!sortedSnapshots[index].Name.StartsWith(SnapshotAddtionalName))
+				if (!sortedSnapshots[index].Name.StartsWith(SnapshotAdditionalName))
 				{
 					//用户自建快照
 					logs.Add("exist user snapshot:"+sortedSnapshots[index].Name);
