@@ -259,9 +259,9 @@ namespace WELBELOR.HyperV.API
         /// <summary>
         /// A virtual disk file (Get-VHD): Succeeded with Data null when the file is not there.
         /// </summary>
-        public PSResult<PSVhdFilecs> GetVhdInfo(string path)
+        public PSResult<PSVhdFile> GetVhdInfo(string path)
         {
-            return PSHelper.ExecuteCommand<PSVhdFilecs>(Connect, "Get-VHD -Path '" + Escape(path) + "' | " + Row("string Path, string ParentPath, string DiskIdentifier, long FileSize, long Size"));
+            return PSHelper.ExecuteCommand<PSVhdFile>(Connect, "Get-VHD -Path '" + Escape(path) + "' | " + Row("string Path, string ParentPath, string DiskIdentifier, long FileSize, long Size"));
         }
 
         /// <summary>

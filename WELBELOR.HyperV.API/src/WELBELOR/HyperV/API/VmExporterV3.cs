@@ -1397,13 +1397,13 @@ namespace WELBELOR.HyperV.API
 
 					int retry = 0;
 
-					PSVhdFilecs diskFile = null;
+					PSVhdFile diskFile = null;
 
 					while (true)
 					{
 						logs.Add("fetch disk :" + d.Path);
 
-						PSResult<PSVhdFilecs> vhdRet = this.mgr.GetVhdInfo(d.Path);
+						PSResult<PSVhdFile> vhdRet = this.mgr.GetVhdInfo(d.Path);
 						if (vhdRet.Succeeded && vhdRet.Data!=null)
 						{
 							diskFile = vhdRet.Data;
@@ -1537,7 +1537,7 @@ namespace WELBELOR.HyperV.API
 								}
 								if (string.IsNullOrEmpty(d.Path)) continue;
 								//获取磁盘信息
-								PSResult<PSVhdFilecs> diskRet = null;
+								PSResult<PSVhdFile> diskRet = null;
 								retryVhd = 0;
 								while (true)
 								{
@@ -1777,7 +1777,7 @@ namespace WELBELOR.HyperV.API
 					trees.Add(ssTree);
 					DiskTree pParent = null;
 
-					PSResult<PSVhdFilecs> vhdRet = mgr.GetVhdInfo(ssd.Path);
+					PSResult<PSVhdFile> vhdRet = mgr.GetVhdInfo(ssd.Path);
 					if (vhdRet.Succeeded && vhdRet.Data!=null)
 					{
 						var parent = ssTrees.Find(ps => ps.Path == vhdRet.Data.ParentPath);
@@ -1884,7 +1884,7 @@ namespace WELBELOR.HyperV.API
 		{
 			if (string.IsNullOrEmpty(path))
 				return "";
-			PSResult<PSVhdFilecs> fileInfo = mgr.GetVhdInfo(path);
+			PSResult<PSVhdFile> fileInfo = mgr.GetVhdInfo(path);
 			if (!fileInfo.Succeeded) return fileInfo.ErrorMessage;
 			// Any break in the chain fails the whole lookup. The caller turns this into error
 			// 4022.
@@ -1917,7 +1917,7 @@ namespace WELBELOR.HyperV.API
 				return "";
 
 			logs.Add("  get p:" + path);
-			PSResult<PSVhdFilecs> fileInfo = mgr.GetVhdInfo(path);
+			PSResult<PSVhdFile> fileInfo = mgr.GetVhdInfo(path);
             if (!fileInfo.Succeeded) return "Error:" + fileInfo.ErrorMessage;
 
             if (fileInfo.Data == null) return "Error:parent not found.";

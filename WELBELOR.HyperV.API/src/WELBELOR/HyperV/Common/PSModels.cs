@@ -38,7 +38,7 @@ namespace WELBELOR.HyperV.Common
     }
 
     /// <summary>A virtual disk file (Get-VHD).</summary>
-    public class PSVhdFilecs
+    public class PSVhdFile
     {
         public string Path { get; set; }
         public string ParentPath { get; set; }
