@@ -15,7 +15,7 @@ namespace WELBELOR.HyperV.API
         {
             // Port 5985 is the plain HTTP WinRM listener, so the URI is always http and ignores
             // any HTTPS listener on the host.
-            var ip = new Uri($"http://{remoteComputer}:5985/wsman");
+            var uri = new Uri($"http://{remoteComputer}:5985/wsman");
             System.Security.SecureString pass = new System.Security.SecureString();
             // PSCredential needs a SecureString, so the plain password is copied into one
             // character by character; a null password throws here.
@@ -45,7 +45,7 @@ namespace WELBELOR.HyperV.API
             // dropped.
             var psc = new PSCredential(domain+"\\"+ userName, pass);
             //WSManConnectionInfo class represents how a connection will be made.
-            WSManConnectionInfo wsmc = new WSManConnectionInfo(ip, //Provides the URL of the computer to connect to.
+            WSManConnectionInfo wsmc = new WSManConnectionInfo(uri, //Provides the URL of the computer to connect to.
                 "http://schemas.microsoft.com/powershell/Microsoft.Powershell", //Represents the URI used to create shell
                 psc);                                                           //Used for all authentication
             // Default lets WinRM negotiate the mechanism instead of forcing one.
