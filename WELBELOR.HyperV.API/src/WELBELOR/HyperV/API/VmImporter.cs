@@ -62,13 +62,13 @@ namespace WELBELOR.HyperV.API
                 }
 
                 OnOperationNotice("Restore", "Import", "import vm", vm.TotalPercent);
-                string v = HyperVManager.Escape(vhdDir);
+                string escapedVhdDir = HyperVManager.Escape(vhdDir);
                 string script = "$ErrorActionPreference = 'Stop'; foreach ($n in @(" + string.Join(",", files.Select(f => "'" + HyperVManager.Escape(GetFileLastName(f, false)) + "'").Distinct()) +
-                    ")) { $d = Get-VHD -Path ('" + v + "\\' + $n); if ($d.ParentPath) { Set-VHD -Path $d.Path -ParentPath ('" + v + "\\' + $d.ParentPath.Substring($d.ParentPath.LastIndexOf('\\') + 1)) } }; ";
+                    ")) { $d = Get-VHD -Path ('" + escapedVhdDir + "\\' + $n); if ($d.ParentPath) { Set-VHD -Path $d.Path -ParentPath ('" + escapedVhdDir + "\\' + $d.ParentPath.Substring($d.ParentPath.LastIndexOf('\\') + 1)) } }; ";
                 if (!Context.IsImport)
                     script += "Get-VM -Id '" + HyperVManager.Escape(Context.VMId) + "' -ErrorAction SilentlyContinue | Remove-VM -Force; ";
                 script += "$vm = Import-VM -Path '" + HyperVManager.Escape(dirs.Last() + "\\Virtual Machines\\" + cfg.VMId + ".vmcx") + "' -Copy" + (Context.GenerateNewId ? " -GenerateNewId" : "") +
-                    " -VirtualMachinePath '" + HyperVManager.Escape(vmDir) + "' -SnapshotFilePath '" + HyperVManager.Escape(snapDir) + "' -VhdSourcePath '" + v + "' -VhdDestinationPath '" + v + "'; ";
+                    " -VirtualMachinePath '" + HyperVManager.Escape(vmDir) + "' -SnapshotFilePath '" + HyperVManager.Escape(snapDir) + "' -VhdSourcePath '" + escapedVhdDir + "' -VhdDestinationPath '" + escapedVhdDir + "'; ";
                 string set = (string.IsNullOrEmpty(Context.NewVMName) ? "" : " -NewVMName '" + HyperVManager.Escape(Context.NewVMName) + "'") +
                     (Context.CpuCores > 0 ? " -ProcessorCount " + Context.CpuCores : "") + (Context.MemorySize > 0 ? " -MemoryStartupBytes " + Context.MemorySize * 1024L * 1024 : "");
                 if (set != "") script += "Set-VM -VM $vm" + set + "; ";
