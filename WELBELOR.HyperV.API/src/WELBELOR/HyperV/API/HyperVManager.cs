@@ -259,9 +259,9 @@ namespace WELBELOR.HyperV.API
         /// <summary>
         /// A virtual disk file (Get-VHD): Succeeded with Data null when the file is not there.
         /// </summary>
-        public PSResult<PSVhdFilecs> GetVhdInfo(string path)
+        public PSResult<PSVhdFile> GetVhdInfo(string path)
         {
-            return PSHelper.ExecuteCommand<PSVhdFilecs>(Connect, "Get-VHD -Path '" + Escape(path) + "' | " + Row("string Path, string ParentPath, string DiskIdentifier, long FileSize, long Size"));
+            return PSHelper.ExecuteCommand<PSVhdFile>(Connect, "Get-VHD -Path '" + Escape(path) + "' | " + Row("string Path, string ParentPath, string DiskIdentifier, long FileSize, long Size"));
         }
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace WELBELOR.HyperV.API
             return exporter;
         }
 
-        public void DistroyExporter(IVmExporter exporter)
+        public void DestroyExporter(IVmExporter exporter)
         {
             if (exporter != null) exporter.OperationNotice -= Engine_OperationNotice;
         }
@@ -385,7 +385,7 @@ namespace WELBELOR.HyperV.API
             return restorer;
         }
 
-        public void DistroyRestorer(IVmRestorer restorer)
+        public void DestroyRestorer(IVmRestorer restorer)
         {
             var engine = restorer as BackupBase;
             if (engine != null) engine.OperationNotice -= Engine_OperationNotice;
