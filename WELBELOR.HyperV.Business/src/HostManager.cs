@@ -72,7 +72,7 @@ namespace WELBELOR.HyperV.Business
         /// <summary>
         /// 快照附加名称
         /// </summary>
-        public string SnapshotAddtionalName = "DORTAVIKCyberBackup";
+        public string SnapshotAdditionalName = "DORTAVIKCyberBackup";
 
         private Dictionary<string, WELBELOR.HyperV.API.HyperVManager> dicHyperVManagers;
 
@@ -343,7 +343,7 @@ namespace WELBELOR.HyperV.Business
         /// <summary>
         /// Runs one backup task from start to finish. It reports progress at 1 to 4 percent, then
         /// hands over to the exporter. An incremental request becomes a full backup unless the host
-        /// has a snapshot whose name starts with SnapshotAddtionalName and a local record for the
+        /// has a snapshot whose name starts with SnapshotAdditionalName and a local record for the
         /// VM lists a .vhd or .vhdx file.
         /// </summary>
         public Tuple<int, string> BackupVmStart(string hostIp, BackupContext context)
@@ -430,7 +430,7 @@ namespace WELBELOR.HyperV.Business
                     var existSnapshot = CheckLocalData(vm.VmID);
                     // When no snapshot exists, a log line is written only if the local record was
                     // present; CheckLocalData has already logged the other case.
-                    if (snapshots.Count == 0 || ((snapshots.FindAll((SnapshotInfo s) => { return s.Name.StartsWith(SnapshotAddtionalName); })).Count == 0) || !existSnapshot)
+                    if (snapshots.Count == 0 || ((snapshots.FindAll((SnapshotInfo s) => { return s.Name.StartsWith(SnapshotAdditionalName); })).Count == 0) || !existSnapshot)
                     {
                         if(existSnapshot)
                         {
