@@ -202,17 +202,17 @@ namespace WELBELOR.HyperV.Business
         public List<CenterInfo> ListCenters(string hypervisorIP)
         {
             List<CenterInfo> centers = new List<CenterInfo>();
-            var hyperVisors = GetManager(hypervisorIP);
+            var mgr = GetManager(hypervisorIP);
 
-            var hyper = hyperVisors.GetHypervisor();
+            var hypervisor = mgr.GetHypervisor();
             CenterInfo host = new CenterInfo()
             {
-                Name = hyper.Name,
-                IPAddress = hyper.IpAddress,
-                UserName = hyper.UserName,
-                UUID = hyper.UUID
+                Name = hypervisor.Name,
+                IPAddress = hypervisor.IpAddress,
+                UserName = hypervisor.UserName,
+                UUID = hypervisor.UUID
             };
-            var errInfo = hyperVisors.GetHostOSInfo();
+            var errInfo = mgr.GetHostOSInfo();
             if (errInfo.Item1 == 0)
             {
                 host.OSVersion = errInfo.Item2.OSVersion;
@@ -220,7 +220,7 @@ namespace WELBELOR.HyperV.Business
             }
             try
             {
-                 host.Storages = hyperVisors.GetHostStorage();
+                 host.Storages = mgr.GetHostStorage();
                 LogManager.Instance.WriteInfo("GetHostStorage", string.Format("host:{0},cnt:{1}", hypervisorIP, host.Storages.Count));
             }
             catch (Exception ex)
@@ -240,7 +240,7 @@ namespace WELBELOR.HyperV.Business
         public Tuple<int, string> InstallProxy(string ip, string agentPath,List<string> logs)
         {
             var mgr = GetManager(ip);
-            var s = "C$";
+            var shareName = "C$";
             List<string> connectIds = new List<string>();
             CNetConnectMgr conMgr = null;
             if (logs == null)
@@ -251,13 +251,13 @@ namespace WELBELOR.HyperV.Business
             {
                 conMgr = new CNetConnectMgr();
 
-                if (!mgr.ConnectNetShare(conMgr, s,connectIds, null, null, logs, false))
+                if (!mgr.ConnectNetShare(conMgr, shareName,connectIds, null, null, logs, false))
                 {
                     return new Tuple<int, string>(-1,"create net share failed:" );
                 }
                 //install tools.
 
-                var networkPath = "\\\\" + ip + "\\" + s + "\\Program Files (x86)\\DORTAVIK Acb Agent";
+                var networkPath = "\\\\" + ip + "\\" + shareName + "\\Program Files (x86)\\DORTAVIK Acb Agent";
                 // The agent folder is created over the admin share, so the copy below has a
                 // destination on a first install.
                 if (!Directory.Exists(networkPath))
@@ -334,8 +334,8 @@ namespace WELBELOR.HyperV.Business
         /// </summary>
         private List<SnapshotInfo> ListSnapshot(string hostIp, string vmName, string vmId)
         {
-            var obj = GetManager(hostIp);
-            var result = obj.GetVMSnapshotList(vmName,null, vmId);
+            var mgr = GetManager(hostIp);
+            var result = mgr.GetVMSnapshotList(vmName,null, vmId);
             
             return result;
         }
@@ -502,18 +502,18 @@ namespace WELBELOR.HyperV.Business
                 Directory.CreateDirectory(programPath);
             }
             //copy data files
-            var aplicationPath = AppDomain.CurrentDomain.BaseDirectory + "Data";
-            if (Directory.Exists(aplicationPath))
+            var applicationPath = AppDomain.CurrentDomain.BaseDirectory + "Data";
+            if (Directory.Exists(applicationPath))
             {
-                var files = Directory.GetFiles(aplicationPath);
+                var files = Directory.GetFiles(applicationPath);
                 foreach (var file in files)
                 {
                     try
                     {
-                        var tarFile = programPath + "\\" + file.Substring(file.LastIndexOf("\\") + 1);
-                        if (!File.Exists(tarFile))
+                        var targetFile = programPath + "\\" + file.Substring(file.LastIndexOf("\\") + 1);
+                        if (!File.Exists(targetFile))
                         {
-                            File.Copy(file, tarFile);
+                            File.Copy(file, targetFile);
                         }
                     }
                     catch
@@ -643,14 +643,14 @@ namespace WELBELOR.HyperV.Business
                 context.TargetFolderPath = context.TargetFolderPath.Replace("/", "\\");
             }
             context.Logs.Add("init restore instance.");
-            IVmRestorer resotre = null;
+            IVmRestorer restorer = null;
             try
             {
-                resotre = mgr.GetRestorer(context);
+                restorer = mgr.GetRestorer(context);
 
                 vm.ObjCenter = new CenterInfo() { IPAddress = hostIp };
 
-                return resotre.ImportVM(vm);
+                return restorer.ImportVM(vm);
             }
             catch (Exception ex)
             {
@@ -660,9 +660,9 @@ namespace WELBELOR.HyperV.Business
             finally
             {
                 vm = null;
-                if (resotre != null)
+                if (restorer != null)
                 {
-                    mgr.DistroyRestorer(resotre);
+                    mgr.DistroyRestorer(restorer);
                 }
                 RemoveTask(hostIp, context.iTaskID);
                 GC.Collect();
@@ -697,13 +697,13 @@ namespace WELBELOR.HyperV.Business
         /// </summary>
         public void RemoveBackup(string hostIp,BackupContext Context)
         {
-            var con = GetManager(hostIp);
+            var mgr = GetManager(hostIp);
             var remotePath = Context.BackupPath.Replace("/", "\\");
             string dateTime = Context.BackupDate.ToString("yyyy-MM-dd HH-mm-ss");
             var category = Context.IsFullbackup ? "FULL" : "INCR";
 
             string targetPath = "";
-            if ((con.IsLocal && Context.StoreType != StoreType.Cloud) || (!con.IsLocal && Context.StoreType == StoreType.Local))
+            if ((mgr.IsLocal && Context.StoreType != StoreType.Cloud) || (!mgr.IsLocal && Context.StoreType == StoreType.Local))
             {
                 targetPath = Path.Combine(remotePath, dateTime + " " + category);
                 try
