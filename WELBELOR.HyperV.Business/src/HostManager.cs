@@ -141,14 +141,14 @@ namespace WELBELOR.HyperV.Business
         /// Detaches the handler before removing the entry, so the manager that was dropped no
         /// longer raises TaskProcessNotice.
         /// </summary>
-        public void DeinitHyperVManager(string iPAddress)
+        public void DeinitHyperVManager(string ipAddress)
         {
             lock (lockMgr)
             {
-                if (dicHyperVManagers.ContainsKey(iPAddress))
+                if (dicHyperVManagers.ContainsKey(ipAddress))
                 {
-                    dicHyperVManagers[iPAddress].OperationNotice -= HyMgr_OperationNotice;
-                    dicHyperVManagers.Remove(iPAddress);
+                    dicHyperVManagers[ipAddress].OperationNotice -= HyMgr_OperationNotice;
+                    dicHyperVManagers.Remove(ipAddress);
                 }
             }
         }
@@ -176,7 +176,7 @@ namespace WELBELOR.HyperV.Business
         /// Raises nothing when no subscriber is attached, so progress calls are cheap when nobody
         /// listens.
         /// </summary>
-        private void OnBackupNotice(string ipAddress, string VmId, string VmName, string action, string message, int percent, int taskId)
+        private void OnBackupNotice(string ipAddress, string vmId, string vmName, string action, string message, int percent, int taskId)
         {
             if (TaskProcessNotice != null)
             {
@@ -185,8 +185,8 @@ namespace WELBELOR.HyperV.Business
                     Action = action,
                     CompletePercent = percent,
                     HostIP = ipAddress,
-                    VMID = VmId,
-                    VMName = VmName,
+                    VMID = vmId,
+                    VMName = vmName,
                     Message = message,
                     TaskID = taskId
                 };
@@ -695,15 +695,15 @@ namespace WELBELOR.HyperV.Business
         /// path is reachable from this process: a local manager with non-cloud storage, or a remote
         /// manager with local storage. Failures are logged and not rethrown.
         /// </summary>
-        public void RemoveBackup(string hostIp,BackupContext Context)
+        public void RemoveBackup(string hostIp,BackupContext context)
         {
             var mgr = GetManager(hostIp);
-            var remotePath = Context.BackupPath.Replace("/", "\\");
-            string dateTime = Context.BackupDate.ToString("yyyy-MM-dd HH-mm-ss");
-            var category = Context.IsFullbackup ? "FULL" : "INCR";
+            var remotePath = context.BackupPath.Replace("/", "\\");
+            string dateTime = context.BackupDate.ToString("yyyy-MM-dd HH-mm-ss");
+            var category = context.IsFullbackup ? "FULL" : "INCR";
 
             string targetPath = "";
-            if ((mgr.IsLocal && Context.StoreType != StoreType.Cloud) || (!mgr.IsLocal && Context.StoreType == StoreType.Local))
+            if ((mgr.IsLocal && context.StoreType != StoreType.Cloud) || (!mgr.IsLocal && context.StoreType == StoreType.Local))
             {
                 targetPath = Path.Combine(remotePath, dateTime + " " + category);
                 try
@@ -715,7 +715,7 @@ namespace WELBELOR.HyperV.Business
                 }
                 catch (Exception ex)
                 {
-                    LogManager.Instance.WriteError("RemoveBackup", "remove backup failed, VMID:" + Context.VMId + ", Error:" + ex.Message);
+                    LogManager.Instance.WriteError("RemoveBackup", "remove backup failed, VMID:" + context.VMId + ", Error:" + ex.Message);
                 }
             }
         }
