@@ -335,9 +335,7 @@ namespace WELBELOR.HyperV.Business
         private List<SnapshotInfo> ListSnapshot(string hostIp, string vmName, string vmId)
         {
             var mgr = GetManager(hostIp);
-            var result = mgr.GetVMSnapshotList(vmName,null, vmId);
-            
-            return result;
+            return mgr.GetVMSnapshotList(vmName,null, vmId);
         }
 
         /// <summary>
