@@ -74,14 +74,14 @@ namespace WELBELOR.HyperV.Business
         /// </summary>
         public string SnapshotAdditionalName = "DORTAVIKCyberBackup";
 
-        private Dictionary<string, WELBELOR.HyperV.API.HyperVManager> dicHyperVManagers;
+        private Dictionary<string, HyperVManager> dicHyperVManagers;
 
         private static object lockTask = new object();
 
         //任务防重
         private List<Tuple<string, int>> onlineTasks;
 
-        private Dictionary<int, WELBELOR.HyperV.Common.StatusMonitor> dicStatusMonitors;
+        private Dictionary<int, StatusMonitor> dicStatusMonitors;
 
         /// <summary>
         /// Creates and registers a manager for a new address; for an address already known, it
