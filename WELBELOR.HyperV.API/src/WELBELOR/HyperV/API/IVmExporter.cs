@@ -17,14 +17,14 @@ namespace WELBELOR.HyperV.API
         /// 虚拟机全量备份
         /// </summary>
         /// <param name="virtualMachine">虚拟机实体</param>
-        /// <returns>备份成功 200 OK</returns>
+        /// <returns>备份成功 0</returns>
         Tuple<int, string> BackupFull(VmMachineInfo virtualMachine);
 
         /// <summary>
         /// 虚拟机增量备份
         /// </summary>
         /// <param name="virtualMachine">虚拟机实体</param>
-        /// <returns>备份成功 200 OK</returns>
+        /// <returns>备份成功 0</returns>
         Tuple<int, string> BackupIncrement(VmMachineInfo virtualMachine);
 
 

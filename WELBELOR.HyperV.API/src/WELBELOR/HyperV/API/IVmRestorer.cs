@@ -12,7 +12,7 @@ namespace WELBELOR.HyperV.API
         /// 虚拟机导入
         /// </summary>
         /// <param name="vm">要导入的虚拟机实体</param>
-        /// <returns>200 OK</returns>
+        /// <returns>成功 0</returns>
         Tuple<int, string> ImportVM(VmMachineInfo vm);
     }
 }
