@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Runtime.InteropServices;
 
 namespace NetConnClr
 {
@@ -78,9 +77,9 @@ namespace NetConnClr
         /*---------------------------------析构函数----------------------------------------*/
 
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 unsafe
                 {
