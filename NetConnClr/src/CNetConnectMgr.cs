@@ -26,7 +26,7 @@ namespace NetConnClr
                 // leak. On success m_pConnect owns it.
                 if (!constructed)
                 {
-                    Module1.delete((void*)buffer, 520ul);
+                    Module1.delete(buffer, 520ul);
                 }
             }
         }
@@ -67,7 +67,7 @@ namespace NetConnClr
             if (connect != null)
             {
                 Module1.vn(connect);
-                Module1.delete((void*)connect, 520ul);
+                Module1.delete(connect, 520ul);
                 // Clearing the pointer turns a repeated Dispose into a no-op instead of a double
                 // free.
                 m_pConnect = null;
