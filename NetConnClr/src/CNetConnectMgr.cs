@@ -17,7 +17,7 @@ namespace NetConnClr
             bool constructed = false;
             try
             {
-                m_pConnect = buffer != null ? Module1.vm(buffer) : null;
+                m_pConnect = buffer != null ? Module1.CNetConnectCtor(buffer) : null;
                 constructed = true;
             }
             finally
@@ -42,7 +42,7 @@ namespace NetConnClr
             uint ret;
             fixed (char* pMntPnt = remoteName, pUserName = user, pPassWord = password)
             {
-                ret = Module1.dym(m_pConnect, pMntPnt, pUserName, pPassWord);
+                ret = Module1.CNetConnectConnect(m_pConnect, pMntPnt, pUserName, pPassWord);
             }
             if (ret != 0)
             {
@@ -56,7 +56,7 @@ namespace NetConnClr
         {
             fixed (char* pMntPnt = name)
             {
-                Module1.dyn(m_pConnect, pMntPnt, null, null);
+                Module1.CNetConnectDisconnect(m_pConnect, pMntPnt, null, null);
             }
         }
 
@@ -66,7 +66,7 @@ namespace NetConnClr
             CNetConnect* connect = m_pConnect;
             if (connect != null)
             {
-                Module1.vn(connect);
+                Module1.CNetConnectDtor(connect);
                 Module1.delete(connect, 520ul);
                 // Clearing the pointer turns a repeated Dispose into a no-op instead of a double
                 // free.

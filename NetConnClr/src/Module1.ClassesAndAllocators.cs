@@ -122,7 +122,7 @@ internal unsafe partial class Module1
     /// and the thread's impersonation is reverted. The results of both calls are discarded, so this
     /// always reports 0.
     /// </summary>
-    internal static uint dyn(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
+    internal static uint CNetConnectDisconnect(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
     {
         WNetCancelConnection2W(pMntPnt, 1u, 1);
         RevertToSelf();
@@ -236,7 +236,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Runs cleanup through dyi, then deletes the 520-byte object only when bit 0 of flags is set.
     /// </summary>
-    internal static void* ead(CNetConnect* h, uint flags)
+    internal static void* CNetConnectDeletingDtor(CNetConnect* h, uint flags)
     {
         dyi(h);
         if ((flags & 1) != 0)

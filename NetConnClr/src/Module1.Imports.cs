@@ -31,7 +31,7 @@ internal unsafe partial class Module1
     /// CNetConnect's constructor. The object starts zeroed: its NETRESOURCEW (the first 48 bytes)
     /// names no local device, comment or provider.
     /// </summary>
-    internal static CNetConnect* vm(CNetConnect* h)
+    internal static CNetConnect* CNetConnectCtor(CNetConnect* h)
     {
         Unsafe.InitBlockUnaligned(h, 0, 520);
         return h;
@@ -39,18 +39,18 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// CNetConnect's destructor. The object holds no handle or memory of its own, and the
-    /// connections it made stay until dyn cancels them.
+    /// connections it made stay until CNetConnectDisconnect cancels them.
     /// </summary>
-    internal static void vn(CNetConnect* h)
+    internal static void CNetConnectDtor(CNetConnect* h)
     {
     }
 
     /// <summary>
     /// Connects the share pMntPnt (\\server\share) as a disk resource with no local device, so the
-    /// connection is known by its remote name, the name dyn cancels. A null user name or password
-    /// uses the caller's own. Returns 0 or the error WNetAddConnection2W reports.
+    /// connection is known by its remote name, the name CNetConnectDisconnect cancels. A null user
+    /// name or password uses the caller's own. Returns 0 or the error WNetAddConnection2W reports.
     /// </summary>
-    internal static uint dym(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
+    internal static uint CNetConnectConnect(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
     {
         *(uint*)((byte*)h + 4) = 1u;
         *(char**)((byte*)h + 24) = pMntPnt;
