@@ -76,11 +76,11 @@ internal unsafe partial class Module1
     /// True once a buffer pointer is held.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dyb(CDataMemory* h)
+    internal static bool CDataMemoryHasBuffer(CDataMemory* h)
     {
         return (*(byte**)h != null);
     }
-    internal static byte* dyc(CDataMemory* h)
+    internal static byte* CDataMemoryBuffer(CDataMemory* h)
     {
         return (*(byte**)h);
     }
@@ -88,7 +88,7 @@ internal unsafe partial class Module1
     /// A null h is ignored. Otherwise the buffer is freed first, because deleting the 16-byte
     /// object first would lose the pointer to it.
     /// </summary>
-    internal static void dye(CDataMemory* h)
+    internal static void CDataMemoryFree(CDataMemory* h)
     {
         if (h != null)
         {
@@ -100,7 +100,7 @@ internal unsafe partial class Module1
     /// Frees the held buffer in every case. The object itself is deleted only when bit 0 of flags
     /// is set. The returned pointer is dangling in that case and must not be used.
     /// </summary>
-    internal static void* dyf(CDataMemory* h, uint flags)
+    internal static void* CDataMemoryDeletingDtor(CDataMemory* h, uint flags)
     {
         faw(*(void**)h);
         if ((flags & 1) != 0)
@@ -113,7 +113,7 @@ internal unsafe partial class Module1
     /// Frees the buffer but leaves the stored pointer unchanged, so the object must not be freed
     /// again or read afterwards.
     /// </summary>
-    internal static void dyg(CDataMemory* h)
+    internal static void CDataMemoryDtor(CDataMemory* h)
     {
         faw(*(void**)h);
     }
@@ -154,7 +154,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Releases this exception reference.
     /// </summary>
-    internal static void dyu(std.exception_ptr* h)
+    internal static void ExceptionPtrDtor(std.exception_ptr* h)
     {
         __ExceptionPtrDestroy(h);
     }
@@ -162,7 +162,7 @@ internal unsafe partial class Module1
     /// Copies the exception reference from _Rhs into h and returns h so assignments can be chained.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal static std.exception_ptr* dyv(std.exception_ptr* h, std.exception_ptr* _Rhs)
+    internal static std.exception_ptr* ExceptionPtrAssign(std.exception_ptr* h, std.exception_ptr* _Rhs)
     {
         __ExceptionPtrCopy(h, _Rhs);
         return h;
@@ -188,20 +188,20 @@ internal unsafe partial class Module1
         }
     }
     /// <summary>
-    /// Enters the critical section and keeps its pointer in the lock object, so dzr leaves the same
-    /// section. The caller blocks here until the section is free.
+    /// Enters the critical section and keeps its pointer in the lock object, so CScopedLockDtor
+    /// leaves the same section. The caller blocks here until the section is free.
     /// </summary>
-    internal static CScopedLock* dzq(CScopedLock* h, _RTL_CRITICAL_SECTION* cs)
+    internal static CScopedLock* CScopedLockCtor(CScopedLock* h, _RTL_CRITICAL_SECTION* cs)
     {
         *(_RTL_CRITICAL_SECTION**)h = cs;
         EnterCriticalSection(cs);
         return h;
     }
     /// <summary>
-    /// Must be paired with one earlier dzq on the same lock object. Otherwise the section is left
-    /// more times than it was entered.
+    /// Must be paired with one earlier CScopedLockCtor on the same lock object. Otherwise the
+    /// section is left more times than it was entered.
     /// </summary>
-    internal static void dzr(CScopedLock* h)
+    internal static void CScopedLockDtor(CScopedLock* h)
     {
         LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)h);
     }
@@ -224,7 +224,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Runs cleanup through cui, then deletes the 264-byte object only when bit 0 of flags is set.
     /// </summary>
-    internal static void* eaa(CBackupOperater* h, uint flags)
+    internal static void* CBackupOperaterDeletingDtor(CBackupOperater* h, uint flags)
     {
         cui(h);
         if ((flags & 1) != 0)
@@ -1010,7 +1010,7 @@ internal unsafe partial class Module1
     /// zero. overwrite decides whether an existing destination may be replaced, and the library's
     /// status is narrowed to int.
     /// </summary>
-    internal static int ekv(CVDisk* h, VixDiskLibConnectParam* dstConn, sbyte* dstPath, VixDiskLibConnectParam* srcConn, sbyte* srcPath, sbyte overwrite)
+    internal static int CVDiskClone(CVDisk* h, VixDiskLibConnectParam* dstConn, sbyte* dstPath, VixDiskLibConnectParam* srcConn, sbyte* srcPath, sbyte overwrite)
     {
          return (int)VixDiskLib_Clone(dstConn, dstPath, srcConn, srcPath, 0, 0, 0, overwrite);
     }

@@ -89,7 +89,7 @@ internal partial class Module1
 	/// <summary>
 	/// This is the thread entry point. It always returns 0, whatever the pool work did.
 	/// </summary>
-	internal unsafe static uint ctw(void* param)
+	internal unsafe static uint CSimpleThreadPoolThreadProc(void* param)
     {
         // A null parameter is skipped. The thread still exits with 0.
         if (param != null)
