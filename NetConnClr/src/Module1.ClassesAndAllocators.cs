@@ -140,14 +140,14 @@ internal unsafe partial class Module1
     /// Current time as 64-bit seconds. The value is also stored through _Time when that pointer is
     /// not null.
     /// </summary>
-    internal static long dyo(long* _Time)
+    internal static long time(long* _Time)
     {
         return _time64( _Time);
     }
     /// <summary>
     /// Fills _Tm with the local time for *_Time and returns 0 on success or an error code.
     /// </summary>
-    internal static int dyp(tm* _Tm, long* _Time)
+    internal static int localtime_s(tm* _Tm, long* _Time)
     {
         return _localtime64_s(_Tm, _Time);
     }
@@ -209,7 +209,7 @@ internal unsafe partial class Module1
     /// The destination is taken to be 128 bytes. strncpy_s keeps the result null-terminated within
     /// that size and returns an error code if _Source does not fit.
     /// </summary>
-    internal static int dzs(a.ld* _Destination, sbyte* _Source, ulong _Count)
+    internal static int strncpy_s(a.ld* _Destination, sbyte* _Source, ulong _Count)
     {
         return strncpy_s((sbyte*)_Destination, 128ul, _Source, _Count);
     }
@@ -217,7 +217,7 @@ internal unsafe partial class Module1
     /// Appends to a 128-byte destination that must already be null-terminated. The secure variant
     /// reports a nonzero error if the appended text would not fit.
     /// </summary>
-    internal static int dzt(a.ld* _Destination, sbyte* _Source, ulong _Count)
+    internal static int strncat_s(a.ld* _Destination, sbyte* _Source, ulong _Count)
     {
         return strncat_s((sbyte*)_Destination, 128ul, _Source, _Count);
     }
