@@ -14,14 +14,14 @@ internal partial class Module1
     /// <summary>
     /// A freshly set-up handle slot starts at -1, the empty value the close routines test for.
     /// </summary>
-    internal static unsafe CAMHandle* ctl(CAMHandle* h)
+    internal static unsafe CAMHandle* CAMHandleCtor(CAMHandle* h)
     {
         *(long*)h = -1L;
         return h;
     }
 
     [SpecialName]
-    internal static unsafe CAMHandle* ctl(CAMHandle* s, CAMHandle* h)
+    internal static unsafe CAMHandle* CAMHandleCtor(CAMHandle* s, CAMHandle* h)
     {
         // The source is read before it is cleared, so a move where s and h are the same slot keeps
         // its handle instead of ending up as -1.
@@ -31,14 +31,14 @@ internal partial class Module1
         return s;
     }
 
-    internal static unsafe void ctm(CAMHandle* h)
+    internal static unsafe void CAMHandleDtor(CAMHandle* h)
     {
         // The handle slot holds -1 when it is empty. Read as unsigned, that is ulong.MaxValue, so
         // this test skips a slot that is already empty and nothing is closed twice.
-        ulong num = (ulong)(*(long*)h);
-        if (num != ulong.MaxValue)
+        ulong handle = (ulong)(*(long*)h);
+        if (handle != ulong.MaxValue)
         {
-            Module1.CloseHandle((void*)num);
+            Module1.CloseHandle((void*)handle);
             *(long*)h = -1L;
         }
     }
@@ -47,7 +47,7 @@ internal partial class Module1
     /// This only adopts h when the slot is empty. If the slot already holds a handle, h is not
     /// stored and the caller still has to close it.
     /// </summary>
-    internal static unsafe void ctn(CAMHandle* s, void* h)
+    internal static unsafe void CAMHandleAttach(CAMHandle* s, void* h)
     {
         if (*(long*)s == -1L)
         {
@@ -59,28 +59,28 @@ internal partial class Module1
     /// This hands the handle to the caller and marks the slot empty. The slot's own close step then
     /// leaves the handle alone.
     /// </summary>
-    internal static unsafe void* cto(CAMHandle* h)
+    internal static unsafe void* CAMHandleDetach(CAMHandle* h)
     {
         long result = *(long*)h;
         *(long*)h = -1L;
         return (void*)result;
     }
 
-    internal static unsafe void ctp(CAMHandle* h)
+    internal static unsafe void CAMHandleClose(CAMHandle* h)
     {
-        ulong num = (ulong)(*(long*)h);
-        if (num != ulong.MaxValue)
+        ulong handle = (ulong)(*(long*)h);
+        if (handle != ulong.MaxValue)
         {
-            Module1.CloseHandle((void*)num);
+            Module1.CloseHandle((void*)handle);
             *(long*)h = -1L;
         }
     }
 
     /// <summary>
-    /// A file slot uses the same -1 empty value as the handle slots above, and cuh closes it by the
-    /// same rule.
+    /// A file slot uses the same -1 empty value as the handle slots above, and CAMFileClose closes it
+    /// by the same rule.
     /// </summary>
-    internal static unsafe CAMFile* ctq(CAMFile* h)
+    internal static unsafe CAMFile* CAMFileCtor(CAMFile* h)
     {
         *(long*)h = -1L;
         return h;
@@ -104,12 +104,12 @@ internal partial class Module1
         dag((std.du*)h);
     }
 
-    internal static unsafe void cuh(CAMFile* h)
+    internal static unsafe void CAMFileClose(CAMFile* h)
     {
-        ulong num = (ulong)(*(long*)h);
-        if (num != ulong.MaxValue)
+        ulong handle = (ulong)(*(long*)h);
+        if (handle != ulong.MaxValue)
         {
-            Module1.CloseHandle((void*)num);
+            Module1.CloseHandle((void*)handle);
             *(long*)h = -1L;
         }
     }
