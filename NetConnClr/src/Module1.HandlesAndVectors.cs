@@ -846,29 +846,29 @@ internal partial class Module1
     /// </summary>
     internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** deu(std.en* h, ulong _Count)
     {
-        ulong num = _Count * 8UL;
+        ulong bytes = _Count * 8UL;
         // A count above ulong.MaxValue >> 3 would make _Count * 8 wrap round to a small number.
         // Forcing the size to ulong.MaxValue makes the request fail instead of handing back a
         // buffer that is too short.
         if ((ulong.MaxValue >> 3) < _Count)
         {
-            num = ulong.MaxValue;
+            bytes = ulong.MaxValue;
         }
         void* value;
         // Requests of 4096 bytes or more take the dvy route and smaller ones go through new. For
         // example, 512 pointers make 4096 bytes and go to dvy, while 511 pointers make 4088 bytes
         // and go to new.
-        if (num >= 4096UL)
+        if (bytes >= 4096UL)
         {
-            value = dvy(num);
+            value = dvy(bytes);
         }
-        else if (num == 0UL)
+        else if (bytes == 0UL)
         {
             value = null;
         }
         else
         {
-            value = @new(num);
+            value = @new(bytes);
         }
         return (_tag_VMBACKUP_DISK_INFO_V2**)value;
     }
@@ -884,27 +884,27 @@ internal partial class Module1
 
     internal static unsafe _tag_VMBACKUP_DISK_INFO** dfa(std.eq* h, ulong _Count)
     {
-        ulong num = _Count * 8UL;
+        ulong bytes = _Count * 8UL;
         // The same overflow clamp as in deu applies here. A size that would wrap becomes
         // ulong.MaxValue, and the request fails.
         if ((ulong.MaxValue >> 3) < _Count)
         {
-            num = ulong.MaxValue;
+            bytes = ulong.MaxValue;
         }
         void* value;
         // The same 4096-byte split applies: large requests go through dvy, small ones through new,
         // and zero gives null.
-        if (num >= 4096UL)
+        if (bytes >= 4096UL)
         {
-            value = dvy(num);
+            value = dvy(bytes);
         }
-        else if (num == 0UL)
+        else if (bytes == 0UL)
         {
             value = null;
         }
         else
         {
-            value = @new(num);
+            value = @new(bytes);
         }
         return (_tag_VMBACKUP_DISK_INFO**)value;
     }
@@ -1324,11 +1324,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe ulong djm(ulong _Count)
     {
-        ulong num = _Count * 8UL;
+        ulong bytes = _Count * 8UL;
         ulong result;
         if ((ulong.MaxValue >> 3) >= _Count)
         {
-            result = num;
+            result = bytes;
         }
         else
         {
