@@ -125,7 +125,7 @@ internal partial class Module1
     {
         // This returns true when the two iterators point to different places. It is the "not
         // equal" test used to end a loop.
-        return (byte)((((*(long*)h == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0) != 0;
+        return *(long*)h != *(long*)_Right;
     }
 
     internal static unsafe TASK_RESTORE_DISK_INFO* cvu(std.dr* h)
@@ -271,7 +271,7 @@ internal partial class Module1
     internal static unsafe bool cxr(std.dz* h, std.dz* _Right)
     {
         // This is the "not equal" test for this iterator type. It compares addresses only.
-        return (byte)((((*(long*)h == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0) != 0;
+        return *(long*)h != *(long*)_Right;
     }
 
     internal static unsafe TASK_DISK_INFO* cxt(std.de* h)
@@ -354,7 +354,7 @@ internal partial class Module1
     internal static unsafe bool czh(std.dq* h, std.dq* _Right)
     {
         // This returns true only when both iterators hold the same address.
-        return (byte)((*(long*)h == *(long*)_Right) ? 1 : 0) != 0;
+        return *(long*)h == *(long*)_Right;
     }
 
     internal static unsafe TASK_RESTORE_DISK_INFO* czi(std.dq* h)
@@ -526,7 +526,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool dbk(std.dz* h, std.dz* _Right)
     {
-        return (byte)((*(long*)h == *(long*)_Right) ? 1 : 0) != 0;
+        return *(long*)h == *(long*)_Right;
     }
 
     internal static unsafe TASK_DISK_INFO* dbl(std.dz* h)
