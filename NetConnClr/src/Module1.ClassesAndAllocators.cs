@@ -388,7 +388,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static ulong eco(std.ns* h)
     {
-        return (9223372036854775807);
+        return (long.MaxValue);
     }
     /// <summary>
     /// Byte buffer allocation. It uses the same 4096-byte threshold as the typed allocators, and a
@@ -590,8 +590,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static ulong eem(ulong _Count)
     {
-        ulong _Size_0 = 192153584101141162;
-        return ((_Count <= _Size_0) ? _Count * 96 : ulong.MaxValue);
+        return ((_Count <= 192153584101141162) ? _Count * 96 : ulong.MaxValue);
     }
     internal static void een(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.nw* _Al)
     {
@@ -815,8 +814,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static ulong egv(ulong _Count)
     {
-        ulong _Size_1 = 2331489392531540;
-        return ((_Count <= _Size_1) ? _Count * 7912 : ulong.MaxValue);
+        return ((_Count <= 2331489392531540) ? _Count * 7912 : ulong.MaxValue);
     }
     /// <summary>
     /// Element count for disk entries, using their 7880-byte size.
@@ -830,8 +828,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static ulong egz(ulong _Count)
     {
-        ulong _Size_2 = 2340957369760095;
-        return ((_Count <= _Size_2) ? _Count * 7880 : ulong.MaxValue);
+        return ((_Count <= 2340957369760095) ? _Count * 7880 : ulong.MaxValue);
     }
     internal static BACKUP_POINT_PARAM* ehb(std.ea* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest)
     {
