@@ -134,7 +134,7 @@ namespace std
 
 namespace msclr.interop.details
 {
-    [NativeCppClass] internal struct nu { }
+    [NativeCppClass] internal struct char_buffer { }
 }
 
 namespace a
