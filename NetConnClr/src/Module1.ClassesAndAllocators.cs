@@ -259,22 +259,23 @@ internal unsafe partial class Module1
     }
     /// <summary>
     /// Hands over ownership of the buffer. The stored pointer is cleared before returning, so a
-    /// later eak frees nothing and the caller becomes responsible for the memory.
+    /// later CharBufferDtor frees nothing and the caller becomes responsible for the memory.
     /// </summary>
-    internal static sbyte* eai(msclr.interop.details.char_buffer* h)
+    internal static sbyte* CharBufferRelease(msclr.interop.details.char_buffer* h)
     {
         sbyte* memory = *(sbyte**)h;
         *(sbyte**)h = null;
         return memory;
     }
-    internal static sbyte* eaj(msclr.interop.details.char_buffer* h)
+    internal static sbyte* CharBufferGet(msclr.interop.details.char_buffer* h)
     {
         return (*(sbyte**)h);
     }
     /// <summary>
-    /// Frees the buffer still owned. After eai has run, this frees only the cleared pointer.
+    /// Frees the buffer still owned. After CharBufferRelease has run, this frees only the cleared
+    /// pointer.
     /// </summary>
-    internal static void eak(msclr.interop.details.char_buffer* h)
+    internal static void CharBufferDtor(msclr.interop.details.char_buffer* h)
     {
         faw(*(void**)h);
     }
@@ -282,7 +283,7 @@ internal unsafe partial class Module1
     /// Stores the new allocation and overwrites any earlier pointer without freeing it, so call
     /// this only on an empty holder.
     /// </summary>
-    internal static msclr.interop.details.char_buffer* eal(msclr.interop.details.char_buffer* h, ulong _size)
+    internal static msclr.interop.details.char_buffer* CharBufferCtor(msclr.interop.details.char_buffer* h, ulong _size)
     {
         *(void**)h = fau(_size);
         return h;
