@@ -209,7 +209,7 @@ internal unsafe partial class Module1
     /// The destination is taken to be 128 bytes. strncpy_s keeps the result null-terminated within
     /// that size and returns an error code if _Source does not fit.
     /// </summary>
-    internal static int strncpy_s(a.ld* _Destination, sbyte* _Source, ulong _Count)
+    internal static int strncpy_s(ArrayTypes.Char128* _Destination, sbyte* _Source, ulong _Count)
     {
         return strncpy_s((sbyte*)_Destination, 128ul, _Source, _Count);
     }
@@ -217,7 +217,7 @@ internal unsafe partial class Module1
     /// Appends to a 128-byte destination that must already be null-terminated. The secure variant
     /// reports a nonzero error if the appended text would not fit.
     /// </summary>
-    internal static int strncat_s(a.ld* _Destination, sbyte* _Source, ulong _Count)
+    internal static int strncat_s(ArrayTypes.Char128* _Destination, sbyte* _Source, ulong _Count)
     {
         return strncat_s((sbyte*)_Destination, 128ul, _Source, _Count);
     }

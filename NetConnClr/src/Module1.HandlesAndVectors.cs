@@ -1165,7 +1165,7 @@ internal partial class Module1
         return (std.fu*)h;
     }
 
-    internal static unsafe int strcpy_s(a.gs* _Destination, sbyte* _Source)
+    internal static unsafe int strcpy_s(ArrayTypes.Char260* _Destination, sbyte* _Source)
     {
         // The copy is limited to 260 bytes including the terminator. strcpy_s returns nonzero
         // rather than writing past the end when the source is longer.

@@ -137,8 +137,8 @@ namespace msclr.interop.details
     [NativeCppClass] internal struct char_buffer { }
 }
 
-namespace a
+namespace ArrayTypes
 {
-    [StructLayout(LayoutKind.Sequential, Size = 260), NativeCppClass] internal struct gs { }
-    [StructLayout(LayoutKind.Sequential, Size = 128), NativeCppClass] internal struct ld { }
+    [StructLayout(LayoutKind.Sequential, Size = 260), NativeCppClass] internal struct Char260 { }
+    [StructLayout(LayoutKind.Sequential, Size = 128), NativeCppClass] internal struct Char128 { }
 }
