@@ -245,11 +245,11 @@ internal unsafe partial class Module1
         }
         return (h);
     }
-    internal static byte* eae(std.ns* h, ulong _Pos)
+    internal static byte* eae(std.vector_uchar* h, ulong _Pos)
     {
         return *(byte**)h + (long)_Pos;
     }
-    internal static void eaf(std.ns* h)
+    internal static void eaf(std.vector_uchar* h)
     {
         ebm(h);
     }
@@ -288,15 +288,15 @@ internal unsafe partial class Module1
         *(void**)h = fau(_size);
         return h;
     }
-    internal static void eam(std.dh* h, TASK_BACKUP_DISK_INFO* _Val)
+    internal static void eam(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _Val)
     {
         ean(h, _Val);
     }
-    internal static void eaq(std.dg* h, TASK_RESTORE_DISK_INFO* _Val)
+    internal static void eaq(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _Val)
     {
         ear(h, _Val);
     }
-    internal static void eat(std.dg* h)
+    internal static void eat(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
         ebt(h);
     }
@@ -304,11 +304,11 @@ internal unsafe partial class Module1
     {
         eaw(h, _Val);
     }
-    internal static void eaz(std.dd* h, TASK_DISK_INFO* _Val)
+    internal static void eaz(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _Val)
     {
         eba(h, _Val);
     }
-    internal static void ebc(std.dd* h)
+    internal static void ebc(std.vector_TASK_DISK_INFO* h)
     {
         ecb(h);
     }
@@ -336,10 +336,10 @@ internal unsafe partial class Module1
     {
         return (byte**)h;
     }
-    internal static void ebp(std.dh* h, TASK_BACKUP_DISK_INFO* first, TASK_BACKUP_DISK_INFO* last)
+    internal static void ebp(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* first, TASK_BACKUP_DISK_INFO* last)
     {
     }
-    internal static void ebs(std.dg* h, TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last)
+    internal static void ebs(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last)
     {
     }
     internal static void ebv(std.df* h, std.cy* first, std.cy* last)
@@ -349,7 +349,7 @@ internal unsafe partial class Module1
     {
         return (std.ny*)h;
     }
-    internal static void eca(std.dd* h, TASK_DISK_INFO* first, TASK_DISK_INFO* last)
+    internal static void eca(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* first, TASK_DISK_INFO* last)
     {
     }
     internal static void ecd(std.fk* h, std.fj* _Al)
@@ -381,13 +381,13 @@ internal unsafe partial class Module1
     internal static void eck(std.nx* h)
     {
     }
-    internal static void ecm(std.ns* h, byte* _First, byte* _Last)
+    internal static void ecm(std.vector_uchar* h, byte* _First, byte* _Last)
     {
     }
     /// <summary>
     /// Maximum byte count, equal to long.MaxValue.
     /// </summary>
-    internal static ulong eco(std.ns* h)
+    internal static ulong eco(std.vector_uchar* h)
     {
         return (long.MaxValue);
     }
@@ -403,7 +403,7 @@ internal unsafe partial class Module1
     /// Largest backup entry count, equal to ulong.MaxValue / 96. It must stay in step with the
     /// limit used in ect and eem.
     /// </summary>
-    internal static ulong ecs(std.dh* h)
+    internal static ulong ecs(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
         return (192153584101141162);
     }
@@ -440,7 +440,7 @@ internal unsafe partial class Module1
         }
         return (TASK_BACKUP_DISK_INFO*)memory;
     }
-    internal static void ecu(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last)
+    internal static void ecu(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last)
     {
     }
     /// <summary>
@@ -484,7 +484,7 @@ internal unsafe partial class Module1
     internal static void edc(std.ez* h)
     {
     }
-    internal static void edd(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last)
+    internal static void edd(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last)
     {
     }
     internal static ulong edg(std.fr* allocator)
@@ -547,7 +547,7 @@ internal unsafe partial class Module1
     {
         eac(_Ptr, h);
     }
-    internal static TASK_BACKUP_DISK_INFO* edq(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    internal static TASK_BACKUP_DISK_INFO* edq(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
         return egi(_First, _Last, _Dest, (std.fr*)h);
     }
@@ -599,11 +599,11 @@ internal unsafe partial class Module1
     internal static void eeo(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.ny* _Al)
     {
     }
-    internal static void eeu(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    internal static void eeu(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
         egs(_First, _Last, _Dest, (std.fr*)h);
     }
-    internal static TASK_BACKUP_DISK_INFO* eev(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    internal static TASK_BACKUP_DISK_INFO* eev(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
         return egs(_First, _Last, _Dest, (std.fr*)h);
     }
@@ -611,18 +611,18 @@ internal unsafe partial class Module1
     {
         return (h);
     }
-    internal static void efa(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
+    internal static void efa(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
     {
         egt(_First, _Last, _Dest, (std.nw*)h);
     }
-    internal static TASK_RESTORE_DISK_INFO* efb(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
+    internal static TASK_RESTORE_DISK_INFO* efb(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
     {
         return egt(_First, _Last, _Dest, (std.nw*)h);
     }
     /// <summary>
     /// Largest restore entry count. It must stay in step with efe and egv.
     /// </summary>
-    internal static ulong efc(std.dg* h)
+    internal static ulong efc(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
         return (2331489392531540);
     }
@@ -669,18 +669,18 @@ internal unsafe partial class Module1
     {
         return (h);
     }
-    internal static void efp(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
+    internal static void efp(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
     {
         egx(_First, _Last, _Dest, (std.ny*)h);
     }
-    internal static TASK_DISK_INFO* efq(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
+    internal static TASK_DISK_INFO* efq(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
     {
         return egx(_First, _Last, _Dest, (std.ny*)h);
     }
     /// <summary>
     /// Largest disk entry count. It must stay in step with efs and egz.
     /// </summary>
-    internal static ulong efr(std.dd* h)
+    internal static ulong efr(std.vector_TASK_DISK_INFO* h)
     {
         return (2340957369760095);
     }
@@ -723,11 +723,11 @@ internal unsafe partial class Module1
     {
         return (std.nw*)h;
     }
-    internal static void efv(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.aa category)
+    internal static void efv(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.aa category)
     {
         egs(_First, _Last, _Dest, (std.fr*)h);
     }
-    internal static void efw(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest, std.aa category)
+    internal static void efw(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest, std.aa category)
     {
         egt(_First, _Last, _Dest, (std.nw*)h);
     }
@@ -743,7 +743,7 @@ internal unsafe partial class Module1
     {
         return (std.ny*)h;
     }
-    internal static void efz(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest, std.aa category)
+    internal static void efz(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest, std.aa category)
     {
         egx(_First, _Last, _Dest, (std.ny*)h);
     }
@@ -831,7 +831,7 @@ internal unsafe partial class Module1
     {
         return ((_Count <= 2340957369760095) ? _Count * 7880 : ulong.MaxValue);
     }
-    internal static BACKUP_POINT_PARAM* ehb(std.ea* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest)
+    internal static BACKUP_POINT_PARAM* ehb(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest)
     {
         return eik(_First, _Last, _Dest, (std.fc*)h);
     }
@@ -975,7 +975,7 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static std.ea* eju(std.ea* _Arg)
+    internal static std.vector_BACKUP_POINT_PARAM* eju(std.vector_BACKUP_POINT_PARAM* _Arg)
     {
         return _Arg;
     }
@@ -1037,7 +1037,7 @@ internal unsafe partial class Module1
         *(VixDiskLibBlock**)h = null;
         return h;
     }
-    internal static std.ox* elj(std.dm* h, std.ox* s)
+    internal static std.ox* elj(std.vector_VixDiskLibBlock* h, std.ox* s)
     {
         *(void**)s = *(void**)h;
         return (s);

@@ -138,13 +138,13 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe sbyte* cvw(std.ds* h, ulong _Pos)
+    internal static unsafe sbyte* cvw(std.vector_char* h, ulong _Pos)
     {
         // This is plain byte indexing from the buffer start, with no check against the length.
         return (sbyte*)(*(long*)h + (long)_Pos);
     }
 
-    internal static unsafe void cvx(std.ds* h)
+    internal static unsafe void cvx(std.vector_char* h)
     {
         dad(h);
     }
@@ -175,57 +175,57 @@ internal partial class Module1
         das(h);
     }
 
-    internal static unsafe VMWARE_CLONE_PERCENT* cwl(std.dy* h, ulong _Pos)
+    internal static unsafe VMWARE_CLONE_PERCENT* cwl(std.vector_VMWARE_CLONE_PERCENT* h, ulong _Pos)
     {
         // Each element is 288 bytes from the start of the list, with no bounds check. For example,
         // _Pos 2 is 576 bytes in. _Pos must be below the list's count.
         return (VMWARE_CLONE_PERCENT*)((long)(_Pos * 288UL) + *(long*)h);
     }
 
-    internal static unsafe VMWARE_CLONE_PERCENT* cwo(std.dy* h)
+    internal static unsafe VMWARE_CLONE_PERCENT* cwo(std.vector_VMWARE_CLONE_PERCENT* h)
     {
         return (VMWARE_CLONE_PERCENT*)(*(long*)h);
     }
 
-    internal static unsafe std.v.__l2.cr* cwr(std.v.__l2.cr* h, std.dy* _This)
+    internal static unsafe std.v.__l2.cr* cwr(std.v.__l2.cr* h, std.vector_VMWARE_CLONE_PERCENT* _This)
     {
         *(long*)h = (long)_This;
         return h;
     }
 
-    internal static unsafe void cws(std.dy* h)
+    internal static unsafe void cws(std.vector_VMWARE_CLONE_PERCENT* h)
     {
         day(h);
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** cwu(std.dj* h, ulong _Pos)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** cwu(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Pos)
     {
         // The elements are 8-byte pointers, so _Pos 5 is 40 bytes past the first one. There is no
         // bounds check.
         return (_tag_VMBACKUP_DISK_INFO_V2**)((long)(_Pos * 8UL) + *(long*)h);
     }
 
-    internal static unsafe void cww(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
+    internal static unsafe void cww(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
     {
         cwx(h, _Val);
     }
 
-    internal static unsafe void cwz(std.dj* h)
+    internal static unsafe void cwz(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
     {
         dbb(h);
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** cxb(std.di* h, ulong _Pos)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** cxb(std.vector_VMBACKUP_DISK_INFO_ptr* h, ulong _Pos)
     {
         return (_tag_VMBACKUP_DISK_INFO**)((long)(_Pos * 8UL) + *(long*)h);
     }
 
-    internal static unsafe void cxd(std.di* h, _tag_VMBACKUP_DISK_INFO** _Val)
+    internal static unsafe void cxd(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _Val)
     {
         cxe(h, _Val);
     }
 
-    internal static unsafe void cxg(std.di* h)
+    internal static unsafe void cxg(std.vector_VMBACKUP_DISK_INFO_ptr* h)
     {
         dbf(h);
     }
@@ -233,24 +233,24 @@ internal partial class Module1
     /// <summary>
     /// The stride is 96 bytes per record. For example, _Pos 3 is 288 bytes in.
     /// </summary>
-    internal static unsafe TASK_BACKUP_DISK_INFO* cxi(std.dh* h, ulong _Pos)
+    internal static unsafe TASK_BACKUP_DISK_INFO* cxi(std.vector_TASK_BACKUP_DISK_INFO* h, ulong _Pos)
     {
         return (TASK_BACKUP_DISK_INFO*)((long)(_Pos * 96UL) + *(long*)h);
     }
 
-    internal static unsafe void cxk(std.dh* h)
+    internal static unsafe void cxk(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
         dbi(h);
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* cxl(std.dg* h, ulong _Pos)
+    internal static unsafe TASK_RESTORE_DISK_INFO* cxl(std.vector_TASK_RESTORE_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7912 bytes per restore record. For example, _Pos 3 is 23736 bytes in. This
         // stride must match the one the iterators advance by in cvt and dcv.
         return (TASK_RESTORE_DISK_INFO*)((long)(_Pos * 7912UL) + *(long*)h);
     }
 
-    internal static unsafe std.dr* cxn(std.dg* h, std.dr* s)
+    internal static unsafe std.dr* cxn(std.vector_TASK_RESTORE_DISK_INFO* h, std.dr* s)
     {
         *(long*)s = *(long*)h;
         return s;
@@ -289,31 +289,31 @@ internal partial class Module1
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe TASK_DISK_INFO* cxw(std.dd* h, ulong _Pos)
+    internal static unsafe TASK_DISK_INFO* cxw(std.vector_TASK_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7880 bytes per record. For example, _Pos 2 is 15760 bytes in. It must
         // match the step in cxs and dfk.
         return (TASK_DISK_INFO*)((long)(_Pos * 7880UL) + *(long*)h);
     }
 
-    internal static unsafe std.de* cxz(std.dd* h, std.de* s)
+    internal static unsafe std.de* cxz(std.vector_TASK_DISK_INFO* h, std.de* s)
     {
         *(long*)s = *(long*)h;
         return s;
     }
 
-    internal static unsafe BACKUP_POINT_PARAM* cya(std.ea* h, ulong _Pos)
+    internal static unsafe BACKUP_POINT_PARAM* cya(std.vector_BACKUP_POINT_PARAM* h, ulong _Pos)
     {
         // The stride is 16 bytes per backup-point entry. For example, _Pos 4 is 64 bytes in.
         return (BACKUP_POINT_PARAM*)((long)(_Pos * 16UL) + *(long*)h);
     }
 
-    internal static unsafe void cyd(std.ea* h, BACKUP_POINT_PARAM* _Val)
+    internal static unsafe void cyd(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _Val)
     {
         cye(h, _Val);
     }
 
-    internal static unsafe void cyg(std.ea* h)
+    internal static unsafe void cyg(std.vector_BACKUP_POINT_PARAM* h)
     {
         dby(h);
     }
@@ -333,19 +333,19 @@ internal partial class Module1
         dcf(h);
     }
 
-    internal static unsafe VixDiskLibBlock* cyp(std.dm* h, ulong _Pos)
+    internal static unsafe VixDiskLibBlock* cyp(std.vector_VixDiskLibBlock* h, ulong _Pos)
     {
         // The stride is 16 bytes per block entry. For example, _Pos 10 is 160 bytes in. There is
         // no bounds check.
         return (VixDiskLibBlock*)((long)(_Pos * 16UL) + *(long*)h);
     }
 
-    internal static unsafe void cyr(std.dm* h, VixDiskLibBlock* _Val)
+    internal static unsafe void cyr(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _Val)
     {
         cys(h, _Val);
     }
 
-    internal static unsafe void cyu(std.dm* h)
+    internal static unsafe void cyu(std.vector_VixDiskLibBlock* h)
     {
         dcm(h);
     }
@@ -515,11 +515,11 @@ internal partial class Module1
     /// <summary>
     /// The elements are raw pointers. Ending the range leaves the records they point to alone.
     /// </summary>
-    internal static unsafe void dba(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** A_0, _tag_VMBACKUP_DISK_INFO_V2** A_1)
+    internal static unsafe void dba(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** A_0, _tag_VMBACKUP_DISK_INFO_V2** A_1)
     {
     }
 
-    internal static unsafe void dbe(std.di* h, _tag_VMBACKUP_DISK_INFO** A_0, _tag_VMBACKUP_DISK_INFO** A_1)
+    internal static unsafe void dbe(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** A_0, _tag_VMBACKUP_DISK_INFO** A_1)
     {
     }
 
@@ -585,7 +585,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dbx(std.ea* h, BACKUP_POINT_PARAM* A_0, BACKUP_POINT_PARAM* A_1)
+    internal static unsafe void dbx(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* A_0, BACKUP_POINT_PARAM* A_1)
     {
     }
 
@@ -623,7 +623,7 @@ internal partial class Module1
         return (std.fg*)h;
     }
 
-    internal static unsafe void dcl(std.dm* h, VixDiskLibBlock* A_0, VixDiskLibBlock* A_1)
+    internal static unsafe void dcl(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* A_0, VixDiskLibBlock* A_1)
     {
     }
 
@@ -758,11 +758,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dds(std.ds* h, sbyte* _First, sbyte* _Last)
+    internal static unsafe void dds(std.vector_char* h, sbyte* _First, sbyte* _Last)
     {
     }
 
-    internal static unsafe ulong ddu(std.ds* h)
+    internal static unsafe ulong ddu(std.vector_char* h)
     {
         // These are single-byte elements, so the limit is half the ulong range. The size stays
         // within the signed 64-bit range.
@@ -823,11 +823,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void den(std.dy* h, VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last)
+    internal static unsafe void den(std.vector_VMWARE_CLONE_PERCENT* h, VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last)
     {
     }
 
-    internal static unsafe void der(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
+    internal static unsafe void der(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
     {
     }
 
@@ -835,7 +835,7 @@ internal partial class Module1
     /// This is the largest element count whose size in bytes, at 8 bytes per pointer, still fits in
     /// a ulong.
     /// </summary>
-    internal static unsafe ulong det(std.dj* h)
+    internal static unsafe ulong det(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
     {
         return ulong.MaxValue >> 3;
     }
@@ -873,11 +873,11 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO_V2**)value;
     }
 
-    internal static unsafe void dex(std.di* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
+    internal static unsafe void dex(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
     {
     }
 
-    internal static unsafe ulong dez(std.di* h)
+    internal static unsafe ulong dez(std.vector_VMBACKUP_DISK_INFO_ptr* h)
     {
         return ulong.MaxValue >> 3;
     }
@@ -959,7 +959,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dfp(std.ea* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
+    internal static unsafe void dfp(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
     {
     }
 
@@ -1006,7 +1006,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dgd(std.dm* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
+    internal static unsafe void dgd(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
     {
     }
 
@@ -1218,7 +1218,7 @@ internal partial class Module1
         *(long*)_Ptr = *(long*)h;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhv(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhv(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest)
     {
         return dnf(_First, _Last, _Dest, (std.en*)h);
     }
@@ -1238,7 +1238,7 @@ internal partial class Module1
         *(long*)_Ptr = *(long*)h;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** dib(std.di* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dib(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest)
     {
         return dnj(_First, _Last, _Dest, (std.eq*)h);
     }
@@ -1253,7 +1253,7 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe std.ea* die(std.ea* _Val)
+    internal static unsafe std.vector_BACKUP_POINT_PARAM* die(std.vector_BACKUP_POINT_PARAM* _Val)
     {
         return _Val;
     }

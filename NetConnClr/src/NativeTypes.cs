@@ -37,24 +37,24 @@ namespace std
     [NativeCppClass] internal struct cz { }
     [NativeCppClass] internal struct da { }
     [StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass] internal struct dc { }
-    [NativeCppClass] internal struct dd { }
+    [NativeCppClass] internal struct vector_TASK_DISK_INFO { }
     [NativeCppClass] internal struct de { }
     [NativeCppClass] internal struct df { }
-    [NativeCppClass] internal struct dg { }
-    [NativeCppClass] internal struct dh { }
-    [NativeCppClass] internal struct di { }
-    [NativeCppClass] internal struct dj { }
-    [NativeCppClass] internal struct dm { }
+    [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO { }
+    [NativeCppClass] internal struct vector_TASK_BACKUP_DISK_INFO { }
+    [NativeCppClass] internal struct vector_VMBACKUP_DISK_INFO_ptr { }
+    [NativeCppClass] internal struct vector_VMBACKUP_DISK_INFO_V2_ptr { }
+    [NativeCppClass] internal struct vector_VixDiskLibBlock { }
     [NativeCppClass] internal struct dq { }
     [NativeCppClass] internal struct dr { }
-    [NativeCppClass] internal struct ds { }
+    [NativeCppClass] internal struct vector_char { }
     [NativeCppClass] internal struct dt { }
     [NativeCppClass] internal struct du { }
     [NativeCppClass] internal struct dw { }
     [NativeCppClass] internal struct dx { }
-    [NativeCppClass] internal struct dy { }
+    [NativeCppClass] internal struct vector_VMWARE_CLONE_PERCENT { }
     [NativeCppClass] internal struct dz { }
-    [NativeCppClass] internal struct ea { }
+    [NativeCppClass] internal struct vector_BACKUP_POINT_PARAM { }
     [NativeCppClass] internal struct eb { }
     [NativeCppClass] internal struct ek { }
     [NativeCppClass] internal struct el { }
@@ -109,7 +109,7 @@ namespace std
     [NativeCppClass] internal struct gz { }
     [NativeCppClass] internal struct hc { }
     [NativeCppClass] internal struct hj { }
-    [NativeCppClass] internal struct ns { }
+    [NativeCppClass] internal struct vector_uchar { }
     [NativeCppClass] internal struct nt { }
     [NativeCppClass] internal struct nw { }
     [NativeCppClass] internal struct nx { }
