@@ -253,7 +253,7 @@ internal unsafe partial class Module1
     {
         ebm(h);
     }
-    internal static std.nt* eah(std.nt* h)
+    internal static std.allocator_uchar* eah(std.allocator_uchar* h)
     {
         return h;
     }
@@ -312,13 +312,13 @@ internal unsafe partial class Module1
     {
         ecb(h);
     }
-    internal static std.fr* ebe(std.fr* h, std.fr* _Al)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* ebe(std.allocator_TASK_BACKUP_DISK_INFO* h, std.allocator_TASK_BACKUP_DISK_INFO* _Al)
     {
         return h;
     }
-    internal static std.fr* fur(std.es* h)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* fur(std.es* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
     internal static std.ft* ebg(std.ft* h, std.ft* _Al)
     {
@@ -328,9 +328,9 @@ internal unsafe partial class Module1
     {
         return (std.ft*)h;
     }
-    internal static std.nw* ebi(std.ek* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* ebi(std.ek* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
     internal static byte** ebl(std.nx* h)
     {
@@ -345,9 +345,9 @@ internal unsafe partial class Module1
     internal static void ebv(std.df* h, std.cy* first, std.cy* last)
     {
     }
-    internal static std.ny* eby(std.ez* h)
+    internal static std.allocator_TASK_DISK_INFO* eby(std.ez* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
     internal static void eca(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* first, TASK_DISK_INFO* last)
     {
@@ -355,17 +355,17 @@ internal unsafe partial class Module1
     internal static void ecd(std.fk* h, std.fj* _Al)
     {
     }
-    internal static std.fr* fvr(std.gl* h)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* fvr(std.gl* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
     internal static std.ft* fvt(std.gm* h)
     {
         return (std.ft*)h;
     }
-    internal static std.nw* ece(std.fl* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* ece(std.fl* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
     internal static void ecg(std.ek* h)
     {
@@ -374,9 +374,9 @@ internal unsafe partial class Module1
     {
         return (std.nz*)h;
     }
-    internal static std.nt* ecj(std.nx* h)
+    internal static std.allocator_uchar* ecj(std.nx* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
     internal static void eck(std.nx* h)
     {
@@ -395,7 +395,7 @@ internal unsafe partial class Module1
     /// Byte buffer allocation. It uses the same 4096-byte threshold as the typed allocators, and a
     /// zero count gives null.
     /// </summary>
-    internal static byte* ecp(std.nt* h, ulong _Count)
+    internal static byte* ecp(std.allocator_uchar* h, ulong _Count)
     {
         return (byte*)((4096 <= _Count) ? dvy(_Count) : ((_Count == 0) ? null : @new(_Count)));
     }
@@ -413,7 +413,7 @@ internal unsafe partial class Module1
     /// ulong.MaxValue so the allocator fails instead of returning a buffer that is too small. For
     /// example, 3 entries take 288 bytes.
     /// </summary>
-    internal static TASK_BACKUP_DISK_INFO* ect(std.fr* h, ulong _Count)
+    internal static TASK_BACKUP_DISK_INFO* ect(std.allocator_TASK_BACKUP_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 96;
         if (192153584101141162 < _Count)
@@ -477,9 +477,9 @@ internal unsafe partial class Module1
         }
         return (std.cy*)memory;
     }
-    internal static std.ny* eda(std.ga* h)
+    internal static std.allocator_TASK_DISK_INFO* eda(std.ga* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
     internal static void edc(std.ez* h)
     {
@@ -487,7 +487,7 @@ internal unsafe partial class Module1
     internal static void edd(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last)
     {
     }
-    internal static ulong edg(std.fr* allocator)
+    internal static ulong edg(std.allocator_TASK_BACKUP_DISK_INFO* allocator)
     {
         return (192153584101141162);
     }
@@ -507,11 +507,11 @@ internal unsafe partial class Module1
     {
         return (std.nz*)h;
     }
-    internal static std.nt* edj(std.oa* h)
+    internal static std.allocator_uchar* edj(std.oa* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
-    internal static ulong edk(std.nt* allocator)
+    internal static ulong edk(std.allocator_uchar* allocator)
     {
         return (ulong.MaxValue);
     }
@@ -519,17 +519,17 @@ internal unsafe partial class Module1
     {
         return (byte**)h;
     }
-    internal static std.nt* fwx(std.nx* h)
+    internal static std.allocator_uchar* fwx(std.nx* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
     internal static std.el* fui(std.fl* h)
     {
         return (std.el*)h;
     }
-    internal static std.nt* fxb(std.oa* h)
+    internal static std.allocator_uchar* fxb(std.oa* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
     internal static std.nz* fww(std.nx* h)
     {
@@ -543,13 +543,13 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static void edn(std.fr* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
+    internal static void edn(std.allocator_TASK_BACKUP_DISK_INFO* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
     {
         eac(_Ptr, h);
     }
     internal static TASK_BACKUP_DISK_INFO* edq(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
-        return egi(_First, _Last, _Dest, (std.fr*)h);
+        return egi(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
     internal static TASK_RESTORE_DISK_INFO* edr(TASK_RESTORE_DISK_INFO* _Arg)
     {
@@ -582,7 +582,7 @@ internal unsafe partial class Module1
     internal static void eek(std.fj* _Left, std.fj* _Right)
     {
     }
-    internal static void eel(byte* _First, byte* _Last, std.nt* _Al)
+    internal static void eel(byte* _First, byte* _Last, std.allocator_uchar* _Al)
     {
     }
     /// <summary>
@@ -593,31 +593,31 @@ internal unsafe partial class Module1
     {
         return ((_Count <= 192153584101141162) ? _Count * 96 : ulong.MaxValue);
     }
-    internal static void een(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.nw* _Al)
+    internal static void een(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.allocator_TASK_RESTORE_DISK_INFO* _Al)
     {
     }
-    internal static void eeo(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.ny* _Al)
+    internal static void eeo(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.allocator_TASK_DISK_INFO* _Al)
     {
     }
     internal static void eeu(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
-        egs(_First, _Last, _Dest, (std.fr*)h);
+        egs(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
     internal static TASK_BACKUP_DISK_INFO* eev(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
-        return egs(_First, _Last, _Dest, (std.fr*)h);
+        return egs(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
-    internal static std.fr* eew(std.fr* h)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* eew(std.allocator_TASK_BACKUP_DISK_INFO* h)
     {
         return (h);
     }
     internal static void efa(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
     {
-        egt(_First, _Last, _Dest, (std.nw*)h);
+        egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
     internal static TASK_RESTORE_DISK_INFO* efb(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
     {
-        return egt(_First, _Last, _Dest, (std.nw*)h);
+        return egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
     /// <summary>
     /// Largest restore entry count. It must stay in step with efe and egv.
@@ -630,7 +630,7 @@ internal unsafe partial class Module1
     /// Same scheme for 7912-byte restore entries. Even one entry takes 7912 bytes, which crosses
     /// the 4096 threshold, so every non-empty request goes through dvy.
     /// </summary>
-    internal static TASK_RESTORE_DISK_INFO* efe(std.nw* h, ulong _Count)
+    internal static TASK_RESTORE_DISK_INFO* efe(std.allocator_TASK_RESTORE_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 7912;
         if (2331489392531540 < _Count)
@@ -653,7 +653,7 @@ internal unsafe partial class Module1
         }
         return (TASK_RESTORE_DISK_INFO*)memory;
     }
-    internal static std.nw* eff(std.nw* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* eff(std.allocator_TASK_RESTORE_DISK_INFO* h)
     {
         return (h);
     }
@@ -671,11 +671,11 @@ internal unsafe partial class Module1
     }
     internal static void efp(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
     {
-        egx(_First, _Last, _Dest, (std.ny*)h);
+        egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
     internal static TASK_DISK_INFO* efq(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
     {
-        return egx(_First, _Last, _Dest, (std.ny*)h);
+        return egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
     /// <summary>
     /// Largest disk entry count. It must stay in step with efs and egz.
@@ -688,7 +688,7 @@ internal unsafe partial class Module1
     /// Same scheme for 7880-byte disk entries. As with restore entries, any non-zero count is at
     /// least 4096 bytes and uses dvy.
     /// </summary>
-    internal static TASK_DISK_INFO* efs(std.ny* h, ulong _Count)
+    internal static TASK_DISK_INFO* efs(std.allocator_TASK_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 7880;
         if (2340957369760095 < _Count)
@@ -711,43 +711,43 @@ internal unsafe partial class Module1
         }
         return (TASK_DISK_INFO*)memory;
     }
-    internal static std.ny* eft(std.ny* h)
+    internal static std.allocator_TASK_DISK_INFO* eft(std.allocator_TASK_DISK_INFO* h)
     {
         return (h);
     }
-    internal static ulong efu(std.nw* allocator)
+    internal static ulong efu(std.allocator_TASK_RESTORE_DISK_INFO* allocator)
     {
         return (2331489392531540);
     }
-    internal static std.nw* fwq(std.ek* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* fwq(std.ek* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
     internal static void efv(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.aa category)
     {
-        egs(_First, _Last, _Dest, (std.fr*)h);
+        egs(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
     internal static void efw(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest, std.aa category)
     {
-        egt(_First, _Last, _Dest, (std.nw*)h);
+        egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
     internal static void efx(std.df* h, std.cy* _First, std.cy* _Last, std.cy* _Dest, std.aa category)
     {
         egw(_First, _Last, _Dest, (std.ft*)h);
     }
-    internal static ulong efy(std.ny* allocator)
+    internal static ulong efy(std.allocator_TASK_DISK_INFO* allocator)
     {
         return (2340957369760095);
     }
-    internal static std.ny* fws(std.ez* h)
+    internal static std.allocator_TASK_DISK_INFO* fws(std.ez* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
     internal static void efz(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest, std.aa category)
     {
-        egx(_First, _Last, _Dest, (std.ny*)h);
+        egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
-    internal static std.fc* ega(std.fc* h, std.fc* _Al)
+    internal static std.allocator_BACKUP_POINT_PARAM* ega(std.allocator_BACKUP_POINT_PARAM* h, std.allocator_BACKUP_POINT_PARAM* _Al)
     {
         return (h);
     }
@@ -755,19 +755,19 @@ internal unsafe partial class Module1
     {
         return (h);
     }
-    internal static std.nw* fwt(std.fl* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* fwt(std.fl* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
-    internal static std.ny* fwy(std.ga* h)
+    internal static std.allocator_TASK_DISK_INFO* fwy(std.ga* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
-    internal static std.nt* ege(std.nt* _Arg)
+    internal static std.allocator_uchar* ege(std.allocator_uchar* _Arg)
     {
         return _Arg;
     }
-    internal static std.fr* egg(std.fr* _Arg)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* egg(std.allocator_TASK_BACKUP_DISK_INFO* _Arg)
     {
         return _Arg;
     }
@@ -793,13 +793,13 @@ internal unsafe partial class Module1
     internal static void eek(std.fj* left, std.fj* right, std.am tag)
     {
     }
-    internal static void egp(byte* first, byte* last, std.nt* allocator, std.aa category)
+    internal static void egp(byte* first, byte* last, std.allocator_uchar* allocator, std.aa category)
     {
     }
-    internal static void egq(TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last, std.nw* allocator, std.aa category)
+    internal static void egq(TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last, std.allocator_TASK_RESTORE_DISK_INFO* allocator, std.aa category)
     {
     }
-    internal static void egr(TASK_DISK_INFO* first, TASK_DISK_INFO* last, std.ny* allocator, std.aa category)
+    internal static void egr(TASK_DISK_INFO* first, TASK_DISK_INFO* last, std.allocator_TASK_DISK_INFO* allocator, std.aa category)
     {
     }
     /// <summary>
@@ -833,7 +833,7 @@ internal unsafe partial class Module1
     }
     internal static BACKUP_POINT_PARAM* ehb(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest)
     {
-        return eik(_First, _Last, _Dest, (std.fc*)h);
+        return eik(_First, _Last, _Dest, (std.allocator_BACKUP_POINT_PARAM*)h);
     }
     internal static std.dc* ehd(std.eb* h, std.dc* _First, std.dc* _Last, std.dc* _Dest)
     {
@@ -920,7 +920,7 @@ internal unsafe partial class Module1
     {
         *_It = _UIt;
     }
-    internal static std.fc* eii(std.fc* _Arg)
+    internal static std.allocator_BACKUP_POINT_PARAM* eii(std.allocator_BACKUP_POINT_PARAM* _Arg)
     {
         return _Arg;
     }
@@ -940,7 +940,7 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static void ejg(std.fr* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
+    internal static void ejg(std.allocator_TASK_BACKUP_DISK_INFO* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
     {
         eac(_Ptr, h);
     }
@@ -952,7 +952,7 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static void ejk(std.fr* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
+    internal static void ejk(std.allocator_TASK_BACKUP_DISK_INFO* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
     {
         fxc(_Ptr, h);
     }
@@ -971,7 +971,7 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static std.fc* ejt(std.fc* _Arg)
+    internal static std.allocator_BACKUP_POINT_PARAM* ejt(std.allocator_BACKUP_POINT_PARAM* _Arg)
     {
         return _Arg;
     }
@@ -1080,7 +1080,7 @@ internal unsafe partial class Module1
         *(VixDiskLibBlock**)h = _Parg;
         return h;
     }
-    internal static std.fg* emr(std.fg* h, std.fg* _Al)
+    internal static std.allocator_VixDiskLibBlock* emr(std.allocator_VixDiskLibBlock* h, std.allocator_VixDiskLibBlock* _Al)
     {
         return h;
     }

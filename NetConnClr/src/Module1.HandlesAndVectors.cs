@@ -384,7 +384,7 @@ internal partial class Module1
         return (std.el*)h;
     }
 
-    internal static unsafe std.en* czn(std.en* h, std.en* _Al)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* czn(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* h, std.allocator_VMBACKUP_DISK_INFO_V2_ptr* _Al)
     {
         return h;
     }
@@ -399,17 +399,17 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO_V2***)h;
     }
 
-    internal static unsafe std.en* czq(std.eo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* czq(std.eo* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
-    internal static unsafe std.en* ftg(std.eo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* ftg(std.eo* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
-    internal static unsafe std.eq* czs(std.eq* h, std.eq* _Al)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* czs(std.allocator_VMBACKUP_DISK_INFO_ptr* h, std.allocator_VMBACKUP_DISK_INFO_ptr* _Al)
     {
         return h;
     }
@@ -424,14 +424,14 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO***)h;
     }
 
-    internal static unsafe std.eq* czv(std.er* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* czv(std.er* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
-    internal static unsafe std.eq* ftj(std.er* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* ftj(std.er* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
     internal static unsafe TASK_BACKUP_DISK_INFO** czy(std.es* h)
@@ -576,9 +576,9 @@ internal partial class Module1
         return (BACKUP_POINT_PARAM**)h;
     }
 
-    internal static unsafe std.fc* dbu(std.fb* h)
+    internal static unsafe std.allocator_BACKUP_POINT_PARAM* dbu(std.fb* h)
     {
-        return (std.fc*)h;
+        return (std.allocator_BACKUP_POINT_PARAM*)h;
     }
 
     internal static unsafe void dbv(std.fb* h, std.fb* _Right)
@@ -618,9 +618,9 @@ internal partial class Module1
         return (VixDiskLibBlock**)h;
     }
 
-    internal static unsafe std.fg* dcj(std.ff* h)
+    internal static unsafe std.allocator_VixDiskLibBlock* dcj(std.ff* h)
     {
-        return (std.fg*)h;
+        return (std.allocator_VixDiskLibBlock*)h;
     }
 
     internal static unsafe void dcl(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* A_0, VixDiskLibBlock* A_1)
@@ -658,14 +658,14 @@ internal partial class Module1
         return h;
     }
 
-    internal static unsafe std.en* dcx(std.fm* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* dcx(std.fm* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
-    internal static unsafe std.en* fuj(std.fm* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* fuj(std.fm* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
     internal static unsafe std.fn* dcz(std.eo* h)
@@ -682,14 +682,14 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe std.eq* ddb(std.fo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* ddb(std.fo* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
-    internal static unsafe std.eq* fum(std.fo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* fum(std.fo* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
     internal static unsafe std.fp* ddd(std.er* h)
@@ -716,9 +716,9 @@ internal partial class Module1
         return (std.fq*)h;
     }
 
-    internal static unsafe std.fr* ddh(std.es* h)
+    internal static unsafe std.allocator_TASK_BACKUP_DISK_INFO* ddh(std.es* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
 
     internal static unsafe void ddi(std.es* h)
@@ -814,9 +814,9 @@ internal partial class Module1
         return (std.fy*)h;
     }
 
-    internal static unsafe std.fz* del(std.ey* h)
+    internal static unsafe std.allocator_VMWARE_CLONE_PERCENT* del(std.ey* h)
     {
-        return (std.fz*)h;
+        return (std.allocator_VMWARE_CLONE_PERCENT*)h;
     }
 
     internal static unsafe void dem(std.ey* h)
@@ -844,7 +844,7 @@ internal partial class Module1
     /// This reserves room for _Count pointers of 8 bytes each. The size is worked out first, then a
     /// route is chosen by byte count.
     /// </summary>
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** deu(std.en* h, ulong _Count)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** deu(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Count)
     {
         ulong bytes = _Count * 8UL;
         // A count above ulong.MaxValue >> 3 would make _Count * 8 wrap round to a small number.
@@ -882,7 +882,7 @@ internal partial class Module1
         return ulong.MaxValue >> 3;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** dfa(std.eq* h, ulong _Count)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dfa(std.allocator_VMBACKUP_DISK_INFO_ptr* h, ulong _Count)
     {
         ulong bytes = _Count * 8UL;
         // The same overflow clamp as in deu applies here. A size that would wrap becomes
@@ -940,9 +940,9 @@ internal partial class Module1
         return (std.fa*)h;
     }
 
-    internal static unsafe std.fc* dfm(std.gb* h)
+    internal static unsafe std.allocator_BACKUP_POINT_PARAM* dfm(std.gb* h)
     {
-        return (std.fc*)h;
+        return (std.allocator_BACKUP_POINT_PARAM*)h;
     }
 
     internal static unsafe std.gc* dfn(std.fb* h)
@@ -987,9 +987,9 @@ internal partial class Module1
         djr(_First, _Last, (std.fe*)h);
     }
 
-    internal static unsafe std.fg* dfz(std.gf* h)
+    internal static unsafe std.allocator_VixDiskLibBlock* dfz(std.gf* h)
     {
-        return (std.fg*)h;
+        return (std.allocator_VixDiskLibBlock*)h;
     }
 
     internal static unsafe std.gg* dgb(std.ff* h)
@@ -1020,7 +1020,7 @@ internal partial class Module1
         return (std.fn*)h;
     }
 
-    internal static unsafe ulong dgi(std.en* A_0)
+    internal static unsafe ulong dgi(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* A_0)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1035,7 +1035,7 @@ internal partial class Module1
         return (std.fp*)h;
     }
 
-    internal static unsafe ulong dgk(std.eq* A_0)
+    internal static unsafe ulong dgk(std.allocator_VMBACKUP_DISK_INFO_ptr* A_0)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1050,9 +1050,9 @@ internal partial class Module1
         return (std.fq*)h;
     }
 
-    internal static unsafe std.fr* dgm(std.gl* h)
+    internal static unsafe std.allocator_TASK_BACKUP_DISK_INFO* dgm(std.gl* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
 
     internal static unsafe std.fs* dgn(std.gm* h)
@@ -1110,9 +1110,9 @@ internal partial class Module1
         return (std.fy*)h;
     }
 
-    internal static unsafe std.fz* dgs(std.go* h)
+    internal static unsafe std.allocator_VMWARE_CLONE_PERCENT* dgs(std.go* h)
     {
-        return (std.fz*)h;
+        return (std.allocator_VMWARE_CLONE_PERCENT*)h;
     }
 
     internal static unsafe std.fa* fvf(std.ga* h)
@@ -1213,14 +1213,14 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhs(std.en* __unnamed000, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
+    internal static unsafe void dhs(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* __unnamed000, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
     {
         *(long*)_Ptr = *(long*)h;
     }
 
     internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhv(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest)
     {
-        return dnf(_First, _Last, _Dest, (std.en*)h);
+        return dnf(_First, _Last, _Dest, (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h);
     }
 
     internal static unsafe _tag_VMBACKUP_DISK_INFO** dhw(_tag_VMBACKUP_DISK_INFO** _Arg)
@@ -1233,14 +1233,14 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhy(std.eq* __unnamed000, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
+    internal static unsafe void dhy(std.allocator_VMBACKUP_DISK_INFO_ptr* __unnamed000, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
     {
         *(long*)_Ptr = *(long*)h;
     }
 
     internal static unsafe _tag_VMBACKUP_DISK_INFO** dib(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest)
     {
-        return dnj(_First, _Last, _Dest, (std.eq*)h);
+        return dnj(_First, _Last, _Dest, (std.allocator_VMBACKUP_DISK_INFO_ptr*)h);
     }
 
     internal static unsafe std.el* dic(std.el* _Val)
@@ -1258,7 +1258,7 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe void dif(std.fc* _Left, std.fc* _Right)
+    internal static unsafe void dif(std.allocator_BACKUP_POINT_PARAM* _Left, std.allocator_BACKUP_POINT_PARAM* _Right)
     {
     }
 
@@ -1310,11 +1310,11 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe void djk(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.fz* _Al)
+    internal static unsafe void djk(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.allocator_VMWARE_CLONE_PERCENT* _Al)
     {
     }
 
-    internal static unsafe void djl(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.en* _Al)
+    internal static unsafe void djl(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.allocator_VMBACKUP_DISK_INFO_V2_ptr* _Al)
     {
     }
 
@@ -1337,15 +1337,15 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void djn(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.eq* _Al)
+    internal static unsafe void djn(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.allocator_VMBACKUP_DISK_INFO_ptr* _Al)
     {
     }
 
-    internal static unsafe void djq(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.fc* _Al)
+    internal static unsafe void djq(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.allocator_BACKUP_POINT_PARAM* _Al)
     {
     }
 
-    internal static unsafe void djs(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.fg* _Al)
+    internal static unsafe void djs(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.allocator_VixDiskLibBlock* _Al)
     {
     }
 

@@ -58,9 +58,9 @@ namespace std
     [NativeCppClass] internal struct eb { }
     [NativeCppClass] internal struct ek { }
     [NativeCppClass] internal struct el { }
-    [NativeCppClass] internal struct en { }
+    [NativeCppClass] internal struct allocator_VMBACKUP_DISK_INFO_V2_ptr { }
     [NativeCppClass] internal struct eo { }
-    [NativeCppClass] internal struct eq { }
+    [NativeCppClass] internal struct allocator_VMBACKUP_DISK_INFO_ptr { }
     [NativeCppClass] internal struct er { }
     [NativeCppClass] internal struct es { }
     [NativeCppClass] internal struct et { }
@@ -73,11 +73,11 @@ namespace std
     [NativeCppClass] internal struct ez { }
     [NativeCppClass] internal struct fa { }
     [NativeCppClass] internal struct fb { }
-    [NativeCppClass] internal struct fc { }
+    [NativeCppClass] internal struct allocator_BACKUP_POINT_PARAM { }
     [NativeCppClass] internal struct fd { }
     [NativeCppClass] internal struct fe { }
     [NativeCppClass] internal struct ff { }
-    [NativeCppClass] internal struct fg { }
+    [NativeCppClass] internal struct allocator_VixDiskLibBlock { }
     [NativeCppClass] internal struct fh { }
     [NativeCppClass] internal struct fj { }
     [NativeCppClass] internal struct fk { }
@@ -87,13 +87,13 @@ namespace std
     [NativeCppClass] internal struct fo { }
     [NativeCppClass] internal struct fp { }
     [NativeCppClass] internal struct fq { }
-    [NativeCppClass] internal struct fr { }
+    [NativeCppClass] internal struct allocator_TASK_BACKUP_DISK_INFO { }
     [NativeCppClass] internal struct fs { }
     [NativeCppClass] internal struct ft { }
     [NativeCppClass] internal struct fu { }
     [NativeCppClass] internal struct fx { }
     [NativeCppClass] internal struct fy { }
-    [NativeCppClass] internal struct fz { }
+    [NativeCppClass] internal struct allocator_VMWARE_CLONE_PERCENT { }
     [NativeCppClass] internal struct ga { }
     [NativeCppClass] internal struct gb { }
     [NativeCppClass] internal struct gc { }
@@ -110,10 +110,10 @@ namespace std
     [NativeCppClass] internal struct hc { }
     [NativeCppClass] internal struct hj { }
     [NativeCppClass] internal struct vector_uchar { }
-    [NativeCppClass] internal struct nt { }
-    [NativeCppClass] internal struct nw { }
+    [NativeCppClass] internal struct allocator_uchar { }
+    [NativeCppClass] internal struct allocator_TASK_RESTORE_DISK_INFO { }
     [NativeCppClass] internal struct nx { }
-    [NativeCppClass] internal struct ny { }
+    [NativeCppClass] internal struct allocator_TASK_DISK_INFO { }
     [NativeCppClass] internal struct nz { }
     [NativeCppClass] internal struct oa { }
     [NativeCppClass] internal struct oi { }
