@@ -1020,11 +1020,11 @@ internal unsafe partial class Module1
     /// True while the two positions differ, which is the loop test for walking blocks.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool eld(std.oi* h, std.oi* _Right)
+    internal static bool eld(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
       return (*(void**)h != *(void**)_Right);
     }
-    internal static VixDiskLibBlock* elf(std.ox* h)
+    internal static VixDiskLibBlock* elf(std.vector_VixDiskLibBlock_iterator* h)
     {
         return *(VixDiskLibBlock**)h;
     }
@@ -1032,12 +1032,12 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static std.ox* elh(std.ox* h)
+    internal static std.vector_VixDiskLibBlock_iterator* elh(std.vector_VixDiskLibBlock_iterator* h)
     {
         *(VixDiskLibBlock**)h = null;
         return h;
     }
-    internal static std.ox* elj(std.vector_VixDiskLibBlock* h, std.ox* s)
+    internal static std.vector_VixDiskLibBlock_iterator* elj(std.vector_VixDiskLibBlock* h, std.vector_VixDiskLibBlock_iterator* s)
     {
         *(void**)s = *(void**)h;
         return (s);
@@ -1054,15 +1054,15 @@ internal unsafe partial class Module1
         epj((std.pj*)h, *(std.pf**)h);
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool emo(std.oi* h, std.oi* _Right)
+    internal static bool emo(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
         return *(void**)h == *(void**)_Right;
     }
-    internal static VixDiskLibBlock* emp(std.oi* h)
+    internal static VixDiskLibBlock* emp(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         return (*(VixDiskLibBlock**)h);
     }
-    internal static std.oi* emq(std.oi* h)
+    internal static std.vector_VixDiskLibBlock_const_iterator* emq(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         *(VixDiskLibBlock**)h = null;
         return h;
@@ -1070,12 +1070,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves forward one VixDiskLibBlock, which takes 16 bytes here.
     /// </summary>
-    internal static std.ox* ele(std.ox* h)
+    internal static std.vector_VixDiskLibBlock_iterator* ele(std.vector_VixDiskLibBlock_iterator* h)
     {
         *(byte**)h += 16;
         return (h);
     }
-    internal static std.ox* elh(std.ox* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
+    internal static std.vector_VixDiskLibBlock_iterator* elh(std.vector_VixDiskLibBlock_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
     {
         *(VixDiskLibBlock**)h = _Parg;
         return h;
@@ -1108,18 +1108,18 @@ internal unsafe partial class Module1
         *(void**)s = *(void**)h;
         return s;
     }
-    internal static void eno(std.oi* h, std.oi* _Right)
+    internal static void eno(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
     }
     /// <summary>
     /// Moves forward one 16-byte block, as in ele.
     /// </summary>
-    internal static std.oi* enp(std.oi* h)
+    internal static std.vector_VixDiskLibBlock_const_iterator* enp(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         *(byte**)h += 16;
         return (h);
     }
-    internal static std.oi* emq(std.oi* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
+    internal static std.vector_VixDiskLibBlock_const_iterator* emq(std.vector_VixDiskLibBlock_const_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
     {
         *(VixDiskLibBlock**)h = _Parg;
         return h;

@@ -121,14 +121,14 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cvs(std.dq* h, std.dq* _Right)
+    internal static unsafe bool cvs(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
         // This returns true when the two iterators point to different places. It is the "not
         // equal" test used to end a loop.
         return *(long*)h != *(long*)_Right;
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* cvu(std.dr* h)
+    internal static unsafe TASK_RESTORE_DISK_INFO* cvu(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
     {
         return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
     }
@@ -250,7 +250,7 @@ internal partial class Module1
         return (TASK_RESTORE_DISK_INFO*)((long)(_Pos * 7912UL) + *(long*)h);
     }
 
-    internal static unsafe std.dr* cxn(std.vector_TASK_RESTORE_DISK_INFO* h, std.dr* s)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* cxn(std.vector_TASK_RESTORE_DISK_INFO* h, std.vector_TASK_RESTORE_DISK_INFO_iterator* s)
     {
         *(long*)s = *(long*)h;
         return s;
@@ -268,13 +268,13 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxr(std.dz* h, std.dz* _Right)
+    internal static unsafe bool cxr(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
         // This is the "not equal" test for this iterator type. It compares addresses only.
         return *(long*)h != *(long*)_Right;
     }
 
-    internal static unsafe TASK_DISK_INFO* cxt(std.de* h)
+    internal static unsafe TASK_DISK_INFO* cxt(std.vector_TASK_DISK_INFO_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
@@ -284,7 +284,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe TASK_DISK_INFO* cxv(std.de* h)
+    internal static unsafe TASK_DISK_INFO* cxv(std.vector_TASK_DISK_INFO_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
@@ -296,7 +296,7 @@ internal partial class Module1
         return (TASK_DISK_INFO*)((long)(_Pos * 7880UL) + *(long*)h);
     }
 
-    internal static unsafe std.de* cxz(std.vector_TASK_DISK_INFO* h, std.de* s)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* cxz(std.vector_TASK_DISK_INFO* h, std.vector_TASK_DISK_INFO_iterator* s)
     {
         *(long*)s = *(long*)h;
         return s;
@@ -351,24 +351,24 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czh(std.dq* h, std.dq* _Right)
+    internal static unsafe bool czh(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
         // This returns true only when both iterators hold the same address.
         return *(long*)h == *(long*)_Right;
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* czi(std.dq* h)
+    internal static unsafe TASK_RESTORE_DISK_INFO* czi(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
     {
         return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe std.dr* cvt(std.dr* h)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* cvt(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
     {
         *(long*)h = *(long*)h + 7912L;
         return h;
     }
 
-    internal static unsafe std.dr* czj(std.dr* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* czj(std.vector_TASK_RESTORE_DISK_INFO_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -524,28 +524,28 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbk(std.dz* h, std.dz* _Right)
+    internal static unsafe bool dbk(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
         return *(long*)h == *(long*)_Right;
     }
 
-    internal static unsafe TASK_DISK_INFO* dbl(std.dz* h)
+    internal static unsafe TASK_DISK_INFO* dbl(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe TASK_DISK_INFO* dbm(std.dz* h)
+    internal static unsafe TASK_DISK_INFO* dbm(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe std.de* cxs(std.de* h)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* cxs(std.vector_TASK_DISK_INFO_iterator* h)
     {
         *(long*)h = *(long*)h + 7880L;
         return h;
     }
 
-    internal static unsafe std.de* dbn(std.de* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* dbn(std.vector_TASK_DISK_INFO_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -642,17 +642,17 @@ internal partial class Module1
         return (std.el*)h;
     }
 
-    internal static unsafe void dcu(std.dq* h, std.dq* _Right)
+    internal static unsafe void dcu(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
     }
 
-    internal static unsafe std.dq* dcv(std.dq* h)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* dcv(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
     {
         *(long*)h = *(long*)h + 7912L;
         return h;
     }
 
-    internal static unsafe std.dq* dcw(std.dq* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* dcw(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -919,17 +919,17 @@ internal partial class Module1
         return (std.fa*)h;
     }
 
-    internal static unsafe void dfj(std.dz* h, std.dz* _Right)
+    internal static unsafe void dfj(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
     }
 
-    internal static unsafe std.dz* dfk(std.dz* h)
+    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* dfk(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         *(long*)h = *(long*)h + 7880L;
         return h;
     }
 
-    internal static unsafe std.dz* dfl(std.dz* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* dfl(std.vector_TASK_DISK_INFO_const_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;

@@ -38,22 +38,22 @@ namespace std
     [NativeCppClass] internal struct da { }
     [StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass] internal struct dc { }
     [NativeCppClass] internal struct vector_TASK_DISK_INFO { }
-    [NativeCppClass] internal struct de { }
+    [NativeCppClass] internal struct vector_TASK_DISK_INFO_iterator { }
     [NativeCppClass] internal struct df { }
     [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO { }
     [NativeCppClass] internal struct vector_TASK_BACKUP_DISK_INFO { }
     [NativeCppClass] internal struct vector_VMBACKUP_DISK_INFO_ptr { }
     [NativeCppClass] internal struct vector_VMBACKUP_DISK_INFO_V2_ptr { }
     [NativeCppClass] internal struct vector_VixDiskLibBlock { }
-    [NativeCppClass] internal struct dq { }
-    [NativeCppClass] internal struct dr { }
+    [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO_const_iterator { }
+    [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO_iterator { }
     [NativeCppClass] internal struct vector_char { }
     [NativeCppClass] internal struct dt { }
     [NativeCppClass] internal struct du { }
     [NativeCppClass] internal struct dw { }
     [NativeCppClass] internal struct dx { }
     [NativeCppClass] internal struct vector_VMWARE_CLONE_PERCENT { }
-    [NativeCppClass] internal struct dz { }
+    [NativeCppClass] internal struct vector_TASK_DISK_INFO_const_iterator { }
     [NativeCppClass] internal struct vector_BACKUP_POINT_PARAM { }
     [NativeCppClass] internal struct eb { }
     [NativeCppClass] internal struct ek { }
@@ -116,9 +116,9 @@ namespace std
     [NativeCppClass] internal struct allocator_TASK_DISK_INFO { }
     [NativeCppClass] internal struct nz { }
     [NativeCppClass] internal struct oa { }
-    [NativeCppClass] internal struct oi { }
+    [NativeCppClass] internal struct vector_VixDiskLibBlock_const_iterator { }
     [NativeCppClass] internal struct ow { }
-    [NativeCppClass] internal struct ox { }
+    [NativeCppClass] internal struct vector_VixDiskLibBlock_iterator { }
     [NativeCppClass] internal struct oz { }
     [NativeCppClass] internal struct pa { }
     [NativeCppClass] internal struct pb { }
