@@ -2,13 +2,13 @@ using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// The third part of Module1: the entry points the module imports (Win32, CRT, VixDiskLib), the
-/// routines of the assembly's native half that the first commit does not hold, and what
-/// CNetConnectMgr reaches: new, delete, CNetConnect's constructor, destructor and connect routine.
+/// Module1's imports: the entry points the module imports (Win32, CRT, VixDiskLib), the routines
+/// of the assembly's native half, whose source is not here, and what CNetConnectMgr reaches: new,
+/// delete, CNetConnect's constructor, destructor and connect routine.
 /// </summary>
 internal unsafe partial class Module1
 {
-    // The native half is compiled into the assembly itself; the first commit does not hold it.
+    // The native half is compiled into the assembly itself; its source is not here.
     private const string NativeHalf = "NetConnClr.dll";
 
     /// <summary>
