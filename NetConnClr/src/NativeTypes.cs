@@ -1,4 +1,4 @@
-// The native types Module1 points at. The module's native half (not in the first commit) defines
+// The native types Module1 points at. The module's native half (whose source is not here) defines
 // their layouts; here they are opaque value types, sized where Module1 shows the size.
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
