@@ -245,7 +245,7 @@ internal unsafe partial class Module1
         }
         return (h);
     }
-    internal static byte* eae(std.vector_uchar* h, ulong _Pos)
+    internal static byte* VectorAt(std.vector_uchar* h, ulong _Pos)
     {
         return *(byte**)h + (long)_Pos;
     }

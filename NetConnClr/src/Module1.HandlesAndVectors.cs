@@ -138,7 +138,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe sbyte* cvw(std.vector_char* h, ulong _Pos)
+    internal static unsafe sbyte* VectorAt(std.vector_char* h, ulong _Pos)
     {
         // This is plain byte indexing from the buffer start, with no check against the length.
         return (sbyte*)(*(long*)h + (long)_Pos);
@@ -175,7 +175,7 @@ internal partial class Module1
         das(h);
     }
 
-    internal static unsafe VMWARE_CLONE_PERCENT* cwl(std.vector_VMWARE_CLONE_PERCENT* h, ulong _Pos)
+    internal static unsafe VMWARE_CLONE_PERCENT* VectorAt(std.vector_VMWARE_CLONE_PERCENT* h, ulong _Pos)
     {
         // Each element is 288 bytes from the start of the list, with no bounds check. For example,
         // _Pos 2 is 576 bytes in. _Pos must be below the list's count.
@@ -198,7 +198,7 @@ internal partial class Module1
         day(h);
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** cwu(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Pos)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** VectorAt(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Pos)
     {
         // The elements are 8-byte pointers, so _Pos 5 is 40 bytes past the first one. There is no
         // bounds check.
@@ -215,7 +215,7 @@ internal partial class Module1
         dbb(h);
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** cxb(std.vector_VMBACKUP_DISK_INFO_ptr* h, ulong _Pos)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** VectorAt(std.vector_VMBACKUP_DISK_INFO_ptr* h, ulong _Pos)
     {
         return (_tag_VMBACKUP_DISK_INFO**)((long)(_Pos * 8UL) + *(long*)h);
     }
@@ -233,7 +233,7 @@ internal partial class Module1
     /// <summary>
     /// The stride is 96 bytes per record. For example, _Pos 3 is 288 bytes in.
     /// </summary>
-    internal static unsafe TASK_BACKUP_DISK_INFO* cxi(std.vector_TASK_BACKUP_DISK_INFO* h, ulong _Pos)
+    internal static unsafe TASK_BACKUP_DISK_INFO* VectorAt(std.vector_TASK_BACKUP_DISK_INFO* h, ulong _Pos)
     {
         return (TASK_BACKUP_DISK_INFO*)((long)(_Pos * 96UL) + *(long*)h);
     }
@@ -243,7 +243,7 @@ internal partial class Module1
         dbi(h);
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* cxl(std.vector_TASK_RESTORE_DISK_INFO* h, ulong _Pos)
+    internal static unsafe TASK_RESTORE_DISK_INFO* VectorAt(std.vector_TASK_RESTORE_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7912 bytes per restore record. For example, _Pos 3 is 23736 bytes in. This
         // stride must match the one the iterators advance by in cvt and dcv.
@@ -256,7 +256,7 @@ internal partial class Module1
         return s;
     }
 
-    internal static unsafe std.cy* cxo(std.df* h, ulong _Pos)
+    internal static unsafe std.cy* VectorAt(std.df* h, ulong _Pos)
     {
         // The stride is 32 bytes per element.
         return (std.cy*)((long)(_Pos * 32UL) + *(long*)h);
@@ -289,7 +289,7 @@ internal partial class Module1
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe TASK_DISK_INFO* cxw(std.vector_TASK_DISK_INFO* h, ulong _Pos)
+    internal static unsafe TASK_DISK_INFO* VectorAt(std.vector_TASK_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7880 bytes per record. For example, _Pos 2 is 15760 bytes in. It must
         // match the step in cxs and dfk.
@@ -302,7 +302,7 @@ internal partial class Module1
         return s;
     }
 
-    internal static unsafe BACKUP_POINT_PARAM* cya(std.vector_BACKUP_POINT_PARAM* h, ulong _Pos)
+    internal static unsafe BACKUP_POINT_PARAM* VectorAt(std.vector_BACKUP_POINT_PARAM* h, ulong _Pos)
     {
         // The stride is 16 bytes per backup-point entry. For example, _Pos 4 is 64 bytes in.
         return (BACKUP_POINT_PARAM*)((long)(_Pos * 16UL) + *(long*)h);
@@ -318,7 +318,7 @@ internal partial class Module1
         dby(h);
     }
 
-    internal static unsafe std.dc* cyi(std.eb* h, ulong _Pos)
+    internal static unsafe std.dc* VectorAt(std.eb* h, ulong _Pos)
     {
         return (std.dc*)((long)(_Pos * 32UL) + *(long*)h);
     }
@@ -333,7 +333,7 @@ internal partial class Module1
         dcf(h);
     }
 
-    internal static unsafe VixDiskLibBlock* cyp(std.vector_VixDiskLibBlock* h, ulong _Pos)
+    internal static unsafe VixDiskLibBlock* VectorAt(std.vector_VixDiskLibBlock* h, ulong _Pos)
     {
         // The stride is 16 bytes per block entry. For example, _Pos 10 is 160 bytes in. There is
         // no bounds check.
