@@ -288,11 +288,11 @@ internal unsafe partial class Module1
         *(void**)h = fau(_size);
         return h;
     }
-    internal static void eam(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _Val)
+    internal static void VectorPushBack(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _Val)
     {
         ean(h, _Val);
     }
-    internal static void eaq(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _Val)
+    internal static void VectorPushBack(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _Val)
     {
         ear(h, _Val);
     }
@@ -300,11 +300,11 @@ internal unsafe partial class Module1
     {
         ebt(h);
     }
-    internal static void eav(std.df* h, std.cy* _Val)
+    internal static void VectorPushBack(std.df* h, std.cy* _Val)
     {
         eaw(h, _Val);
     }
-    internal static void eaz(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _Val)
+    internal static void VectorPushBack(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _Val)
     {
         eba(h, _Val);
     }

@@ -165,7 +165,7 @@ internal partial class Module1
         return s;
     }
 
-    internal static unsafe void cwe(std.dx* h, std.da* _Val)
+    internal static unsafe void VectorPushBack(std.dx* h, std.da* _Val)
     {
         cwf(h, _Val);
     }
@@ -205,7 +205,7 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO_V2**)((long)(_Pos * 8UL) + *(long*)h);
     }
 
-    internal static unsafe void cww(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
+    internal static unsafe void VectorPushBack(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
     {
         cwx(h, _Val);
     }
@@ -220,7 +220,7 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO**)((long)(_Pos * 8UL) + *(long*)h);
     }
 
-    internal static unsafe void cxd(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _Val)
+    internal static unsafe void VectorPushBack(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _Val)
     {
         cxe(h, _Val);
     }
@@ -308,7 +308,7 @@ internal partial class Module1
         return (BACKUP_POINT_PARAM*)((long)(_Pos * 16UL) + *(long*)h);
     }
 
-    internal static unsafe void cyd(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _Val)
+    internal static unsafe void VectorPushBack(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _Val)
     {
         cye(h, _Val);
     }
@@ -323,7 +323,7 @@ internal partial class Module1
         return (std.dc*)((long)(_Pos * 32UL) + *(long*)h);
     }
 
-    internal static unsafe void cyk(std.eb* h, std.dc* _Val)
+    internal static unsafe void VectorPushBack(std.eb* h, std.dc* _Val)
     {
         cyl(h, _Val);
     }
@@ -340,7 +340,7 @@ internal partial class Module1
         return (VixDiskLibBlock*)((long)(_Pos * 16UL) + *(long*)h);
     }
 
-    internal static unsafe void cyr(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _Val)
+    internal static unsafe void VectorPushBack(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _Val)
     {
         cys(h, _Val);
     }
