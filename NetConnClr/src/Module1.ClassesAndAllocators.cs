@@ -249,7 +249,7 @@ internal unsafe partial class Module1
     {
         return *(byte**)h + (long)_Pos;
     }
-    internal static void eaf(std.vector_uchar* h)
+    internal static void VectorDtor(std.vector_uchar* h)
     {
         ebm(h);
     }
@@ -296,7 +296,7 @@ internal unsafe partial class Module1
     {
         ear(h, _Val);
     }
-    internal static void eat(std.vector_TASK_RESTORE_DISK_INFO* h)
+    internal static void VectorDtor(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
         ebt(h);
     }
@@ -308,7 +308,7 @@ internal unsafe partial class Module1
     {
         eba(h, _Val);
     }
-    internal static void ebc(std.vector_TASK_DISK_INFO* h)
+    internal static void VectorDtor(std.vector_TASK_DISK_INFO* h)
     {
         ecb(h);
     }

@@ -144,7 +144,7 @@ internal partial class Module1
         return (sbyte*)(*(long*)h + (long)_Pos);
     }
 
-    internal static unsafe void cvx(std.vector_char* h)
+    internal static unsafe void VectorDtor(std.vector_char* h)
     {
         dad(h);
     }
@@ -170,7 +170,7 @@ internal partial class Module1
         cwf(h, _Val);
     }
 
-    internal static unsafe void cwh(std.dx* h)
+    internal static unsafe void VectorDtor(std.dx* h)
     {
         das(h);
     }
@@ -193,7 +193,7 @@ internal partial class Module1
         return h;
     }
 
-    internal static unsafe void cws(std.vector_VMWARE_CLONE_PERCENT* h)
+    internal static unsafe void VectorDtor(std.vector_VMWARE_CLONE_PERCENT* h)
     {
         day(h);
     }
@@ -210,7 +210,7 @@ internal partial class Module1
         cwx(h, _Val);
     }
 
-    internal static unsafe void cwz(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
+    internal static unsafe void VectorDtor(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
     {
         dbb(h);
     }
@@ -225,7 +225,7 @@ internal partial class Module1
         cxe(h, _Val);
     }
 
-    internal static unsafe void cxg(std.vector_VMBACKUP_DISK_INFO_ptr* h)
+    internal static unsafe void VectorDtor(std.vector_VMBACKUP_DISK_INFO_ptr* h)
     {
         dbf(h);
     }
@@ -238,7 +238,7 @@ internal partial class Module1
         return (TASK_BACKUP_DISK_INFO*)((long)(_Pos * 96UL) + *(long*)h);
     }
 
-    internal static unsafe void cxk(std.vector_TASK_BACKUP_DISK_INFO* h)
+    internal static unsafe void VectorDtor(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
         dbi(h);
     }
@@ -262,7 +262,7 @@ internal partial class Module1
         return (std.cy*)((long)(_Pos * 32UL) + *(long*)h);
     }
 
-    internal static unsafe void cxq(std.df* h)
+    internal static unsafe void VectorDtor(std.df* h)
     {
         dbj(h);
     }
@@ -313,7 +313,7 @@ internal partial class Module1
         cye(h, _Val);
     }
 
-    internal static unsafe void cyg(std.vector_BACKUP_POINT_PARAM* h)
+    internal static unsafe void VectorDtor(std.vector_BACKUP_POINT_PARAM* h)
     {
         dby(h);
     }
@@ -328,7 +328,7 @@ internal partial class Module1
         cyl(h, _Val);
     }
 
-    internal static unsafe void cyn(std.eb* h)
+    internal static unsafe void VectorDtor(std.eb* h)
     {
         dcf(h);
     }
@@ -345,7 +345,7 @@ internal partial class Module1
         cys(h, _Val);
     }
 
-    internal static unsafe void cyu(std.vector_VixDiskLibBlock* h)
+    internal static unsafe void VectorDtor(std.vector_VixDiskLibBlock* h)
     {
         dcm(h);
     }
