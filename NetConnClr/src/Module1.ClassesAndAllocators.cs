@@ -387,7 +387,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Maximum byte count, equal to long.MaxValue.
     /// </summary>
-    internal static ulong eco(std.vector_uchar* h)
+    internal static ulong VectorMaxSize(std.vector_uchar* h)
     {
         return (long.MaxValue);
     }
@@ -403,7 +403,7 @@ internal unsafe partial class Module1
     /// Largest backup entry count, equal to ulong.MaxValue / 96. It must stay in step with the
     /// limit used in ect and eem.
     /// </summary>
-    internal static ulong ecs(std.vector_TASK_BACKUP_DISK_INFO* h)
+    internal static ulong VectorMaxSize(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
         return (192153584101141162);
     }
@@ -446,7 +446,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Largest count for 32-byte entries. It must stay in step with ecz.
     /// </summary>
-    internal static ulong ecy(std.df* h)
+    internal static ulong VectorMaxSize(std.df* h)
     {
         return (576460752303423487);
     }
@@ -622,7 +622,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Largest restore entry count. It must stay in step with efe and egv.
     /// </summary>
-    internal static ulong efc(std.vector_TASK_RESTORE_DISK_INFO* h)
+    internal static ulong VectorMaxSize(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
         return (2331489392531540);
     }
@@ -680,7 +680,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Largest disk entry count. It must stay in step with efs and egz.
     /// </summary>
-    internal static ulong efr(std.vector_TASK_DISK_INFO* h)
+    internal static ulong VectorMaxSize(std.vector_TASK_DISK_INFO* h)
     {
         return (2340957369760095);
     }
@@ -1037,7 +1037,7 @@ internal unsafe partial class Module1
         *(VixDiskLibBlock**)h = null;
         return h;
     }
-    internal static std.vector_VixDiskLibBlock_iterator* elj(std.vector_VixDiskLibBlock* h, std.vector_VixDiskLibBlock_iterator* s)
+    internal static std.vector_VixDiskLibBlock_iterator* VectorBegin(std.vector_VixDiskLibBlock* h, std.vector_VixDiskLibBlock_iterator* s)
     {
         *(void**)s = *(void**)h;
         return (s);

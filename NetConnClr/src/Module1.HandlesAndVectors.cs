@@ -159,7 +159,7 @@ internal partial class Module1
         return (std.da*)(*(long*)h);
     }
 
-    internal static unsafe std.dw* cwc(std.dx* h, std.dw* s)
+    internal static unsafe std.dw* VectorBegin(std.dx* h, std.dw* s)
     {
         *(long*)s = *(long*)h;
         return s;
@@ -250,7 +250,7 @@ internal partial class Module1
         return (TASK_RESTORE_DISK_INFO*)((long)(_Pos * 7912UL) + *(long*)h);
     }
 
-    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* cxn(std.vector_TASK_RESTORE_DISK_INFO* h, std.vector_TASK_RESTORE_DISK_INFO_iterator* s)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* VectorBegin(std.vector_TASK_RESTORE_DISK_INFO* h, std.vector_TASK_RESTORE_DISK_INFO_iterator* s)
     {
         *(long*)s = *(long*)h;
         return s;
@@ -296,7 +296,7 @@ internal partial class Module1
         return (TASK_DISK_INFO*)((long)(_Pos * 7880UL) + *(long*)h);
     }
 
-    internal static unsafe std.vector_TASK_DISK_INFO_iterator* cxz(std.vector_TASK_DISK_INFO* h, std.vector_TASK_DISK_INFO_iterator* s)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* VectorBegin(std.vector_TASK_DISK_INFO* h, std.vector_TASK_DISK_INFO_iterator* s)
     {
         *(long*)s = *(long*)h;
         return s;
@@ -762,7 +762,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe ulong ddu(std.vector_char* h)
+    internal static unsafe ulong VectorMaxSize(std.vector_char* h)
     {
         // These are single-byte elements, so the limit is half the ulong range. The size stays
         // within the signed 64-bit range.
@@ -835,7 +835,7 @@ internal partial class Module1
     /// This is the largest element count whose size in bytes, at 8 bytes per pointer, still fits in
     /// a ulong.
     /// </summary>
-    internal static unsafe ulong det(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
+    internal static unsafe ulong VectorMaxSize(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
     {
         return ulong.MaxValue >> 3;
     }
@@ -877,7 +877,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe ulong dez(std.vector_VMBACKUP_DISK_INFO_ptr* h)
+    internal static unsafe ulong VectorMaxSize(std.vector_VMBACKUP_DISK_INFO_ptr* h)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1379,7 +1379,7 @@ internal partial class Module1
     /// At 64 bytes per element, the limit is ulong.MaxValue &gt;&gt; 6, so count times 64 cannot
     /// overflow.
     /// </summary>
-    internal static unsafe ulong dkc(std.dx* h)
+    internal static unsafe ulong VectorMaxSize(std.dx* h)
     {
         return ulong.MaxValue >> 6;
     }
