@@ -395,13 +395,13 @@ internal unsafe partial class Module1
     /// Byte buffer allocation. It uses the same 4096-byte threshold as the typed allocators, and a
     /// zero count gives null.
     /// </summary>
-    internal static byte* ecp(std.allocator_uchar* h, ulong _Count)
+    internal static byte* Allocate(std.allocator_uchar* h, ulong _Count)
     {
         return (byte*)((4096 <= _Count) ? dvy(_Count) : ((_Count == 0) ? null : @new(_Count)));
     }
     /// <summary>
     /// Largest backup entry count, equal to ulong.MaxValue / 96. It must stay in step with the
-    /// limit used in ect and eem.
+    /// limit used in their Allocate and GetSizeOfN96.
     /// </summary>
     internal static ulong VectorMaxSize(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
@@ -413,7 +413,7 @@ internal unsafe partial class Module1
     /// ulong.MaxValue so the allocator fails instead of returning a buffer that is too small. For
     /// example, 3 entries take 288 bytes.
     /// </summary>
-    internal static TASK_BACKUP_DISK_INFO* ect(std.allocator_TASK_BACKUP_DISK_INFO* h, ulong _Count)
+    internal static TASK_BACKUP_DISK_INFO* Allocate(std.allocator_TASK_BACKUP_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 96;
         if (192153584101141162 < _Count)
@@ -444,17 +444,18 @@ internal unsafe partial class Module1
     {
     }
     /// <summary>
-    /// Largest count for 32-byte entries. It must stay in step with ecz.
+    /// Largest count for 32-byte entries. It must stay in step with their Allocate.
     /// </summary>
     internal static ulong VectorMaxSize(std.df* h)
     {
         return (576460752303423487);
     }
     /// <summary>
-    /// Same scheme as ect, for 32-byte std.cy entries. The count limit 576460752303423487 is
-    /// ulong.MaxValue / 32. For example, 200 entries take 6400 bytes and go through dvy.
+    /// Same scheme as the Allocate above, for 32-byte std.cy entries. The count limit
+    /// 576460752303423487 is ulong.MaxValue / 32. For example, 200 entries take 6400 bytes and go
+    /// through dvy.
     /// </summary>
-    internal static std.cy* ecz(std.ft* h, ulong _Count)
+    internal static std.cy* Allocate(std.ft* h, ulong _Count)
     {
         ulong bytes = _Count * 32;
         if (576460752303423487 < _Count)
@@ -487,11 +488,11 @@ internal unsafe partial class Module1
     internal static void edd(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last)
     {
     }
-    internal static ulong edg(std.allocator_TASK_BACKUP_DISK_INFO* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_TASK_BACKUP_DISK_INFO* allocator)
     {
         return (192153584101141162);
     }
-    internal static ulong edh(std.ft* allocator)
+    internal static ulong AllocatorMaxSize(std.ft* allocator)
     {
         return (576460752303423487);
     }
@@ -511,7 +512,7 @@ internal unsafe partial class Module1
     {
         return (std.allocator_uchar*)h;
     }
-    internal static ulong edk(std.allocator_uchar* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_uchar* allocator)
     {
         return (ulong.MaxValue);
     }
@@ -589,7 +590,7 @@ internal unsafe partial class Module1
     /// Converts a backup entry count to bytes and saturates to ulong.MaxValue on overflow. For
     /// example, 10 gives 960.
     /// </summary>
-    internal static ulong eem(ulong _Count)
+    internal static ulong GetSizeOfN96(ulong _Count)
     {
         return ((_Count <= 192153584101141162) ? _Count * 96 : ulong.MaxValue);
     }
@@ -620,7 +621,7 @@ internal unsafe partial class Module1
         return egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
     /// <summary>
-    /// Largest restore entry count. It must stay in step with efe and egv.
+    /// Largest restore entry count. It must stay in step with their Allocate and GetSizeOfN7912.
     /// </summary>
     internal static ulong VectorMaxSize(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
@@ -630,7 +631,7 @@ internal unsafe partial class Module1
     /// Same scheme for 7912-byte restore entries. Even one entry takes 7912 bytes, which crosses
     /// the 4096 threshold, so every non-empty request goes through dvy.
     /// </summary>
-    internal static TASK_RESTORE_DISK_INFO* efe(std.allocator_TASK_RESTORE_DISK_INFO* h, ulong _Count)
+    internal static TASK_RESTORE_DISK_INFO* Allocate(std.allocator_TASK_RESTORE_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 7912;
         if (2331489392531540 < _Count)
@@ -678,7 +679,7 @@ internal unsafe partial class Module1
         return egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
     /// <summary>
-    /// Largest disk entry count. It must stay in step with efs and egz.
+    /// Largest disk entry count. It must stay in step with their Allocate and GetSizeOfN7880.
     /// </summary>
     internal static ulong VectorMaxSize(std.vector_TASK_DISK_INFO* h)
     {
@@ -688,7 +689,7 @@ internal unsafe partial class Module1
     /// Same scheme for 7880-byte disk entries. As with restore entries, any non-zero count is at
     /// least 4096 bytes and uses dvy.
     /// </summary>
-    internal static TASK_DISK_INFO* efs(std.allocator_TASK_DISK_INFO* h, ulong _Count)
+    internal static TASK_DISK_INFO* Allocate(std.allocator_TASK_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 7880;
         if (2340957369760095 < _Count)
@@ -715,7 +716,7 @@ internal unsafe partial class Module1
     {
         return (h);
     }
-    internal static ulong efu(std.allocator_TASK_RESTORE_DISK_INFO* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_TASK_RESTORE_DISK_INFO* allocator)
     {
         return (2331489392531540);
     }
@@ -735,7 +736,7 @@ internal unsafe partial class Module1
     {
         egw(_First, _Last, _Dest, (std.ft*)h);
     }
-    internal static ulong efy(std.allocator_TASK_DISK_INFO* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_TASK_DISK_INFO* allocator)
     {
         return (2340957369760095);
     }
@@ -813,7 +814,7 @@ internal unsafe partial class Module1
     /// Converts a restore entry count to bytes and saturates on overflow. For example, 2 gives
     /// 15824.
     /// </summary>
-    internal static ulong egv(ulong _Count)
+    internal static ulong GetSizeOfN7912(ulong _Count)
     {
         return ((_Count <= 2331489392531540) ? _Count * 7912 : ulong.MaxValue);
     }
@@ -827,7 +828,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Converts a disk entry count to bytes and saturates on overflow. For example, 2 gives 15760.
     /// </summary>
-    internal static ulong egz(ulong _Count)
+    internal static ulong GetSizeOfN7880(ulong _Count)
     {
         return ((_Count <= 2340957369760095) ? _Count * 7880 : ulong.MaxValue);
     }

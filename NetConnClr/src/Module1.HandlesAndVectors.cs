@@ -844,7 +844,7 @@ internal partial class Module1
     /// This reserves room for _Count pointers of 8 bytes each. The size is worked out first, then a
     /// route is chosen by byte count.
     /// </summary>
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** deu(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Count)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** Allocate(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Count)
     {
         ulong bytes = _Count * 8UL;
         // A count above ulong.MaxValue >> 3 would make _Count * 8 wrap round to a small number.
@@ -882,11 +882,11 @@ internal partial class Module1
         return ulong.MaxValue >> 3;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** dfa(std.allocator_VMBACKUP_DISK_INFO_ptr* h, ulong _Count)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** Allocate(std.allocator_VMBACKUP_DISK_INFO_ptr* h, ulong _Count)
     {
         ulong bytes = _Count * 8UL;
-        // The same overflow clamp as in deu applies here. A size that would wrap becomes
-        // ulong.MaxValue, and the request fails.
+        // The same overflow clamp as in the Allocate above applies here. A size that would wrap
+        // becomes ulong.MaxValue, and the request fails.
         if ((ulong.MaxValue >> 3) < _Count)
         {
             bytes = ulong.MaxValue;
@@ -1020,7 +1020,7 @@ internal partial class Module1
         return (std.fn*)h;
     }
 
-    internal static unsafe ulong dgi(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* A_0)
+    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* A_0)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1035,7 +1035,7 @@ internal partial class Module1
         return (std.fp*)h;
     }
 
-    internal static unsafe ulong dgk(std.allocator_VMBACKUP_DISK_INFO_ptr* A_0)
+    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_ptr* A_0)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1322,7 +1322,7 @@ internal partial class Module1
     /// This returns the byte size for _Count 8-byte elements and saturates instead of wrapping. For
     /// example, 10 gives 80, and any count above ulong.MaxValue &gt;&gt; 3 gives ulong.MaxValue.
     /// </summary>
-    internal static unsafe ulong djm(ulong _Count)
+    internal static unsafe ulong GetSizeOfN8(ulong _Count)
     {
         ulong bytes = _Count * 8UL;
         ulong result;
