@@ -1021,11 +1021,11 @@ internal unsafe partial class Module1
     /// True while the two positions differ, which is the loop test for walking blocks.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool eld(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
+    internal static bool IteratorNotEquals(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
       return (*(void**)h != *(void**)_Right);
     }
-    internal static VixDiskLibBlock* elf(std.vector_VixDiskLibBlock_iterator* h)
+    internal static VixDiskLibBlock* IteratorDeref(std.vector_VixDiskLibBlock_iterator* h)
     {
         return *(VixDiskLibBlock**)h;
     }
@@ -1033,7 +1033,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static std.vector_VixDiskLibBlock_iterator* elh(std.vector_VixDiskLibBlock_iterator* h)
+    internal static std.vector_VixDiskLibBlock_iterator* IteratorCtor(std.vector_VixDiskLibBlock_iterator* h)
     {
         *(VixDiskLibBlock**)h = null;
         return h;
@@ -1055,15 +1055,15 @@ internal unsafe partial class Module1
         epj((std.pj*)h, *(std.pf**)h);
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool emo(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
+    internal static bool IteratorEquals(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
         return *(void**)h == *(void**)_Right;
     }
-    internal static VixDiskLibBlock* emp(std.vector_VixDiskLibBlock_const_iterator* h)
+    internal static VixDiskLibBlock* IteratorDeref(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         return (*(VixDiskLibBlock**)h);
     }
-    internal static std.vector_VixDiskLibBlock_const_iterator* emq(std.vector_VixDiskLibBlock_const_iterator* h)
+    internal static std.vector_VixDiskLibBlock_const_iterator* IteratorCtor(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         *(VixDiskLibBlock**)h = null;
         return h;
@@ -1071,12 +1071,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves forward one VixDiskLibBlock, which takes 16 bytes here.
     /// </summary>
-    internal static std.vector_VixDiskLibBlock_iterator* ele(std.vector_VixDiskLibBlock_iterator* h)
+    internal static std.vector_VixDiskLibBlock_iterator* IteratorIncrement(std.vector_VixDiskLibBlock_iterator* h)
     {
         *(byte**)h += 16;
         return (h);
     }
-    internal static std.vector_VixDiskLibBlock_iterator* elh(std.vector_VixDiskLibBlock_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
+    internal static std.vector_VixDiskLibBlock_iterator* IteratorCtor(std.vector_VixDiskLibBlock_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
     {
         *(VixDiskLibBlock**)h = _Parg;
         return h;
@@ -1109,18 +1109,18 @@ internal unsafe partial class Module1
         *(void**)s = *(void**)h;
         return s;
     }
-    internal static void eno(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
+    internal static void IteratorCompat(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
     }
     /// <summary>
-    /// Moves forward one 16-byte block, as in ele.
+    /// Moves forward one 16-byte block, as the other block iterator's IteratorIncrement does.
     /// </summary>
-    internal static std.vector_VixDiskLibBlock_const_iterator* enp(std.vector_VixDiskLibBlock_const_iterator* h)
+    internal static std.vector_VixDiskLibBlock_const_iterator* IteratorIncrement(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         *(byte**)h += 16;
         return (h);
     }
-    internal static std.vector_VixDiskLibBlock_const_iterator* emq(std.vector_VixDiskLibBlock_const_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
+    internal static std.vector_VixDiskLibBlock_const_iterator* IteratorCtor(std.vector_VixDiskLibBlock_const_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
     {
         *(VixDiskLibBlock**)h = _Parg;
         return h;

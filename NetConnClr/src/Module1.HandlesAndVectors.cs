@@ -121,14 +121,14 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cvs(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
+    internal static unsafe bool IteratorNotEquals(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
         // This returns true when the two iterators point to different places. It is the "not
         // equal" test used to end a loop.
         return *(long*)h != *(long*)_Right;
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* cvu(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
+    internal static unsafe TASK_RESTORE_DISK_INFO* IteratorDeref(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
     {
         return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
     }
@@ -246,7 +246,7 @@ internal partial class Module1
     internal static unsafe TASK_RESTORE_DISK_INFO* VectorAt(std.vector_TASK_RESTORE_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7912 bytes per restore record. For example, _Pos 3 is 23736 bytes in. This
-        // stride must match the one the iterators advance by in cvt and dcv.
+        // stride must match the one its two iterators advance by in IteratorIncrement.
         return (TASK_RESTORE_DISK_INFO*)((long)(_Pos * 7912UL) + *(long*)h);
     }
 
@@ -268,13 +268,13 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxr(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
+    internal static unsafe bool IteratorNotEquals(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
         // This is the "not equal" test for this iterator type. It compares addresses only.
         return *(long*)h != *(long*)_Right;
     }
 
-    internal static unsafe TASK_DISK_INFO* cxt(std.vector_TASK_DISK_INFO_iterator* h)
+    internal static unsafe TASK_DISK_INFO* IteratorDeref(std.vector_TASK_DISK_INFO_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
@@ -284,7 +284,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe TASK_DISK_INFO* cxv(std.vector_TASK_DISK_INFO_iterator* h)
+    internal static unsafe TASK_DISK_INFO* IteratorArrow(std.vector_TASK_DISK_INFO_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
@@ -292,7 +292,7 @@ internal partial class Module1
     internal static unsafe TASK_DISK_INFO* VectorAt(std.vector_TASK_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7880 bytes per record. For example, _Pos 2 is 15760 bytes in. It must
-        // match the step in cxs and dfk.
+        // match the step of its two iterators' IteratorIncrement.
         return (TASK_DISK_INFO*)((long)(_Pos * 7880UL) + *(long*)h);
     }
 
@@ -351,24 +351,24 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czh(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
+    internal static unsafe bool IteratorEquals(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
         // This returns true only when both iterators hold the same address.
         return *(long*)h == *(long*)_Right;
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* czi(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
+    internal static unsafe TASK_RESTORE_DISK_INFO* IteratorDeref(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
     {
         return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* cvt(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* IteratorIncrement(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
     {
         *(long*)h = *(long*)h + 7912L;
         return h;
     }
 
-    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* czj(std.vector_TASK_RESTORE_DISK_INFO_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* IteratorCtor(std.vector_TASK_RESTORE_DISK_INFO_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -464,7 +464,7 @@ internal partial class Module1
         return (std.da*)(*(long*)h);
     }
 
-    internal static unsafe std.dw* dal(std.dw* h, std.da* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.dw* IteratorCtor(std.dw* h, std.da* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -524,28 +524,28 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbk(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
+    internal static unsafe bool IteratorEquals(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
         return *(long*)h == *(long*)_Right;
     }
 
-    internal static unsafe TASK_DISK_INFO* dbl(std.vector_TASK_DISK_INFO_const_iterator* h)
+    internal static unsafe TASK_DISK_INFO* IteratorDeref(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe TASK_DISK_INFO* dbm(std.vector_TASK_DISK_INFO_const_iterator* h)
+    internal static unsafe TASK_DISK_INFO* IteratorArrow(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe std.vector_TASK_DISK_INFO_iterator* cxs(std.vector_TASK_DISK_INFO_iterator* h)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* IteratorIncrement(std.vector_TASK_DISK_INFO_iterator* h)
     {
         *(long*)h = *(long*)h + 7880L;
         return h;
     }
 
-    internal static unsafe std.vector_TASK_DISK_INFO_iterator* dbn(std.vector_TASK_DISK_INFO_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* IteratorCtor(std.vector_TASK_DISK_INFO_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -642,17 +642,17 @@ internal partial class Module1
         return (std.el*)h;
     }
 
-    internal static unsafe void dcu(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
+    internal static unsafe void IteratorCompat(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
     }
 
-    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* dcv(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* IteratorIncrement(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
     {
         *(long*)h = *(long*)h + 7912L;
         return h;
     }
 
-    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* dcw(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* IteratorCtor(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -784,7 +784,7 @@ internal partial class Module1
         return (std.ex*)h;
     }
 
-    internal static unsafe std.br* ded(std.br* h, std.da* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.br* IteratorCtor(std.br* h, std.da* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -919,17 +919,17 @@ internal partial class Module1
         return (std.fa*)h;
     }
 
-    internal static unsafe void dfj(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
+    internal static unsafe void IteratorCompat(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
     }
 
-    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* dfk(std.vector_TASK_DISK_INFO_const_iterator* h)
+    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* IteratorIncrement(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         *(long*)h = *(long*)h + 7880L;
         return h;
     }
 
-    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* dfl(std.vector_TASK_DISK_INFO_const_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* IteratorCtor(std.vector_TASK_DISK_INFO_const_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
