@@ -776,7 +776,7 @@ internal unsafe partial class Module1
     /// Element count between two backup entry pointers, from the byte distance divided by the
     /// 96-byte entry size. For example, 192 bytes apart gives 2.
     /// </summary>
-    internal static long egj(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last)
+    internal static long Distance(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) / 96;
     }
@@ -787,7 +787,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Element count for 32-byte entries. Shifting right by 5 divides the byte distance by 32.
     /// </summary>
-    internal static long egn(std.cy** _First, std.cy** _Last)
+    internal static long Distance(std.cy** _First, std.cy** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) >> 5;
     }
@@ -806,7 +806,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Element count for restore entries, using their 7912-byte size.
     /// </summary>
-    internal static long egu(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last)
+    internal static long Distance(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7912;
     }
@@ -821,7 +821,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Element count for disk entries, using their 7880-byte size.
     /// </summary>
-    internal static long egy(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last)
+    internal static long Distance(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7880;
     }
@@ -844,7 +844,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long ehg(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) / 96;
     }
@@ -863,7 +863,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long ehm(std.cy** _First, std.cy** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(std.cy** _First, std.cy** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) >> 5;
     }
@@ -879,7 +879,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long ehv(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7912;
     }
@@ -902,7 +902,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long eid(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7880;
     }
