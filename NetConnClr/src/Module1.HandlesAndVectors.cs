@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using System.Security.Principal;
-using System.Net.Sockets;
 
 internal partial class Module1
 {
