@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
     [SpecialName]
-    internal static unsafe std.cz* cth(std.cz* h, std.cz* A_0)
+    internal static unsafe std.cz* cth(std.cz* h, std.cz* _Right)
     {
         return h;
     }
@@ -491,7 +491,7 @@ internal partial class Module1
     /// <summary>
     /// The elements in this range need no cleanup of their own, so nothing is done for them.
     /// </summary>
-    internal static unsafe void dar(std.dx* h, std.da* A_0, std.da* A_1)
+    internal static unsafe void dar(std.dx* h, std.da* _First, std.da* _Last)
     {
     }
 
@@ -513,11 +513,11 @@ internal partial class Module1
     /// <summary>
     /// The elements are raw pointers. Ending the range leaves the records they point to alone.
     /// </summary>
-    internal static unsafe void dba(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** A_0, _tag_VMBACKUP_DISK_INFO_V2** A_1)
+    internal static unsafe void dba(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
     {
     }
 
-    internal static unsafe void dbe(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** A_0, _tag_VMBACKUP_DISK_INFO** A_1)
+    internal static unsafe void dbe(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
     {
     }
 
@@ -583,7 +583,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dbx(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* A_0, BACKUP_POINT_PARAM* A_1)
+    internal static unsafe void dbx(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
     {
     }
 
@@ -602,7 +602,7 @@ internal partial class Module1
         return (std.fe*)h;
     }
 
-    internal static unsafe void dce(std.eb* h, std.dc* A_0, std.dc* A_1)
+    internal static unsafe void dce(std.eb* h, std.dc* _First, std.dc* _Last)
     {
     }
 
@@ -621,7 +621,7 @@ internal partial class Module1
         return (std.allocator_VixDiskLibBlock*)h;
     }
 
-    internal static unsafe void dcl(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* A_0, VixDiskLibBlock* A_1)
+    internal static unsafe void dcl(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
     {
     }
 
@@ -1018,7 +1018,7 @@ internal partial class Module1
         return (std.fn*)h;
     }
 
-    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* A_0)
+    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* allocator)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1033,7 +1033,7 @@ internal partial class Module1
         return (std.fp*)h;
     }
 
-    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_ptr* A_0)
+    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_ptr* allocator)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1186,7 +1186,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhk(std.ex* __unnamed000, std.da* _Ptr)
+    internal static unsafe void dhk(std.ex* allocator, std.da* _Ptr)
     {
         dag((std.du*)_Ptr);
     }
@@ -1211,7 +1211,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhs(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* __unnamed000, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
+    internal static unsafe void dhs(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* allocator, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
     {
         *(long*)_Ptr = *(long*)h;
     }
@@ -1231,7 +1231,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhy(std.allocator_VMBACKUP_DISK_INFO_ptr* __unnamed000, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
+    internal static unsafe void dhy(std.allocator_VMBACKUP_DISK_INFO_ptr* allocator, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
     {
         *(long*)_Ptr = *(long*)h;
     }
@@ -1348,14 +1348,14 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// This destroys the 64-byte object in place, and frees its memory only when bit 0 of A_0 is
+    /// This destroys the 64-byte object in place, and frees its memory only when bit 0 of flags is
     /// set. With the bit clear, the caller keeps ownership of the storage.
     /// </summary>
-    internal static unsafe void* djt(std.da* h, uint A_0)
+    internal static unsafe void* djt(std.da* h, uint flags)
     {
         // The object is destroyed before any free takes place.
         dag((std.du*)h);
-        if ((A_0 & 1U) != 0U)
+        if ((flags & 1U) != 0U)
         {
             // The 64 passed here is the object's size. It must match what was reserved for it.
             Module1.delete(h, 64UL);
