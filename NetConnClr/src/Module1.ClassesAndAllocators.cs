@@ -29,15 +29,15 @@ internal unsafe partial class Module1
     {
         return (std.gp*)h;
     }
-    internal static std.dt* fwi(std.hc* h)
+    internal static std.allocator_char* fwi(std.hc* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
-    internal static std.dt* fwj(std.gz* h)
+    internal static std.allocator_char* fwj(std.gz* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
-    internal static void dxm(std.dt* container, sbyte** _Ptr)
+    internal static void dxm(std.allocator_char* container, sbyte** _Ptr)
     {
     }
     internal static sbyte** dxn(sbyte** _Val)

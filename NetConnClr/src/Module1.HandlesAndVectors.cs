@@ -630,7 +630,7 @@ internal partial class Module1
         return h;
     }
 
-    internal static unsafe std.dt* dcs(std.dc* h, std.dt* s)
+    internal static unsafe std.allocator_char* dcs(std.dc* h, std.allocator_char* s)
     {
         return s;
     }
@@ -747,9 +747,9 @@ internal partial class Module1
         return (std.fu*)h;
     }
 
-    internal static unsafe std.dt* ddp(std.eu* h)
+    internal static unsafe std.allocator_char* ddp(std.eu* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe void ddq(std.eu* h)
@@ -1073,9 +1073,9 @@ internal partial class Module1
         return (std.fu*)h;
     }
 
-    internal static unsafe std.dt* dgq(std.gn* h)
+    internal static unsafe std.allocator_char* dgq(std.gn* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe sbyte** fto(std.eu* h)
@@ -1083,9 +1083,9 @@ internal partial class Module1
         return (sbyte**)h;
     }
 
-    internal static unsafe std.dt* fux(std.eu* h)
+    internal static unsafe std.allocator_char* fux(std.eu* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe void* fuy(std.du* h)
@@ -1148,9 +1148,9 @@ internal partial class Module1
         return (std.gg*)h;
     }
 
-    internal static unsafe std.dt* fvv(std.gn* h)
+    internal static unsafe std.allocator_char* fvv(std.gn* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe std.fu* fuw(std.eu* h)
@@ -1299,7 +1299,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void djh(sbyte* _First, sbyte* _Last, std.dt* _Al)
+    internal static unsafe void djh(sbyte* _First, sbyte* _Last, std.allocator_char* _Al)
     {
     }
 

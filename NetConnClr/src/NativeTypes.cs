@@ -48,7 +48,7 @@ namespace std
     [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO_const_iterator { }
     [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO_iterator { }
     [NativeCppClass] internal struct vector_char { }
-    [NativeCppClass] internal struct dt { }
+    [NativeCppClass] internal struct allocator_char { }
     [NativeCppClass] internal struct du { }
     [NativeCppClass] internal struct dw { }
     [NativeCppClass] internal struct dx { }
