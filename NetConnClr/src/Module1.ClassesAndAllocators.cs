@@ -583,7 +583,7 @@ internal unsafe partial class Module1
     internal static void eek(std.fj* _Left, std.fj* _Right)
     {
     }
-    internal static void eel(byte* _First, byte* _Last, std.allocator_uchar* _Al)
+    internal static void DestroyRange(byte* _First, byte* _Last, std.allocator_uchar* _Al)
     {
     }
     /// <summary>
@@ -594,10 +594,10 @@ internal unsafe partial class Module1
     {
         return ((_Count <= 192153584101141162) ? _Count * 96 : ulong.MaxValue);
     }
-    internal static void een(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.allocator_TASK_RESTORE_DISK_INFO* _Al)
+    internal static void DestroyRange(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.allocator_TASK_RESTORE_DISK_INFO* _Al)
     {
     }
-    internal static void eeo(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.allocator_TASK_DISK_INFO* _Al)
+    internal static void DestroyRange(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.allocator_TASK_DISK_INFO* _Al)
     {
     }
     internal static void eeu(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)

@@ -1299,7 +1299,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void djh(sbyte* _First, sbyte* _Last, std.allocator_char* _Al)
+    internal static unsafe void DestroyRange(sbyte* _First, sbyte* _Last, std.allocator_char* _Al)
     {
     }
 
@@ -1308,11 +1308,11 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe void djk(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.allocator_VMWARE_CLONE_PERCENT* _Al)
+    internal static unsafe void DestroyRange(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.allocator_VMWARE_CLONE_PERCENT* _Al)
     {
     }
 
-    internal static unsafe void djl(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.allocator_VMBACKUP_DISK_INFO_V2_ptr* _Al)
+    internal static unsafe void DestroyRange(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.allocator_VMBACKUP_DISK_INFO_V2_ptr* _Al)
     {
     }
 
@@ -1335,15 +1335,15 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void djn(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.allocator_VMBACKUP_DISK_INFO_ptr* _Al)
+    internal static unsafe void DestroyRange(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.allocator_VMBACKUP_DISK_INFO_ptr* _Al)
     {
     }
 
-    internal static unsafe void djq(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.allocator_BACKUP_POINT_PARAM* _Al)
+    internal static unsafe void DestroyRange(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.allocator_BACKUP_POINT_PARAM* _Al)
     {
     }
 
-    internal static unsafe void djs(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.allocator_VixDiskLibBlock* _Al)
+    internal static unsafe void DestroyRange(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.allocator_VixDiskLibBlock* _Al)
     {
     }
 
