@@ -1260,7 +1260,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dig(BACKUP_POINT_PARAM** _Left, BACKUP_POINT_PARAM** _Right)
+    internal static unsafe void Swap(BACKUP_POINT_PARAM** _Left, BACKUP_POINT_PARAM** _Right)
     {
         // The old left value is kept in a temporary first. Without it, the left value would be
         // lost once the right value is written over it.
