@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Runtime.InteropServices;
 
 namespace NetConnClr
 {
@@ -18,7 +17,7 @@ namespace NetConnClr
             bool constructed = false;
             try
             {
-                m_pConnect = buffer != null ? Module1.vm(buffer) : null;
+                m_pConnect = buffer != null ? Module1.CNetConnectCtor(buffer) : null;
                 constructed = true;
             }
             finally
@@ -27,7 +26,7 @@ namespace NetConnClr
                 // leak. On success m_pConnect owns it.
                 if (!constructed)
                 {
-                    Module1.delete((void*)buffer, 520ul);
+                    Module1.delete(buffer, 520ul);
                 }
             }
         }
@@ -43,7 +42,7 @@ namespace NetConnClr
             uint ret;
             fixed (char* pMntPnt = remoteName, pUserName = user, pPassWord = password)
             {
-                ret = Module1.dym(m_pConnect, pMntPnt, pUserName, pPassWord);
+                ret = Module1.CNetConnectConnect(m_pConnect, pMntPnt, pUserName, pPassWord);
             }
             if (ret != 0)
             {
@@ -57,7 +56,7 @@ namespace NetConnClr
         {
             fixed (char* pMntPnt = name)
             {
-                Module1.dyn(m_pConnect, pMntPnt, null, null);
+                Module1.CNetConnectDisconnect(m_pConnect, pMntPnt, null, null);
             }
         }
 
@@ -67,8 +66,8 @@ namespace NetConnClr
             CNetConnect* connect = m_pConnect;
             if (connect != null)
             {
-                Module1.vn(connect);
-                Module1.delete((void*)connect, 520ul);
+                Module1.CNetConnectDtor(connect);
+                Module1.delete(connect, 520ul);
                 // Clearing the pointer turns a repeated Dispose into a no-op instead of a double
                 // free.
                 m_pConnect = null;
@@ -78,9 +77,9 @@ namespace NetConnClr
         /*---------------------------------析构函数----------------------------------------*/
 
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 unsafe
                 {

@@ -1,4 +1,4 @@
-// The native types Module1 points at. The module's native half (not in the first commit) defines
+// The native types Module1 points at. The module's native half (whose source is not here) defines
 // their layouts; here they are opaque value types, sized where Module1 shows the size.
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -37,30 +37,30 @@ namespace std
     [NativeCppClass] internal struct cz { }
     [NativeCppClass] internal struct da { }
     [StructLayout(LayoutKind.Sequential, Size = 32), NativeCppClass] internal struct dc { }
-    [NativeCppClass] internal struct dd { }
-    [NativeCppClass] internal struct de { }
+    [NativeCppClass] internal struct vector_TASK_DISK_INFO { }
+    [NativeCppClass] internal struct vector_TASK_DISK_INFO_iterator { }
     [NativeCppClass] internal struct df { }
-    [NativeCppClass] internal struct dg { }
-    [NativeCppClass] internal struct dh { }
-    [NativeCppClass] internal struct di { }
-    [NativeCppClass] internal struct dj { }
-    [NativeCppClass] internal struct dm { }
-    [NativeCppClass] internal struct dq { }
-    [NativeCppClass] internal struct dr { }
-    [NativeCppClass] internal struct ds { }
-    [NativeCppClass] internal struct dt { }
+    [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO { }
+    [NativeCppClass] internal struct vector_TASK_BACKUP_DISK_INFO { }
+    [NativeCppClass] internal struct vector_VMBACKUP_DISK_INFO_ptr { }
+    [NativeCppClass] internal struct vector_VMBACKUP_DISK_INFO_V2_ptr { }
+    [NativeCppClass] internal struct vector_VixDiskLibBlock { }
+    [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO_const_iterator { }
+    [NativeCppClass] internal struct vector_TASK_RESTORE_DISK_INFO_iterator { }
+    [NativeCppClass] internal struct vector_char { }
+    [NativeCppClass] internal struct allocator_char { }
     [NativeCppClass] internal struct du { }
     [NativeCppClass] internal struct dw { }
     [NativeCppClass] internal struct dx { }
-    [NativeCppClass] internal struct dy { }
-    [NativeCppClass] internal struct dz { }
-    [NativeCppClass] internal struct ea { }
+    [NativeCppClass] internal struct vector_VMWARE_CLONE_PERCENT { }
+    [NativeCppClass] internal struct vector_TASK_DISK_INFO_const_iterator { }
+    [NativeCppClass] internal struct vector_BACKUP_POINT_PARAM { }
     [NativeCppClass] internal struct eb { }
     [NativeCppClass] internal struct ek { }
     [NativeCppClass] internal struct el { }
-    [NativeCppClass] internal struct en { }
+    [NativeCppClass] internal struct allocator_VMBACKUP_DISK_INFO_V2_ptr { }
     [NativeCppClass] internal struct eo { }
-    [NativeCppClass] internal struct eq { }
+    [NativeCppClass] internal struct allocator_VMBACKUP_DISK_INFO_ptr { }
     [NativeCppClass] internal struct er { }
     [NativeCppClass] internal struct es { }
     [NativeCppClass] internal struct et { }
@@ -73,11 +73,11 @@ namespace std
     [NativeCppClass] internal struct ez { }
     [NativeCppClass] internal struct fa { }
     [NativeCppClass] internal struct fb { }
-    [NativeCppClass] internal struct fc { }
+    [NativeCppClass] internal struct allocator_BACKUP_POINT_PARAM { }
     [NativeCppClass] internal struct fd { }
     [NativeCppClass] internal struct fe { }
     [NativeCppClass] internal struct ff { }
-    [NativeCppClass] internal struct fg { }
+    [NativeCppClass] internal struct allocator_VixDiskLibBlock { }
     [NativeCppClass] internal struct fh { }
     [NativeCppClass] internal struct fj { }
     [NativeCppClass] internal struct fk { }
@@ -87,13 +87,13 @@ namespace std
     [NativeCppClass] internal struct fo { }
     [NativeCppClass] internal struct fp { }
     [NativeCppClass] internal struct fq { }
-    [NativeCppClass] internal struct fr { }
+    [NativeCppClass] internal struct allocator_TASK_BACKUP_DISK_INFO { }
     [NativeCppClass] internal struct fs { }
     [NativeCppClass] internal struct ft { }
     [NativeCppClass] internal struct fu { }
     [NativeCppClass] internal struct fx { }
     [NativeCppClass] internal struct fy { }
-    [NativeCppClass] internal struct fz { }
+    [NativeCppClass] internal struct allocator_VMWARE_CLONE_PERCENT { }
     [NativeCppClass] internal struct ga { }
     [NativeCppClass] internal struct gb { }
     [NativeCppClass] internal struct gc { }
@@ -109,16 +109,16 @@ namespace std
     [NativeCppClass] internal struct gz { }
     [NativeCppClass] internal struct hc { }
     [NativeCppClass] internal struct hj { }
-    [NativeCppClass] internal struct ns { }
-    [NativeCppClass] internal struct nt { }
-    [NativeCppClass] internal struct nw { }
+    [NativeCppClass] internal struct vector_uchar { }
+    [NativeCppClass] internal struct allocator_uchar { }
+    [NativeCppClass] internal struct allocator_TASK_RESTORE_DISK_INFO { }
     [NativeCppClass] internal struct nx { }
-    [NativeCppClass] internal struct ny { }
+    [NativeCppClass] internal struct allocator_TASK_DISK_INFO { }
     [NativeCppClass] internal struct nz { }
     [NativeCppClass] internal struct oa { }
-    [NativeCppClass] internal struct oi { }
+    [NativeCppClass] internal struct vector_VixDiskLibBlock_const_iterator { }
     [NativeCppClass] internal struct ow { }
-    [NativeCppClass] internal struct ox { }
+    [NativeCppClass] internal struct vector_VixDiskLibBlock_iterator { }
     [NativeCppClass] internal struct oz { }
     [NativeCppClass] internal struct pa { }
     [NativeCppClass] internal struct pb { }
@@ -134,11 +134,11 @@ namespace std
 
 namespace msclr.interop.details
 {
-    [NativeCppClass] internal struct nu { }
+    [NativeCppClass] internal struct char_buffer { }
 }
 
-namespace a
+namespace ArrayTypes
 {
-    [StructLayout(LayoutKind.Sequential, Size = 260), NativeCppClass] internal struct gs { }
-    [StructLayout(LayoutKind.Sequential, Size = 128), NativeCppClass] internal struct ld { }
+    [StructLayout(LayoutKind.Sequential, Size = 260), NativeCppClass] internal struct Char260 { }
+    [StructLayout(LayoutKind.Sequential, Size = 128), NativeCppClass] internal struct Char128 { }
 }

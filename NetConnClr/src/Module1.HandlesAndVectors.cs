@@ -1,12 +1,10 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using System.Security.Principal;
-using System.Net.Sockets;
 
 internal partial class Module1
 {
     [SpecialName]
-    internal static unsafe std.cz* cth(std.cz* h, std.cz* A_0)
+    internal static unsafe std.cz* cth(std.cz* h, std.cz* _Right)
     {
         return h;
     }
@@ -14,14 +12,14 @@ internal partial class Module1
     /// <summary>
     /// A freshly set-up handle slot starts at -1, the empty value the close routines test for.
     /// </summary>
-    internal static unsafe CAMHandle* ctl(CAMHandle* h)
+    internal static unsafe CAMHandle* CAMHandleCtor(CAMHandle* h)
     {
         *(long*)h = -1L;
         return h;
     }
 
     [SpecialName]
-    internal static unsafe CAMHandle* ctl(CAMHandle* s, CAMHandle* h)
+    internal static unsafe CAMHandle* CAMHandleCtor(CAMHandle* s, CAMHandle* h)
     {
         // The source is read before it is cleared, so a move where s and h are the same slot keeps
         // its handle instead of ending up as -1.
@@ -31,14 +29,14 @@ internal partial class Module1
         return s;
     }
 
-    internal static unsafe void ctm(CAMHandle* h)
+    internal static unsafe void CAMHandleDtor(CAMHandle* h)
     {
         // The handle slot holds -1 when it is empty. Read as unsigned, that is ulong.MaxValue, so
         // this test skips a slot that is already empty and nothing is closed twice.
-        ulong num = (ulong)(*(long*)h);
-        if (num != ulong.MaxValue)
+        ulong handle = (ulong)(*(long*)h);
+        if (handle != ulong.MaxValue)
         {
-            Module1.CloseHandle((void*)num);
+            Module1.CloseHandle((void*)handle);
             *(long*)h = -1L;
         }
     }
@@ -47,7 +45,7 @@ internal partial class Module1
     /// This only adopts h when the slot is empty. If the slot already holds a handle, h is not
     /// stored and the caller still has to close it.
     /// </summary>
-    internal static unsafe void ctn(CAMHandle* s, void* h)
+    internal static unsafe void CAMHandleAttach(CAMHandle* s, void* h)
     {
         if (*(long*)s == -1L)
         {
@@ -59,28 +57,28 @@ internal partial class Module1
     /// This hands the handle to the caller and marks the slot empty. The slot's own close step then
     /// leaves the handle alone.
     /// </summary>
-    internal static unsafe void* cto(CAMHandle* h)
+    internal static unsafe void* CAMHandleDetach(CAMHandle* h)
     {
         long result = *(long*)h;
         *(long*)h = -1L;
         return (void*)result;
     }
 
-    internal static unsafe void ctp(CAMHandle* h)
+    internal static unsafe void CAMHandleClose(CAMHandle* h)
     {
-        ulong num = (ulong)(*(long*)h);
-        if (num != ulong.MaxValue)
+        ulong handle = (ulong)(*(long*)h);
+        if (handle != ulong.MaxValue)
         {
-            Module1.CloseHandle((void*)num);
+            Module1.CloseHandle((void*)handle);
             *(long*)h = -1L;
         }
     }
 
     /// <summary>
-    /// A file slot uses the same -1 empty value as the handle slots above, and cuh closes it by the
-    /// same rule.
+    /// A file slot uses the same -1 empty value as the handle slots above, and CAMFileClose closes it
+    /// by the same rule.
     /// </summary>
-    internal static unsafe CAMFile* ctq(CAMFile* h)
+    internal static unsafe CAMFile* CAMFileCtor(CAMFile* h)
     {
         *(long*)h = -1L;
         return h;
@@ -89,7 +87,7 @@ internal partial class Module1
 	/// <summary>
 	/// This is the thread entry point. It always returns 0, whatever the pool work did.
 	/// </summary>
-	internal unsafe static uint ctw(void* param)
+	internal unsafe static uint CSimpleThreadPoolThreadProc(void* param)
     {
         // A null parameter is skipped. The thread still exits with 0.
         if (param != null)
@@ -104,12 +102,12 @@ internal partial class Module1
         dag((std.du*)h);
     }
 
-    internal static unsafe void cuh(CAMFile* h)
+    internal static unsafe void CAMFileClose(CAMFile* h)
     {
-        ulong num = (ulong)(*(long*)h);
-        if (num != ulong.MaxValue)
+        ulong handle = (ulong)(*(long*)h);
+        if (handle != ulong.MaxValue)
         {
-            Module1.CloseHandle((void*)num);
+            Module1.CloseHandle((void*)handle);
             *(long*)h = -1L;
         }
     }
@@ -121,14 +119,14 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cvs(std.dq* h, std.dq* _Right)
+    internal static unsafe bool IteratorNotEquals(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
         // This returns true when the two iterators point to different places. It is the "not
         // equal" test used to end a loop.
-        return (byte)((((*(long*)h == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0) != 0;
+        return *(long*)h != *(long*)_Right;
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* cvu(std.dr* h)
+    internal static unsafe TASK_RESTORE_DISK_INFO* IteratorDeref(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
     {
         return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
     }
@@ -138,13 +136,13 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe sbyte* cvw(std.ds* h, ulong _Pos)
+    internal static unsafe sbyte* VectorAt(std.vector_char* h, ulong _Pos)
     {
         // This is plain byte indexing from the buffer start, with no check against the length.
         return (sbyte*)(*(long*)h + (long)_Pos);
     }
 
-    internal static unsafe void cvx(std.ds* h)
+    internal static unsafe void VectorDtor(std.vector_char* h)
     {
         dad(h);
     }
@@ -159,73 +157,73 @@ internal partial class Module1
         return (std.da*)(*(long*)h);
     }
 
-    internal static unsafe std.dw* cwc(std.dx* h, std.dw* s)
+    internal static unsafe std.dw* VectorBegin(std.dx* h, std.dw* s)
     {
         *(long*)s = *(long*)h;
         return s;
     }
 
-    internal static unsafe void cwe(std.dx* h, std.da* _Val)
+    internal static unsafe void VectorPushBack(std.dx* h, std.da* _Val)
     {
         cwf(h, _Val);
     }
 
-    internal static unsafe void cwh(std.dx* h)
+    internal static unsafe void VectorDtor(std.dx* h)
     {
         das(h);
     }
 
-    internal static unsafe VMWARE_CLONE_PERCENT* cwl(std.dy* h, ulong _Pos)
+    internal static unsafe VMWARE_CLONE_PERCENT* VectorAt(std.vector_VMWARE_CLONE_PERCENT* h, ulong _Pos)
     {
         // Each element is 288 bytes from the start of the list, with no bounds check. For example,
         // _Pos 2 is 576 bytes in. _Pos must be below the list's count.
         return (VMWARE_CLONE_PERCENT*)((long)(_Pos * 288UL) + *(long*)h);
     }
 
-    internal static unsafe VMWARE_CLONE_PERCENT* cwo(std.dy* h)
+    internal static unsafe VMWARE_CLONE_PERCENT* cwo(std.vector_VMWARE_CLONE_PERCENT* h)
     {
         return (VMWARE_CLONE_PERCENT*)(*(long*)h);
     }
 
-    internal static unsafe std.v.__l2.cr* cwr(std.v.__l2.cr* h, std.dy* _This)
+    internal static unsafe std.v.__l2.cr* cwr(std.v.__l2.cr* h, std.vector_VMWARE_CLONE_PERCENT* _This)
     {
         *(long*)h = (long)_This;
         return h;
     }
 
-    internal static unsafe void cws(std.dy* h)
+    internal static unsafe void VectorDtor(std.vector_VMWARE_CLONE_PERCENT* h)
     {
         day(h);
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** cwu(std.dj* h, ulong _Pos)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** VectorAt(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Pos)
     {
         // The elements are 8-byte pointers, so _Pos 5 is 40 bytes past the first one. There is no
         // bounds check.
         return (_tag_VMBACKUP_DISK_INFO_V2**)((long)(_Pos * 8UL) + *(long*)h);
     }
 
-    internal static unsafe void cww(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
+    internal static unsafe void VectorPushBack(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _Val)
     {
         cwx(h, _Val);
     }
 
-    internal static unsafe void cwz(std.dj* h)
+    internal static unsafe void VectorDtor(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
     {
         dbb(h);
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** cxb(std.di* h, ulong _Pos)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** VectorAt(std.vector_VMBACKUP_DISK_INFO_ptr* h, ulong _Pos)
     {
         return (_tag_VMBACKUP_DISK_INFO**)((long)(_Pos * 8UL) + *(long*)h);
     }
 
-    internal static unsafe void cxd(std.di* h, _tag_VMBACKUP_DISK_INFO** _Val)
+    internal static unsafe void VectorPushBack(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _Val)
     {
         cxe(h, _Val);
     }
 
-    internal static unsafe void cxg(std.di* h)
+    internal static unsafe void VectorDtor(std.vector_VMBACKUP_DISK_INFO_ptr* h)
     {
         dbf(h);
     }
@@ -233,48 +231,48 @@ internal partial class Module1
     /// <summary>
     /// The stride is 96 bytes per record. For example, _Pos 3 is 288 bytes in.
     /// </summary>
-    internal static unsafe TASK_BACKUP_DISK_INFO* cxi(std.dh* h, ulong _Pos)
+    internal static unsafe TASK_BACKUP_DISK_INFO* VectorAt(std.vector_TASK_BACKUP_DISK_INFO* h, ulong _Pos)
     {
         return (TASK_BACKUP_DISK_INFO*)((long)(_Pos * 96UL) + *(long*)h);
     }
 
-    internal static unsafe void cxk(std.dh* h)
+    internal static unsafe void VectorDtor(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
         dbi(h);
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* cxl(std.dg* h, ulong _Pos)
+    internal static unsafe TASK_RESTORE_DISK_INFO* VectorAt(std.vector_TASK_RESTORE_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7912 bytes per restore record. For example, _Pos 3 is 23736 bytes in. This
-        // stride must match the one the iterators advance by in cvt and dcv.
+        // stride must match the one its two iterators advance by in IteratorIncrement.
         return (TASK_RESTORE_DISK_INFO*)((long)(_Pos * 7912UL) + *(long*)h);
     }
 
-    internal static unsafe std.dr* cxn(std.dg* h, std.dr* s)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* VectorBegin(std.vector_TASK_RESTORE_DISK_INFO* h, std.vector_TASK_RESTORE_DISK_INFO_iterator* s)
     {
         *(long*)s = *(long*)h;
         return s;
     }
 
-    internal static unsafe std.cy* cxo(std.df* h, ulong _Pos)
+    internal static unsafe std.cy* VectorAt(std.df* h, ulong _Pos)
     {
         // The stride is 32 bytes per element.
         return (std.cy*)((long)(_Pos * 32UL) + *(long*)h);
     }
 
-    internal static unsafe void cxq(std.df* h)
+    internal static unsafe void VectorDtor(std.df* h)
     {
         dbj(h);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cxr(std.dz* h, std.dz* _Right)
+    internal static unsafe bool IteratorNotEquals(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
         // This is the "not equal" test for this iterator type. It compares addresses only.
-        return (byte)((((*(long*)h == *(long*)_Right) ? 1 : 0) == 0) ? 1 : 0) != 0;
+        return *(long*)h != *(long*)_Right;
     }
 
-    internal static unsafe TASK_DISK_INFO* cxt(std.de* h)
+    internal static unsafe TASK_DISK_INFO* IteratorDeref(std.vector_TASK_DISK_INFO_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
@@ -284,91 +282,91 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe TASK_DISK_INFO* cxv(std.de* h)
+    internal static unsafe TASK_DISK_INFO* IteratorArrow(std.vector_TASK_DISK_INFO_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe TASK_DISK_INFO* cxw(std.dd* h, ulong _Pos)
+    internal static unsafe TASK_DISK_INFO* VectorAt(std.vector_TASK_DISK_INFO* h, ulong _Pos)
     {
         // The stride is 7880 bytes per record. For example, _Pos 2 is 15760 bytes in. It must
-        // match the step in cxs and dfk.
+        // match the step of its two iterators' IteratorIncrement.
         return (TASK_DISK_INFO*)((long)(_Pos * 7880UL) + *(long*)h);
     }
 
-    internal static unsafe std.de* cxz(std.dd* h, std.de* s)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* VectorBegin(std.vector_TASK_DISK_INFO* h, std.vector_TASK_DISK_INFO_iterator* s)
     {
         *(long*)s = *(long*)h;
         return s;
     }
 
-    internal static unsafe BACKUP_POINT_PARAM* cya(std.ea* h, ulong _Pos)
+    internal static unsafe BACKUP_POINT_PARAM* VectorAt(std.vector_BACKUP_POINT_PARAM* h, ulong _Pos)
     {
         // The stride is 16 bytes per backup-point entry. For example, _Pos 4 is 64 bytes in.
         return (BACKUP_POINT_PARAM*)((long)(_Pos * 16UL) + *(long*)h);
     }
 
-    internal static unsafe void cyd(std.ea* h, BACKUP_POINT_PARAM* _Val)
+    internal static unsafe void VectorPushBack(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _Val)
     {
         cye(h, _Val);
     }
 
-    internal static unsafe void cyg(std.ea* h)
+    internal static unsafe void VectorDtor(std.vector_BACKUP_POINT_PARAM* h)
     {
         dby(h);
     }
 
-    internal static unsafe std.dc* cyi(std.eb* h, ulong _Pos)
+    internal static unsafe std.dc* VectorAt(std.eb* h, ulong _Pos)
     {
         return (std.dc*)((long)(_Pos * 32UL) + *(long*)h);
     }
 
-    internal static unsafe void cyk(std.eb* h, std.dc* _Val)
+    internal static unsafe void VectorPushBack(std.eb* h, std.dc* _Val)
     {
         cyl(h, _Val);
     }
 
-    internal static unsafe void cyn(std.eb* h)
+    internal static unsafe void VectorDtor(std.eb* h)
     {
         dcf(h);
     }
 
-    internal static unsafe VixDiskLibBlock* cyp(std.dm* h, ulong _Pos)
+    internal static unsafe VixDiskLibBlock* VectorAt(std.vector_VixDiskLibBlock* h, ulong _Pos)
     {
         // The stride is 16 bytes per block entry. For example, _Pos 10 is 160 bytes in. There is
         // no bounds check.
         return (VixDiskLibBlock*)((long)(_Pos * 16UL) + *(long*)h);
     }
 
-    internal static unsafe void cyr(std.dm* h, VixDiskLibBlock* _Val)
+    internal static unsafe void VectorPushBack(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _Val)
     {
         cys(h, _Val);
     }
 
-    internal static unsafe void cyu(std.dm* h)
+    internal static unsafe void VectorDtor(std.vector_VixDiskLibBlock* h)
     {
         dcm(h);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czh(std.dq* h, std.dq* _Right)
+    internal static unsafe bool IteratorEquals(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
         // This returns true only when both iterators hold the same address.
-        return (byte)((*(long*)h == *(long*)_Right) ? 1 : 0) != 0;
+        return *(long*)h == *(long*)_Right;
     }
 
-    internal static unsafe TASK_RESTORE_DISK_INFO* czi(std.dq* h)
+    internal static unsafe TASK_RESTORE_DISK_INFO* IteratorDeref(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
     {
         return (TASK_RESTORE_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe std.dr* cvt(std.dr* h)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* IteratorIncrement(std.vector_TASK_RESTORE_DISK_INFO_iterator* h)
     {
         *(long*)h = *(long*)h + 7912L;
         return h;
     }
 
-    internal static unsafe std.dr* czj(std.dr* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_iterator* IteratorCtor(std.vector_TASK_RESTORE_DISK_INFO_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -384,7 +382,7 @@ internal partial class Module1
         return (std.el*)h;
     }
 
-    internal static unsafe std.en* czn(std.en* h, std.en* _Al)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* czn(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* h, std.allocator_VMBACKUP_DISK_INFO_V2_ptr* _Al)
     {
         return h;
     }
@@ -399,17 +397,17 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO_V2***)h;
     }
 
-    internal static unsafe std.en* czq(std.eo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* czq(std.eo* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
-    internal static unsafe std.en* ftg(std.eo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* ftg(std.eo* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
-    internal static unsafe std.eq* czs(std.eq* h, std.eq* _Al)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* czs(std.allocator_VMBACKUP_DISK_INFO_ptr* h, std.allocator_VMBACKUP_DISK_INFO_ptr* _Al)
     {
         return h;
     }
@@ -424,14 +422,14 @@ internal partial class Module1
         return (_tag_VMBACKUP_DISK_INFO***)h;
     }
 
-    internal static unsafe std.eq* czv(std.er* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* czv(std.er* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
-    internal static unsafe std.eq* ftj(std.er* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* ftj(std.er* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
     internal static unsafe TASK_BACKUP_DISK_INFO** czy(std.es* h)
@@ -464,7 +462,7 @@ internal partial class Module1
         return (std.da*)(*(long*)h);
     }
 
-    internal static unsafe std.dw* dal(std.dw* h, std.da* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.dw* IteratorCtor(std.dw* h, std.da* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -493,7 +491,7 @@ internal partial class Module1
     /// <summary>
     /// The elements in this range need no cleanup of their own, so nothing is done for them.
     /// </summary>
-    internal static unsafe void dar(std.dx* h, std.da* A_0, std.da* A_1)
+    internal static unsafe void dar(std.dx* h, std.da* _First, std.da* _Last)
     {
     }
 
@@ -515,37 +513,37 @@ internal partial class Module1
     /// <summary>
     /// The elements are raw pointers. Ending the range leaves the records they point to alone.
     /// </summary>
-    internal static unsafe void dba(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** A_0, _tag_VMBACKUP_DISK_INFO_V2** A_1)
+    internal static unsafe void dba(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
     {
     }
 
-    internal static unsafe void dbe(std.di* h, _tag_VMBACKUP_DISK_INFO** A_0, _tag_VMBACKUP_DISK_INFO** A_1)
+    internal static unsafe void dbe(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
     {
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbk(std.dz* h, std.dz* _Right)
+    internal static unsafe bool IteratorEquals(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
-        return (byte)((*(long*)h == *(long*)_Right) ? 1 : 0) != 0;
+        return *(long*)h == *(long*)_Right;
     }
 
-    internal static unsafe TASK_DISK_INFO* dbl(std.dz* h)
-    {
-        return (TASK_DISK_INFO*)(*(long*)h);
-    }
-
-    internal static unsafe TASK_DISK_INFO* dbm(std.dz* h)
+    internal static unsafe TASK_DISK_INFO* IteratorDeref(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         return (TASK_DISK_INFO*)(*(long*)h);
     }
 
-    internal static unsafe std.de* cxs(std.de* h)
+    internal static unsafe TASK_DISK_INFO* IteratorArrow(std.vector_TASK_DISK_INFO_const_iterator* h)
+    {
+        return (TASK_DISK_INFO*)(*(long*)h);
+    }
+
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* IteratorIncrement(std.vector_TASK_DISK_INFO_iterator* h)
     {
         *(long*)h = *(long*)h + 7880L;
         return h;
     }
 
-    internal static unsafe std.de* dbn(std.de* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_DISK_INFO_iterator* IteratorCtor(std.vector_TASK_DISK_INFO_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -576,16 +574,16 @@ internal partial class Module1
         return (BACKUP_POINT_PARAM**)h;
     }
 
-    internal static unsafe std.fc* dbu(std.fb* h)
+    internal static unsafe std.allocator_BACKUP_POINT_PARAM* dbu(std.fb* h)
     {
-        return (std.fc*)h;
+        return (std.allocator_BACKUP_POINT_PARAM*)h;
     }
 
     internal static unsafe void dbv(std.fb* h, std.fb* _Right)
     {
     }
 
-    internal static unsafe void dbx(std.ea* h, BACKUP_POINT_PARAM* A_0, BACKUP_POINT_PARAM* A_1)
+    internal static unsafe void dbx(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
     {
     }
 
@@ -604,7 +602,7 @@ internal partial class Module1
         return (std.fe*)h;
     }
 
-    internal static unsafe void dce(std.eb* h, std.dc* A_0, std.dc* A_1)
+    internal static unsafe void dce(std.eb* h, std.dc* _First, std.dc* _Last)
     {
     }
 
@@ -618,12 +616,12 @@ internal partial class Module1
         return (VixDiskLibBlock**)h;
     }
 
-    internal static unsafe std.fg* dcj(std.ff* h)
+    internal static unsafe std.allocator_VixDiskLibBlock* dcj(std.ff* h)
     {
-        return (std.fg*)h;
+        return (std.allocator_VixDiskLibBlock*)h;
     }
 
-    internal static unsafe void dcl(std.dm* h, VixDiskLibBlock* A_0, VixDiskLibBlock* A_1)
+    internal static unsafe void dcl(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
     {
     }
 
@@ -632,7 +630,7 @@ internal partial class Module1
         return h;
     }
 
-    internal static unsafe std.dt* dcs(std.dc* h, std.dt* s)
+    internal static unsafe std.allocator_char* dcs(std.dc* h, std.allocator_char* s)
     {
         return s;
     }
@@ -642,30 +640,30 @@ internal partial class Module1
         return (std.el*)h;
     }
 
-    internal static unsafe void dcu(std.dq* h, std.dq* _Right)
+    internal static unsafe void IteratorCompat(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, std.vector_TASK_RESTORE_DISK_INFO_const_iterator* _Right)
     {
     }
 
-    internal static unsafe std.dq* dcv(std.dq* h)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* IteratorIncrement(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h)
     {
         *(long*)h = *(long*)h + 7912L;
         return h;
     }
 
-    internal static unsafe std.dq* dcw(std.dq* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_RESTORE_DISK_INFO_const_iterator* IteratorCtor(std.vector_TASK_RESTORE_DISK_INFO_const_iterator* h, TASK_RESTORE_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
     }
 
-    internal static unsafe std.en* dcx(std.fm* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* dcx(std.fm* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
-    internal static unsafe std.en* fuj(std.fm* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_V2_ptr* fuj(std.fm* h)
     {
-        return (std.en*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h;
     }
 
     internal static unsafe std.fn* dcz(std.eo* h)
@@ -682,14 +680,14 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe std.eq* ddb(std.fo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* ddb(std.fo* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
-    internal static unsafe std.eq* fum(std.fo* h)
+    internal static unsafe std.allocator_VMBACKUP_DISK_INFO_ptr* fum(std.fo* h)
     {
-        return (std.eq*)h;
+        return (std.allocator_VMBACKUP_DISK_INFO_ptr*)h;
     }
 
     internal static unsafe std.fp* ddd(std.er* h)
@@ -716,9 +714,9 @@ internal partial class Module1
         return (std.fq*)h;
     }
 
-    internal static unsafe std.fr* ddh(std.es* h)
+    internal static unsafe std.allocator_TASK_BACKUP_DISK_INFO* ddh(std.es* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
 
     internal static unsafe void ddi(std.es* h)
@@ -749,20 +747,20 @@ internal partial class Module1
         return (std.fu*)h;
     }
 
-    internal static unsafe std.dt* ddp(std.eu* h)
+    internal static unsafe std.allocator_char* ddp(std.eu* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe void ddq(std.eu* h)
     {
     }
 
-    internal static unsafe void dds(std.ds* h, sbyte* _First, sbyte* _Last)
+    internal static unsafe void dds(std.vector_char* h, sbyte* _First, sbyte* _Last)
     {
     }
 
-    internal static unsafe ulong ddu(std.ds* h)
+    internal static unsafe ulong VectorMaxSize(std.vector_char* h)
     {
         // These are single-byte elements, so the limit is half the ulong range. The size stays
         // within the signed 64-bit range.
@@ -784,7 +782,7 @@ internal partial class Module1
         return (std.ex*)h;
     }
 
-    internal static unsafe std.br* ded(std.br* h, std.da* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.br* IteratorCtor(std.br* h, std.da* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -814,20 +812,20 @@ internal partial class Module1
         return (std.fy*)h;
     }
 
-    internal static unsafe std.fz* del(std.ey* h)
+    internal static unsafe std.allocator_VMWARE_CLONE_PERCENT* del(std.ey* h)
     {
-        return (std.fz*)h;
+        return (std.allocator_VMWARE_CLONE_PERCENT*)h;
     }
 
     internal static unsafe void dem(std.ey* h)
     {
     }
 
-    internal static unsafe void den(std.dy* h, VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last)
+    internal static unsafe void den(std.vector_VMWARE_CLONE_PERCENT* h, VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last)
     {
     }
 
-    internal static unsafe void der(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
+    internal static unsafe void der(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last)
     {
     }
 
@@ -835,7 +833,7 @@ internal partial class Module1
     /// This is the largest element count whose size in bytes, at 8 bytes per pointer, still fits in
     /// a ulong.
     /// </summary>
-    internal static unsafe ulong det(std.dj* h)
+    internal static unsafe ulong VectorMaxSize(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h)
     {
         return ulong.MaxValue >> 3;
     }
@@ -844,67 +842,67 @@ internal partial class Module1
     /// This reserves room for _Count pointers of 8 bytes each. The size is worked out first, then a
     /// route is chosen by byte count.
     /// </summary>
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** deu(std.en* h, ulong _Count)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** Allocate(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* h, ulong _Count)
     {
-        ulong num = _Count * 8UL;
+        ulong bytes = _Count * 8UL;
         // A count above ulong.MaxValue >> 3 would make _Count * 8 wrap round to a small number.
         // Forcing the size to ulong.MaxValue makes the request fail instead of handing back a
         // buffer that is too short.
         if ((ulong.MaxValue >> 3) < _Count)
         {
-            num = ulong.MaxValue;
+            bytes = ulong.MaxValue;
         }
         void* value;
         // Requests of 4096 bytes or more take the dvy route and smaller ones go through new. For
         // example, 512 pointers make 4096 bytes and go to dvy, while 511 pointers make 4088 bytes
         // and go to new.
-        if (num >= 4096UL)
+        if (bytes >= 4096UL)
         {
-            value = dvy(num);
+            value = dvy(bytes);
         }
-        else if (num == 0UL)
+        else if (bytes == 0UL)
         {
             value = null;
         }
         else
         {
-            value = @new(num);
+            value = @new(bytes);
         }
         return (_tag_VMBACKUP_DISK_INFO_V2**)value;
     }
 
-    internal static unsafe void dex(std.di* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
+    internal static unsafe void dex(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last)
     {
     }
 
-    internal static unsafe ulong dez(std.di* h)
+    internal static unsafe ulong VectorMaxSize(std.vector_VMBACKUP_DISK_INFO_ptr* h)
     {
         return ulong.MaxValue >> 3;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** dfa(std.eq* h, ulong _Count)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** Allocate(std.allocator_VMBACKUP_DISK_INFO_ptr* h, ulong _Count)
     {
-        ulong num = _Count * 8UL;
-        // The same overflow clamp as in deu applies here. A size that would wrap becomes
-        // ulong.MaxValue, and the request fails.
+        ulong bytes = _Count * 8UL;
+        // The same overflow clamp as in the Allocate above applies here. A size that would wrap
+        // becomes ulong.MaxValue, and the request fails.
         if ((ulong.MaxValue >> 3) < _Count)
         {
-            num = ulong.MaxValue;
+            bytes = ulong.MaxValue;
         }
         void* value;
         // The same 4096-byte split applies: large requests go through dvy, small ones through new,
         // and zero gives null.
-        if (num >= 4096UL)
+        if (bytes >= 4096UL)
         {
-            value = dvy(num);
+            value = dvy(bytes);
         }
-        else if (num == 0UL)
+        else if (bytes == 0UL)
         {
             value = null;
         }
         else
         {
-            value = @new(num);
+            value = @new(bytes);
         }
         return (_tag_VMBACKUP_DISK_INFO**)value;
     }
@@ -919,17 +917,17 @@ internal partial class Module1
         return (std.fa*)h;
     }
 
-    internal static unsafe void dfj(std.dz* h, std.dz* _Right)
+    internal static unsafe void IteratorCompat(std.vector_TASK_DISK_INFO_const_iterator* h, std.vector_TASK_DISK_INFO_const_iterator* _Right)
     {
     }
 
-    internal static unsafe std.dz* dfk(std.dz* h)
+    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* IteratorIncrement(std.vector_TASK_DISK_INFO_const_iterator* h)
     {
         *(long*)h = *(long*)h + 7880L;
         return h;
     }
 
-    internal static unsafe std.dz* dfl(std.dz* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
+    internal static unsafe std.vector_TASK_DISK_INFO_const_iterator* IteratorCtor(std.vector_TASK_DISK_INFO_const_iterator* h, TASK_DISK_INFO* _Parg, std._Container_base0* _Pvector)
     {
         *(long*)h = (long)_Parg;
         return h;
@@ -940,9 +938,9 @@ internal partial class Module1
         return (std.fa*)h;
     }
 
-    internal static unsafe std.fc* dfm(std.gb* h)
+    internal static unsafe std.allocator_BACKUP_POINT_PARAM* dfm(std.gb* h)
     {
-        return (std.fc*)h;
+        return (std.allocator_BACKUP_POINT_PARAM*)h;
     }
 
     internal static unsafe std.gc* dfn(std.fb* h)
@@ -959,7 +957,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dfp(std.ea* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
+    internal static unsafe void dfp(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last)
     {
     }
 
@@ -987,9 +985,9 @@ internal partial class Module1
         djr(_First, _Last, (std.fe*)h);
     }
 
-    internal static unsafe std.fg* dfz(std.gf* h)
+    internal static unsafe std.allocator_VixDiskLibBlock* dfz(std.gf* h)
     {
-        return (std.fg*)h;
+        return (std.allocator_VixDiskLibBlock*)h;
     }
 
     internal static unsafe std.gg* dgb(std.ff* h)
@@ -1006,7 +1004,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void dgd(std.dm* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
+    internal static unsafe void dgd(std.vector_VixDiskLibBlock* h, VixDiskLibBlock* _First, VixDiskLibBlock* _Last)
     {
     }
 
@@ -1020,7 +1018,7 @@ internal partial class Module1
         return (std.fn*)h;
     }
 
-    internal static unsafe ulong dgi(std.en* A_0)
+    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* allocator)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1035,7 +1033,7 @@ internal partial class Module1
         return (std.fp*)h;
     }
 
-    internal static unsafe ulong dgk(std.eq* A_0)
+    internal static unsafe ulong AllocatorMaxSize(std.allocator_VMBACKUP_DISK_INFO_ptr* allocator)
     {
         return ulong.MaxValue >> 3;
     }
@@ -1050,9 +1048,9 @@ internal partial class Module1
         return (std.fq*)h;
     }
 
-    internal static unsafe std.fr* dgm(std.gl* h)
+    internal static unsafe std.allocator_TASK_BACKUP_DISK_INFO* dgm(std.gl* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
 
     internal static unsafe std.fs* dgn(std.gm* h)
@@ -1075,9 +1073,9 @@ internal partial class Module1
         return (std.fu*)h;
     }
 
-    internal static unsafe std.dt* dgq(std.gn* h)
+    internal static unsafe std.allocator_char* dgq(std.gn* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe sbyte** fto(std.eu* h)
@@ -1085,9 +1083,9 @@ internal partial class Module1
         return (sbyte**)h;
     }
 
-    internal static unsafe std.dt* fux(std.eu* h)
+    internal static unsafe std.allocator_char* fux(std.eu* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe void* fuy(std.du* h)
@@ -1110,9 +1108,9 @@ internal partial class Module1
         return (std.fy*)h;
     }
 
-    internal static unsafe std.fz* dgs(std.go* h)
+    internal static unsafe std.allocator_VMWARE_CLONE_PERCENT* dgs(std.go* h)
     {
-        return (std.fz*)h;
+        return (std.allocator_VMWARE_CLONE_PERCENT*)h;
     }
 
     internal static unsafe std.fa* fvf(std.ga* h)
@@ -1150,9 +1148,9 @@ internal partial class Module1
         return (std.gg*)h;
     }
 
-    internal static unsafe std.dt* fvv(std.gn* h)
+    internal static unsafe std.allocator_char* fvv(std.gn* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
 
     internal static unsafe std.fu* fuw(std.eu* h)
@@ -1165,7 +1163,7 @@ internal partial class Module1
         return (std.fu*)h;
     }
 
-    internal static unsafe int dhb(a.gs* _Destination, sbyte* _Source)
+    internal static unsafe int strcpy_s(ArrayTypes.Char260* _Destination, sbyte* _Source)
     {
         // The copy is limited to 260 bytes including the terminator. strcpy_s returns nonzero
         // rather than writing past the end when the source is longer.
@@ -1188,7 +1186,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhk(std.ex* __unnamed000, std.da* _Ptr)
+    internal static unsafe void dhk(std.ex* allocator, std.da* _Ptr)
     {
         dag((std.du*)_Ptr);
     }
@@ -1213,14 +1211,14 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhs(std.en* __unnamed000, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
+    internal static unsafe void dhs(std.allocator_VMBACKUP_DISK_INFO_V2_ptr* allocator, _tag_VMBACKUP_DISK_INFO_V2** _Ptr, _tag_VMBACKUP_DISK_INFO_V2** h)
     {
         *(long*)_Ptr = *(long*)h;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhv(std.dj* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO_V2** dhv(std.vector_VMBACKUP_DISK_INFO_V2_ptr* h, _tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, _tag_VMBACKUP_DISK_INFO_V2** _Dest)
     {
-        return dnf(_First, _Last, _Dest, (std.en*)h);
+        return dnf(_First, _Last, _Dest, (std.allocator_VMBACKUP_DISK_INFO_V2_ptr*)h);
     }
 
     internal static unsafe _tag_VMBACKUP_DISK_INFO** dhw(_tag_VMBACKUP_DISK_INFO** _Arg)
@@ -1233,14 +1231,14 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void dhy(std.eq* __unnamed000, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
+    internal static unsafe void dhy(std.allocator_VMBACKUP_DISK_INFO_ptr* allocator, _tag_VMBACKUP_DISK_INFO** _Ptr, _tag_VMBACKUP_DISK_INFO** h)
     {
         *(long*)_Ptr = *(long*)h;
     }
 
-    internal static unsafe _tag_VMBACKUP_DISK_INFO** dib(std.di* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest)
+    internal static unsafe _tag_VMBACKUP_DISK_INFO** dib(std.vector_VMBACKUP_DISK_INFO_ptr* h, _tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, _tag_VMBACKUP_DISK_INFO** _Dest)
     {
-        return dnj(_First, _Last, _Dest, (std.eq*)h);
+        return dnj(_First, _Last, _Dest, (std.allocator_VMBACKUP_DISK_INFO_ptr*)h);
     }
 
     internal static unsafe std.el* dic(std.el* _Val)
@@ -1253,16 +1251,16 @@ internal partial class Module1
         return _Val;
     }
 
-    internal static unsafe std.ea* die(std.ea* _Val)
+    internal static unsafe std.vector_BACKUP_POINT_PARAM* die(std.vector_BACKUP_POINT_PARAM* _Val)
     {
         return _Val;
     }
 
-    internal static unsafe void dif(std.fc* _Left, std.fc* _Right)
+    internal static unsafe void dif(std.allocator_BACKUP_POINT_PARAM* _Left, std.allocator_BACKUP_POINT_PARAM* _Right)
     {
     }
 
-    internal static unsafe void dig(BACKUP_POINT_PARAM** _Left, BACKUP_POINT_PARAM** _Right)
+    internal static unsafe void Swap(BACKUP_POINT_PARAM** _Left, BACKUP_POINT_PARAM** _Right)
     {
         // The old left value is kept in a temporary first. Without it, the left value would be
         // lost once the right value is written over it.
@@ -1301,7 +1299,7 @@ internal partial class Module1
         return _Ptr;
     }
 
-    internal static unsafe void djh(sbyte* _First, sbyte* _Last, std.dt* _Al)
+    internal static unsafe void DestroyRange(sbyte* _First, sbyte* _Last, std.allocator_char* _Al)
     {
     }
 
@@ -1310,11 +1308,11 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe void djk(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.fz* _Al)
+    internal static unsafe void DestroyRange(VMWARE_CLONE_PERCENT* _First, VMWARE_CLONE_PERCENT* _Last, std.allocator_VMWARE_CLONE_PERCENT* _Al)
     {
     }
 
-    internal static unsafe void djl(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.en* _Al)
+    internal static unsafe void DestroyRange(_tag_VMBACKUP_DISK_INFO_V2** _First, _tag_VMBACKUP_DISK_INFO_V2** _Last, std.allocator_VMBACKUP_DISK_INFO_V2_ptr* _Al)
     {
     }
 
@@ -1322,13 +1320,13 @@ internal partial class Module1
     /// This returns the byte size for _Count 8-byte elements and saturates instead of wrapping. For
     /// example, 10 gives 80, and any count above ulong.MaxValue &gt;&gt; 3 gives ulong.MaxValue.
     /// </summary>
-    internal static unsafe ulong djm(ulong _Count)
+    internal static unsafe ulong GetSizeOfN8(ulong _Count)
     {
-        ulong num = _Count * 8UL;
+        ulong bytes = _Count * 8UL;
         ulong result;
         if ((ulong.MaxValue >> 3) >= _Count)
         {
-            result = num;
+            result = bytes;
         }
         else
         {
@@ -1337,27 +1335,27 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe void djn(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.eq* _Al)
+    internal static unsafe void DestroyRange(_tag_VMBACKUP_DISK_INFO** _First, _tag_VMBACKUP_DISK_INFO** _Last, std.allocator_VMBACKUP_DISK_INFO_ptr* _Al)
     {
     }
 
-    internal static unsafe void djq(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.fc* _Al)
+    internal static unsafe void DestroyRange(BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, std.allocator_BACKUP_POINT_PARAM* _Al)
     {
     }
 
-    internal static unsafe void djs(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.fg* _Al)
+    internal static unsafe void DestroyRange(VixDiskLibBlock* _First, VixDiskLibBlock* _Last, std.allocator_VixDiskLibBlock* _Al)
     {
     }
 
     /// <summary>
-    /// This destroys the 64-byte object in place, and frees its memory only when bit 0 of A_0 is
+    /// This destroys the 64-byte object in place, and frees its memory only when bit 0 of flags is
     /// set. With the bit clear, the caller keeps ownership of the storage.
     /// </summary>
-    internal static unsafe void* djt(std.da* h, uint A_0)
+    internal static unsafe void* djt(std.da* h, uint flags)
     {
         // The object is destroyed before any free takes place.
         dag((std.du*)h);
-        if ((A_0 & 1U) != 0U)
+        if ((flags & 1U) != 0U)
         {
             // The 64 passed here is the object's size. It must match what was reserved for it.
             Module1.delete(h, 64UL);
@@ -1379,7 +1377,7 @@ internal partial class Module1
     /// At 64 bytes per element, the limit is ulong.MaxValue &gt;&gt; 6, so count times 64 cannot
     /// overflow.
     /// </summary>
-    internal static unsafe ulong dkc(std.dx* h)
+    internal static unsafe ulong VectorMaxSize(std.dx* h)
     {
         return ulong.MaxValue >> 6;
     }

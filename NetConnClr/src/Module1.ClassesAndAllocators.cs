@@ -29,15 +29,15 @@ internal unsafe partial class Module1
     {
         return (std.gp*)h;
     }
-    internal static std.dt* fwi(std.hc* h)
+    internal static std.allocator_char* fwi(std.hc* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
-    internal static std.dt* fwj(std.gz* h)
+    internal static std.allocator_char* fwj(std.gz* h)
     {
-        return (std.dt*)h;
+        return (std.allocator_char*)h;
     }
-    internal static void dxm(std.dt* container, sbyte** _Ptr)
+    internal static void dxm(std.allocator_char* container, sbyte** _Ptr)
     {
     }
     internal static sbyte** dxn(sbyte** _Val)
@@ -76,11 +76,11 @@ internal unsafe partial class Module1
     /// True once a buffer pointer is held.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dyb(CDataMemory* h)
+    internal static bool CDataMemoryHasBuffer(CDataMemory* h)
     {
         return (*(byte**)h != null);
     }
-    internal static byte* dyc(CDataMemory* h)
+    internal static byte* CDataMemoryBuffer(CDataMemory* h)
     {
         return (*(byte**)h);
     }
@@ -88,7 +88,7 @@ internal unsafe partial class Module1
     /// A null h is ignored. Otherwise the buffer is freed first, because deleting the 16-byte
     /// object first would lose the pointer to it.
     /// </summary>
-    internal static void dye(CDataMemory* h)
+    internal static void CDataMemoryFree(CDataMemory* h)
     {
         if (h != null)
         {
@@ -100,7 +100,7 @@ internal unsafe partial class Module1
     /// Frees the held buffer in every case. The object itself is deleted only when bit 0 of flags
     /// is set. The returned pointer is dangling in that case and must not be used.
     /// </summary>
-    internal static void* dyf(CDataMemory* h, uint flags)
+    internal static void* CDataMemoryDeletingDtor(CDataMemory* h, uint flags)
     {
         faw(*(void**)h);
         if ((flags & 1) != 0)
@@ -113,7 +113,7 @@ internal unsafe partial class Module1
     /// Frees the buffer but leaves the stored pointer unchanged, so the object must not be freed
     /// again or read afterwards.
     /// </summary>
-    internal static void dyg(CDataMemory* h)
+    internal static void CDataMemoryDtor(CDataMemory* h)
     {
         faw(*(void**)h);
     }
@@ -122,7 +122,7 @@ internal unsafe partial class Module1
     /// and the thread's impersonation is reverted. The results of both calls are discarded, so this
     /// always reports 0.
     /// </summary>
-    internal static uint dyn(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
+    internal static uint CNetConnectDisconnect(CNetConnect* h, char* pMntPnt, char* pUserName, char* pPassWord)
     {
         WNetCancelConnection2W(pMntPnt, 1u, 1);
         RevertToSelf();
@@ -140,21 +140,21 @@ internal unsafe partial class Module1
     /// Current time as 64-bit seconds. The value is also stored through _Time when that pointer is
     /// not null.
     /// </summary>
-    internal static long dyo(long* _Time)
+    internal static long time(long* _Time)
     {
         return _time64( _Time);
     }
     /// <summary>
     /// Fills _Tm with the local time for *_Time and returns 0 on success or an error code.
     /// </summary>
-    internal static int dyp(tm* _Tm, long* _Time)
+    internal static int localtime_s(tm* _Tm, long* _Time)
     {
         return _localtime64_s(_Tm, _Time);
     }
     /// <summary>
     /// Releases this exception reference.
     /// </summary>
-    internal static void dyu(std.exception_ptr* h)
+    internal static void ExceptionPtrDtor(std.exception_ptr* h)
     {
         __ExceptionPtrDestroy(h);
     }
@@ -162,7 +162,7 @@ internal unsafe partial class Module1
     /// Copies the exception reference from _Rhs into h and returns h so assignments can be chained.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    internal static std.exception_ptr* dyv(std.exception_ptr* h, std.exception_ptr* _Rhs)
+    internal static std.exception_ptr* ExceptionPtrAssign(std.exception_ptr* h, std.exception_ptr* _Rhs)
     {
         __ExceptionPtrCopy(h, _Rhs);
         return h;
@@ -188,20 +188,20 @@ internal unsafe partial class Module1
         }
     }
     /// <summary>
-    /// Enters the critical section and keeps its pointer in the lock object, so dzr leaves the same
-    /// section. The caller blocks here until the section is free.
+    /// Enters the critical section and keeps its pointer in the lock object, so CScopedLockDtor
+    /// leaves the same section. The caller blocks here until the section is free.
     /// </summary>
-    internal static CScopedLock* dzq(CScopedLock* h, _RTL_CRITICAL_SECTION* cs)
+    internal static CScopedLock* CScopedLockCtor(CScopedLock* h, _RTL_CRITICAL_SECTION* cs)
     {
         *(_RTL_CRITICAL_SECTION**)h = cs;
         EnterCriticalSection(cs);
         return h;
     }
     /// <summary>
-    /// Must be paired with one earlier dzq on the same lock object. Otherwise the section is left
-    /// more times than it was entered.
+    /// Must be paired with one earlier CScopedLockCtor on the same lock object. Otherwise the
+    /// section is left more times than it was entered.
     /// </summary>
-    internal static void dzr(CScopedLock* h)
+    internal static void CScopedLockDtor(CScopedLock* h)
     {
         LeaveCriticalSection(*(_RTL_CRITICAL_SECTION**)h);
     }
@@ -209,7 +209,7 @@ internal unsafe partial class Module1
     /// The destination is taken to be 128 bytes. strncpy_s keeps the result null-terminated within
     /// that size and returns an error code if _Source does not fit.
     /// </summary>
-    internal static int dzs(a.ld* _Destination, sbyte* _Source, ulong _Count)
+    internal static int strncpy_s(ArrayTypes.Char128* _Destination, sbyte* _Source, ulong _Count)
     {
         return strncpy_s((sbyte*)_Destination, 128ul, _Source, _Count);
     }
@@ -217,14 +217,14 @@ internal unsafe partial class Module1
     /// Appends to a 128-byte destination that must already be null-terminated. The secure variant
     /// reports a nonzero error if the appended text would not fit.
     /// </summary>
-    internal static int dzt(a.ld* _Destination, sbyte* _Source, ulong _Count)
+    internal static int strncat_s(ArrayTypes.Char128* _Destination, sbyte* _Source, ulong _Count)
     {
         return strncat_s((sbyte*)_Destination, 128ul, _Source, _Count);
     }
     /// <summary>
     /// Runs cleanup through cui, then deletes the 264-byte object only when bit 0 of flags is set.
     /// </summary>
-    internal static void* eaa(CBackupOperater* h, uint flags)
+    internal static void* CBackupOperaterDeletingDtor(CBackupOperater* h, uint flags)
     {
         cui(h);
         if ((flags & 1) != 0)
@@ -236,7 +236,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Runs cleanup through dyi, then deletes the 520-byte object only when bit 0 of flags is set.
     /// </summary>
-    internal static void* ead(CNetConnect* h, uint flags)
+    internal static void* CNetConnectDeletingDtor(CNetConnect* h, uint flags)
     {
         dyi(h);
         if ((flags & 1) != 0)
@@ -245,36 +245,37 @@ internal unsafe partial class Module1
         }
         return (h);
     }
-    internal static byte* eae(std.ns* h, ulong _Pos)
+    internal static byte* VectorAt(std.vector_uchar* h, ulong _Pos)
     {
         return *(byte**)h + (long)_Pos;
     }
-    internal static void eaf(std.ns* h)
+    internal static void VectorDtor(std.vector_uchar* h)
     {
         ebm(h);
     }
-    internal static std.nt* eah(std.nt* h)
+    internal static std.allocator_uchar* eah(std.allocator_uchar* h)
     {
         return h;
     }
     /// <summary>
     /// Hands over ownership of the buffer. The stored pointer is cleared before returning, so a
-    /// later eak frees nothing and the caller becomes responsible for the memory.
+    /// later CharBufferDtor frees nothing and the caller becomes responsible for the memory.
     /// </summary>
-    internal static sbyte* eai(msclr.interop.details.nu* h)
+    internal static sbyte* CharBufferRelease(msclr.interop.details.char_buffer* h)
     {
         sbyte* memory = *(sbyte**)h;
         *(sbyte**)h = null;
         return memory;
     }
-    internal static sbyte* eaj(msclr.interop.details.nu* h)
+    internal static sbyte* CharBufferGet(msclr.interop.details.char_buffer* h)
     {
         return (*(sbyte**)h);
     }
     /// <summary>
-    /// Frees the buffer still owned. After eai has run, this frees only the cleared pointer.
+    /// Frees the buffer still owned. After CharBufferRelease has run, this frees only the cleared
+    /// pointer.
     /// </summary>
-    internal static void eak(msclr.interop.details.nu* h)
+    internal static void CharBufferDtor(msclr.interop.details.char_buffer* h)
     {
         faw(*(void**)h);
     }
@@ -282,42 +283,42 @@ internal unsafe partial class Module1
     /// Stores the new allocation and overwrites any earlier pointer without freeing it, so call
     /// this only on an empty holder.
     /// </summary>
-    internal static msclr.interop.details.nu* eal(msclr.interop.details.nu* h, ulong _size)
+    internal static msclr.interop.details.char_buffer* CharBufferCtor(msclr.interop.details.char_buffer* h, ulong _size)
     {
         *(void**)h = fau(_size);
         return h;
     }
-    internal static void eam(std.dh* h, TASK_BACKUP_DISK_INFO* _Val)
+    internal static void VectorPushBack(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _Val)
     {
         ean(h, _Val);
     }
-    internal static void eaq(std.dg* h, TASK_RESTORE_DISK_INFO* _Val)
+    internal static void VectorPushBack(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _Val)
     {
         ear(h, _Val);
     }
-    internal static void eat(std.dg* h)
+    internal static void VectorDtor(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
         ebt(h);
     }
-    internal static void eav(std.df* h, std.cy* _Val)
+    internal static void VectorPushBack(std.df* h, std.cy* _Val)
     {
         eaw(h, _Val);
     }
-    internal static void eaz(std.dd* h, TASK_DISK_INFO* _Val)
+    internal static void VectorPushBack(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _Val)
     {
         eba(h, _Val);
     }
-    internal static void ebc(std.dd* h)
+    internal static void VectorDtor(std.vector_TASK_DISK_INFO* h)
     {
         ecb(h);
     }
-    internal static std.fr* ebe(std.fr* h, std.fr* _Al)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* ebe(std.allocator_TASK_BACKUP_DISK_INFO* h, std.allocator_TASK_BACKUP_DISK_INFO* _Al)
     {
         return h;
     }
-    internal static std.fr* fur(std.es* h)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* fur(std.es* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
     internal static std.ft* ebg(std.ft* h, std.ft* _Al)
     {
@@ -327,44 +328,44 @@ internal unsafe partial class Module1
     {
         return (std.ft*)h;
     }
-    internal static std.nw* ebi(std.ek* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* ebi(std.ek* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
     internal static byte** ebl(std.nx* h)
     {
         return (byte**)h;
     }
-    internal static void ebp(std.dh* h, TASK_BACKUP_DISK_INFO* first, TASK_BACKUP_DISK_INFO* last)
+    internal static void ebp(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* first, TASK_BACKUP_DISK_INFO* last)
     {
     }
-    internal static void ebs(std.dg* h, TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last)
+    internal static void ebs(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last)
     {
     }
     internal static void ebv(std.df* h, std.cy* first, std.cy* last)
     {
     }
-    internal static std.ny* eby(std.ez* h)
+    internal static std.allocator_TASK_DISK_INFO* eby(std.ez* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
-    internal static void eca(std.dd* h, TASK_DISK_INFO* first, TASK_DISK_INFO* last)
+    internal static void eca(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* first, TASK_DISK_INFO* last)
     {
     }
     internal static void ecd(std.fk* h, std.fj* _Al)
     {
     }
-    internal static std.fr* fvr(std.gl* h)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* fvr(std.gl* h)
     {
-        return (std.fr*)h;
+        return (std.allocator_TASK_BACKUP_DISK_INFO*)h;
     }
     internal static std.ft* fvt(std.gm* h)
     {
         return (std.ft*)h;
     }
-    internal static std.nw* ece(std.fl* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* ece(std.fl* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
     internal static void ecg(std.ek* h)
     {
@@ -373,36 +374,36 @@ internal unsafe partial class Module1
     {
         return (std.nz*)h;
     }
-    internal static std.nt* ecj(std.nx* h)
+    internal static std.allocator_uchar* ecj(std.nx* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
     internal static void eck(std.nx* h)
     {
     }
-    internal static void ecm(std.ns* h, byte* _First, byte* _Last)
+    internal static void ecm(std.vector_uchar* h, byte* _First, byte* _Last)
     {
     }
     /// <summary>
     /// Maximum byte count, equal to long.MaxValue.
     /// </summary>
-    internal static ulong eco(std.ns* h)
+    internal static ulong VectorMaxSize(std.vector_uchar* h)
     {
-        return (9223372036854775807);
+        return (long.MaxValue);
     }
     /// <summary>
     /// Byte buffer allocation. It uses the same 4096-byte threshold as the typed allocators, and a
     /// zero count gives null.
     /// </summary>
-    internal static byte* ecp(std.nt* h, ulong _Count)
+    internal static byte* Allocate(std.allocator_uchar* h, ulong _Count)
     {
         return (byte*)((4096 <= _Count) ? dvy(_Count) : ((_Count == 0) ? null : @new(_Count)));
     }
     /// <summary>
     /// Largest backup entry count, equal to ulong.MaxValue / 96. It must stay in step with the
-    /// limit used in ect and eem.
+    /// limit used in their Allocate and GetSizeOfN96.
     /// </summary>
-    internal static ulong ecs(std.dh* h)
+    internal static ulong VectorMaxSize(std.vector_TASK_BACKUP_DISK_INFO* h)
     {
         return (192153584101141162);
     }
@@ -412,7 +413,7 @@ internal unsafe partial class Module1
     /// ulong.MaxValue so the allocator fails instead of returning a buffer that is too small. For
     /// example, 3 entries take 288 bytes.
     /// </summary>
-    internal static TASK_BACKUP_DISK_INFO* ect(std.fr* h, ulong _Count)
+    internal static TASK_BACKUP_DISK_INFO* Allocate(std.allocator_TASK_BACKUP_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 96;
         if (192153584101141162 < _Count)
@@ -439,21 +440,22 @@ internal unsafe partial class Module1
         }
         return (TASK_BACKUP_DISK_INFO*)memory;
     }
-    internal static void ecu(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last)
+    internal static void ecu(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last)
     {
     }
     /// <summary>
-    /// Largest count for 32-byte entries. It must stay in step with ecz.
+    /// Largest count for 32-byte entries. It must stay in step with their Allocate.
     /// </summary>
-    internal static ulong ecy(std.df* h)
+    internal static ulong VectorMaxSize(std.df* h)
     {
         return (576460752303423487);
     }
     /// <summary>
-    /// Same scheme as ect, for 32-byte std.cy entries. The count limit 576460752303423487 is
-    /// ulong.MaxValue / 32. For example, 200 entries take 6400 bytes and go through dvy.
+    /// Same scheme as the Allocate above, for 32-byte std.cy entries. The count limit
+    /// 576460752303423487 is ulong.MaxValue / 32. For example, 200 entries take 6400 bytes and go
+    /// through dvy.
     /// </summary>
-    internal static std.cy* ecz(std.ft* h, ulong _Count)
+    internal static std.cy* Allocate(std.ft* h, ulong _Count)
     {
         ulong bytes = _Count * 32;
         if (576460752303423487 < _Count)
@@ -476,21 +478,21 @@ internal unsafe partial class Module1
         }
         return (std.cy*)memory;
     }
-    internal static std.ny* eda(std.ga* h)
+    internal static std.allocator_TASK_DISK_INFO* eda(std.ga* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
     internal static void edc(std.ez* h)
     {
     }
-    internal static void edd(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last)
+    internal static void edd(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last)
     {
     }
-    internal static ulong edg(std.fr* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_TASK_BACKUP_DISK_INFO* allocator)
     {
         return (192153584101141162);
     }
-    internal static ulong edh(std.ft* allocator)
+    internal static ulong AllocatorMaxSize(std.ft* allocator)
     {
         return (576460752303423487);
     }
@@ -506,11 +508,11 @@ internal unsafe partial class Module1
     {
         return (std.nz*)h;
     }
-    internal static std.nt* edj(std.oa* h)
+    internal static std.allocator_uchar* edj(std.oa* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
-    internal static ulong edk(std.nt* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_uchar* allocator)
     {
         return (ulong.MaxValue);
     }
@@ -518,17 +520,17 @@ internal unsafe partial class Module1
     {
         return (byte**)h;
     }
-    internal static std.nt* fwx(std.nx* h)
+    internal static std.allocator_uchar* fwx(std.nx* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
     internal static std.el* fui(std.fl* h)
     {
         return (std.el*)h;
     }
-    internal static std.nt* fxb(std.oa* h)
+    internal static std.allocator_uchar* fxb(std.oa* h)
     {
-        return (std.nt*)h;
+        return (std.allocator_uchar*)h;
     }
     internal static std.nz* fww(std.nx* h)
     {
@@ -542,13 +544,13 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static void edn(std.fr* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
+    internal static void edn(std.allocator_TASK_BACKUP_DISK_INFO* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
     {
         eac(_Ptr, h);
     }
-    internal static TASK_BACKUP_DISK_INFO* edq(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    internal static TASK_BACKUP_DISK_INFO* edq(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
-        return egi(_First, _Last, _Dest, (std.fr*)h);
+        return egi(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
     internal static TASK_RESTORE_DISK_INFO* edr(TASK_RESTORE_DISK_INFO* _Arg)
     {
@@ -581,48 +583,47 @@ internal unsafe partial class Module1
     internal static void eek(std.fj* _Left, std.fj* _Right)
     {
     }
-    internal static void eel(byte* _First, byte* _Last, std.nt* _Al)
+    internal static void DestroyRange(byte* _First, byte* _Last, std.allocator_uchar* _Al)
     {
     }
     /// <summary>
     /// Converts a backup entry count to bytes and saturates to ulong.MaxValue on overflow. For
     /// example, 10 gives 960.
     /// </summary>
-    internal static ulong eem(ulong _Count)
+    internal static ulong GetSizeOfN96(ulong _Count)
     {
-        ulong _Size_0 = 192153584101141162;
-        return ((_Count <= _Size_0) ? _Count * 96 : ulong.MaxValue);
+        return ((_Count <= 192153584101141162) ? _Count * 96 : ulong.MaxValue);
     }
-    internal static void een(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.nw* _Al)
-    {
-    }
-    internal static void eeo(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.ny* _Al)
+    internal static void DestroyRange(TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, std.allocator_TASK_RESTORE_DISK_INFO* _Al)
     {
     }
-    internal static void eeu(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    internal static void DestroyRange(TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, std.allocator_TASK_DISK_INFO* _Al)
     {
-        egs(_First, _Last, _Dest, (std.fr*)h);
     }
-    internal static TASK_BACKUP_DISK_INFO* eev(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    internal static void eeu(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
     {
-        return egs(_First, _Last, _Dest, (std.fr*)h);
+        egs(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
-    internal static std.fr* eew(std.fr* h)
+    internal static TASK_BACKUP_DISK_INFO* eev(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest)
+    {
+        return egs(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
+    }
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* eew(std.allocator_TASK_BACKUP_DISK_INFO* h)
     {
         return (h);
     }
-    internal static void efa(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
+    internal static void efa(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
     {
-        egt(_First, _Last, _Dest, (std.nw*)h);
+        egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
-    internal static TASK_RESTORE_DISK_INFO* efb(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
+    internal static TASK_RESTORE_DISK_INFO* efb(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest)
     {
-        return egt(_First, _Last, _Dest, (std.nw*)h);
+        return egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
     /// <summary>
-    /// Largest restore entry count. It must stay in step with efe and egv.
+    /// Largest restore entry count. It must stay in step with their Allocate and GetSizeOfN7912.
     /// </summary>
-    internal static ulong efc(std.dg* h)
+    internal static ulong VectorMaxSize(std.vector_TASK_RESTORE_DISK_INFO* h)
     {
         return (2331489392531540);
     }
@@ -630,7 +631,7 @@ internal unsafe partial class Module1
     /// Same scheme for 7912-byte restore entries. Even one entry takes 7912 bytes, which crosses
     /// the 4096 threshold, so every non-empty request goes through dvy.
     /// </summary>
-    internal static TASK_RESTORE_DISK_INFO* efe(std.nw* h, ulong _Count)
+    internal static TASK_RESTORE_DISK_INFO* Allocate(std.allocator_TASK_RESTORE_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 7912;
         if (2331489392531540 < _Count)
@@ -653,7 +654,7 @@ internal unsafe partial class Module1
         }
         return (TASK_RESTORE_DISK_INFO*)memory;
     }
-    internal static std.nw* eff(std.nw* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* eff(std.allocator_TASK_RESTORE_DISK_INFO* h)
     {
         return (h);
     }
@@ -669,18 +670,18 @@ internal unsafe partial class Module1
     {
         return (h);
     }
-    internal static void efp(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
+    internal static void efp(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
     {
-        egx(_First, _Last, _Dest, (std.ny*)h);
+        egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
-    internal static TASK_DISK_INFO* efq(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
+    internal static TASK_DISK_INFO* efq(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest)
     {
-        return egx(_First, _Last, _Dest, (std.ny*)h);
+        return egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
     /// <summary>
-    /// Largest disk entry count. It must stay in step with efs and egz.
+    /// Largest disk entry count. It must stay in step with their Allocate and GetSizeOfN7880.
     /// </summary>
-    internal static ulong efr(std.dd* h)
+    internal static ulong VectorMaxSize(std.vector_TASK_DISK_INFO* h)
     {
         return (2340957369760095);
     }
@@ -688,7 +689,7 @@ internal unsafe partial class Module1
     /// Same scheme for 7880-byte disk entries. As with restore entries, any non-zero count is at
     /// least 4096 bytes and uses dvy.
     /// </summary>
-    internal static TASK_DISK_INFO* efs(std.ny* h, ulong _Count)
+    internal static TASK_DISK_INFO* Allocate(std.allocator_TASK_DISK_INFO* h, ulong _Count)
     {
         ulong bytes = _Count * 7880;
         if (2340957369760095 < _Count)
@@ -711,43 +712,43 @@ internal unsafe partial class Module1
         }
         return (TASK_DISK_INFO*)memory;
     }
-    internal static std.ny* eft(std.ny* h)
+    internal static std.allocator_TASK_DISK_INFO* eft(std.allocator_TASK_DISK_INFO* h)
     {
         return (h);
     }
-    internal static ulong efu(std.nw* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_TASK_RESTORE_DISK_INFO* allocator)
     {
         return (2331489392531540);
     }
-    internal static std.nw* fwq(std.ek* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* fwq(std.ek* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
-    internal static void efv(std.dh* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.aa category)
+    internal static void efv(std.vector_TASK_BACKUP_DISK_INFO* h, TASK_BACKUP_DISK_INFO* _First, TASK_BACKUP_DISK_INFO* _Last, TASK_BACKUP_DISK_INFO* _Dest, std.aa category)
     {
-        egs(_First, _Last, _Dest, (std.fr*)h);
+        egs(_First, _Last, _Dest, (std.allocator_TASK_BACKUP_DISK_INFO*)h);
     }
-    internal static void efw(std.dg* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest, std.aa category)
+    internal static void efw(std.vector_TASK_RESTORE_DISK_INFO* h, TASK_RESTORE_DISK_INFO* _First, TASK_RESTORE_DISK_INFO* _Last, TASK_RESTORE_DISK_INFO* _Dest, std.aa category)
     {
-        egt(_First, _Last, _Dest, (std.nw*)h);
+        egt(_First, _Last, _Dest, (std.allocator_TASK_RESTORE_DISK_INFO*)h);
     }
     internal static void efx(std.df* h, std.cy* _First, std.cy* _Last, std.cy* _Dest, std.aa category)
     {
         egw(_First, _Last, _Dest, (std.ft*)h);
     }
-    internal static ulong efy(std.ny* allocator)
+    internal static ulong AllocatorMaxSize(std.allocator_TASK_DISK_INFO* allocator)
     {
         return (2340957369760095);
     }
-    internal static std.ny* fws(std.ez* h)
+    internal static std.allocator_TASK_DISK_INFO* fws(std.ez* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
-    internal static void efz(std.dd* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest, std.aa category)
+    internal static void efz(std.vector_TASK_DISK_INFO* h, TASK_DISK_INFO* _First, TASK_DISK_INFO* _Last, TASK_DISK_INFO* _Dest, std.aa category)
     {
-        egx(_First, _Last, _Dest, (std.ny*)h);
+        egx(_First, _Last, _Dest, (std.allocator_TASK_DISK_INFO*)h);
     }
-    internal static std.fc* ega(std.fc* h, std.fc* _Al)
+    internal static std.allocator_BACKUP_POINT_PARAM* ega(std.allocator_BACKUP_POINT_PARAM* h, std.allocator_BACKUP_POINT_PARAM* _Al)
     {
         return (h);
     }
@@ -755,19 +756,19 @@ internal unsafe partial class Module1
     {
         return (h);
     }
-    internal static std.nw* fwt(std.fl* h)
+    internal static std.allocator_TASK_RESTORE_DISK_INFO* fwt(std.fl* h)
     {
-        return (std.nw*)h;
+        return (std.allocator_TASK_RESTORE_DISK_INFO*)h;
     }
-    internal static std.ny* fwy(std.ga* h)
+    internal static std.allocator_TASK_DISK_INFO* fwy(std.ga* h)
     {
-        return (std.ny*)h;
+        return (std.allocator_TASK_DISK_INFO*)h;
     }
-    internal static std.nt* ege(std.nt* _Arg)
+    internal static std.allocator_uchar* ege(std.allocator_uchar* _Arg)
     {
         return _Arg;
     }
-    internal static std.fr* egg(std.fr* _Arg)
+    internal static std.allocator_TASK_BACKUP_DISK_INFO* egg(std.allocator_TASK_BACKUP_DISK_INFO* _Arg)
     {
         return _Arg;
     }
@@ -775,7 +776,7 @@ internal unsafe partial class Module1
     /// Element count between two backup entry pointers, from the byte distance divided by the
     /// 96-byte entry size. For example, 192 bytes apart gives 2.
     /// </summary>
-    internal static long egj(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last)
+    internal static long Distance(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) / 96;
     }
@@ -786,26 +787,26 @@ internal unsafe partial class Module1
     /// <summary>
     /// Element count for 32-byte entries. Shifting right by 5 divides the byte distance by 32.
     /// </summary>
-    internal static long egn(std.cy** _First, std.cy** _Last)
+    internal static long Distance(std.cy** _First, std.cy** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) >> 5;
     }
     internal static void eek(std.fj* left, std.fj* right, std.am tag)
     {
     }
-    internal static void egp(byte* first, byte* last, std.nt* allocator, std.aa category)
+    internal static void egp(byte* first, byte* last, std.allocator_uchar* allocator, std.aa category)
     {
     }
-    internal static void egq(TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last, std.nw* allocator, std.aa category)
+    internal static void egq(TASK_RESTORE_DISK_INFO* first, TASK_RESTORE_DISK_INFO* last, std.allocator_TASK_RESTORE_DISK_INFO* allocator, std.aa category)
     {
     }
-    internal static void egr(TASK_DISK_INFO* first, TASK_DISK_INFO* last, std.ny* allocator, std.aa category)
+    internal static void egr(TASK_DISK_INFO* first, TASK_DISK_INFO* last, std.allocator_TASK_DISK_INFO* allocator, std.aa category)
     {
     }
     /// <summary>
     /// Element count for restore entries, using their 7912-byte size.
     /// </summary>
-    internal static long egu(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last)
+    internal static long Distance(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7912;
     }
@@ -813,29 +814,27 @@ internal unsafe partial class Module1
     /// Converts a restore entry count to bytes and saturates on overflow. For example, 2 gives
     /// 15824.
     /// </summary>
-    internal static ulong egv(ulong _Count)
+    internal static ulong GetSizeOfN7912(ulong _Count)
     {
-        ulong _Size_1 = 2331489392531540;
-        return ((_Count <= _Size_1) ? _Count * 7912 : ulong.MaxValue);
+        return ((_Count <= 2331489392531540) ? _Count * 7912 : ulong.MaxValue);
     }
     /// <summary>
     /// Element count for disk entries, using their 7880-byte size.
     /// </summary>
-    internal static long egy(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last)
+    internal static long Distance(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7880;
     }
     /// <summary>
     /// Converts a disk entry count to bytes and saturates on overflow. For example, 2 gives 15760.
     /// </summary>
-    internal static ulong egz(ulong _Count)
+    internal static ulong GetSizeOfN7880(ulong _Count)
     {
-        ulong _Size_2 = 2340957369760095;
-        return ((_Count <= _Size_2) ? _Count * 7880 : ulong.MaxValue);
+        return ((_Count <= 2340957369760095) ? _Count * 7880 : ulong.MaxValue);
     }
-    internal static BACKUP_POINT_PARAM* ehb(std.ea* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest)
+    internal static BACKUP_POINT_PARAM* ehb(std.vector_BACKUP_POINT_PARAM* h, BACKUP_POINT_PARAM* _First, BACKUP_POINT_PARAM* _Last, BACKUP_POINT_PARAM* _Dest)
     {
-        return eik(_First, _Last, _Dest, (std.fc*)h);
+        return eik(_First, _Last, _Dest, (std.allocator_BACKUP_POINT_PARAM*)h);
     }
     internal static std.dc* ehd(std.eb* h, std.dc* _First, std.dc* _Last, std.dc* _Dest)
     {
@@ -845,7 +844,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long ehg(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(TASK_BACKUP_DISK_INFO** _First, TASK_BACKUP_DISK_INFO** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) / 96;
     }
@@ -864,7 +863,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long ehm(std.cy** _First, std.cy** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(std.cy** _First, std.cy** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) >> 5;
     }
@@ -880,7 +879,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long ehv(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(TASK_RESTORE_DISK_INFO** _First, TASK_RESTORE_DISK_INFO** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7912;
     }
@@ -903,7 +902,7 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static long eid(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last, std.random_access_iterator_tag tag)
+    internal static long Distance(TASK_DISK_INFO** _First, TASK_DISK_INFO** _Last, std.random_access_iterator_tag tag)
     {
         return ((byte*)*_Last - (byte*)*_First) / 7880;
     }
@@ -922,7 +921,7 @@ internal unsafe partial class Module1
     {
         *_It = _UIt;
     }
-    internal static std.fc* eii(std.fc* _Arg)
+    internal static std.allocator_BACKUP_POINT_PARAM* eii(std.allocator_BACKUP_POINT_PARAM* _Arg)
     {
         return _Arg;
     }
@@ -942,7 +941,7 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static void ejg(std.fr* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
+    internal static void ejg(std.allocator_TASK_BACKUP_DISK_INFO* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
     {
         eac(_Ptr, h);
     }
@@ -954,7 +953,7 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static void ejk(std.fr* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
+    internal static void ejk(std.allocator_TASK_BACKUP_DISK_INFO* allocator, TASK_BACKUP_DISK_INFO* _Ptr, TASK_BACKUP_DISK_INFO* h)
     {
         fxc(_Ptr, h);
     }
@@ -973,11 +972,11 @@ internal unsafe partial class Module1
     {
         return _Arg;
     }
-    internal static std.fc* ejt(std.fc* _Arg)
+    internal static std.allocator_BACKUP_POINT_PARAM* ejt(std.allocator_BACKUP_POINT_PARAM* _Arg)
     {
         return _Arg;
     }
-    internal static std.ea* eju(std.ea* _Arg)
+    internal static std.vector_BACKUP_POINT_PARAM* eju(std.vector_BACKUP_POINT_PARAM* _Arg)
     {
         return _Arg;
     }
@@ -1010,7 +1009,7 @@ internal unsafe partial class Module1
     /// zero. overwrite decides whether an existing destination may be replaced, and the library's
     /// status is narrowed to int.
     /// </summary>
-    internal static int ekv(CVDisk* h, VixDiskLibConnectParam* dstConn, sbyte* dstPath, VixDiskLibConnectParam* srcConn, sbyte* srcPath, sbyte overwrite)
+    internal static int CVDiskClone(CVDisk* h, VixDiskLibConnectParam* dstConn, sbyte* dstPath, VixDiskLibConnectParam* srcConn, sbyte* srcPath, sbyte overwrite)
     {
          return (int)VixDiskLib_Clone(dstConn, dstPath, srcConn, srcPath, 0, 0, 0, overwrite);
     }
@@ -1022,11 +1021,11 @@ internal unsafe partial class Module1
     /// True while the two positions differ, which is the loop test for walking blocks.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool eld(std.oi* h, std.oi* _Right)
+    internal static bool IteratorNotEquals(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
       return (*(void**)h != *(void**)_Right);
     }
-    internal static VixDiskLibBlock* elf(std.ox* h)
+    internal static VixDiskLibBlock* IteratorDeref(std.vector_VixDiskLibBlock_iterator* h)
     {
         return *(VixDiskLibBlock**)h;
     }
@@ -1034,12 +1033,12 @@ internal unsafe partial class Module1
     {
         return (_Ptr);
     }
-    internal static std.ox* elh(std.ox* h)
+    internal static std.vector_VixDiskLibBlock_iterator* IteratorCtor(std.vector_VixDiskLibBlock_iterator* h)
     {
         *(VixDiskLibBlock**)h = null;
         return h;
     }
-    internal static std.ox* elj(std.dm* h, std.ox* s)
+    internal static std.vector_VixDiskLibBlock_iterator* VectorBegin(std.vector_VixDiskLibBlock* h, std.vector_VixDiskLibBlock_iterator* s)
     {
         *(void**)s = *(void**)h;
         return (s);
@@ -1056,15 +1055,15 @@ internal unsafe partial class Module1
         epj((std.pj*)h, *(std.pf**)h);
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool emo(std.oi* h, std.oi* _Right)
+    internal static bool IteratorEquals(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
         return *(void**)h == *(void**)_Right;
     }
-    internal static VixDiskLibBlock* emp(std.oi* h)
+    internal static VixDiskLibBlock* IteratorDeref(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         return (*(VixDiskLibBlock**)h);
     }
-    internal static std.oi* emq(std.oi* h)
+    internal static std.vector_VixDiskLibBlock_const_iterator* IteratorCtor(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         *(VixDiskLibBlock**)h = null;
         return h;
@@ -1072,17 +1071,17 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves forward one VixDiskLibBlock, which takes 16 bytes here.
     /// </summary>
-    internal static std.ox* ele(std.ox* h)
+    internal static std.vector_VixDiskLibBlock_iterator* IteratorIncrement(std.vector_VixDiskLibBlock_iterator* h)
     {
         *(byte**)h += 16;
         return (h);
     }
-    internal static std.ox* elh(std.ox* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
+    internal static std.vector_VixDiskLibBlock_iterator* IteratorCtor(std.vector_VixDiskLibBlock_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
     {
         *(VixDiskLibBlock**)h = _Parg;
         return h;
     }
-    internal static std.fg* emr(std.fg* h, std.fg* _Al)
+    internal static std.allocator_VixDiskLibBlock* emr(std.allocator_VixDiskLibBlock* h, std.allocator_VixDiskLibBlock* _Al)
     {
         return h;
     }
@@ -1110,18 +1109,18 @@ internal unsafe partial class Module1
         *(void**)s = *(void**)h;
         return s;
     }
-    internal static void eno(std.oi* h, std.oi* _Right)
+    internal static void IteratorCompat(std.vector_VixDiskLibBlock_const_iterator* h, std.vector_VixDiskLibBlock_const_iterator* _Right)
     {
     }
     /// <summary>
-    /// Moves forward one 16-byte block, as in ele.
+    /// Moves forward one 16-byte block, as the other block iterator's IteratorIncrement does.
     /// </summary>
-    internal static std.oi* enp(std.oi* h)
+    internal static std.vector_VixDiskLibBlock_const_iterator* IteratorIncrement(std.vector_VixDiskLibBlock_const_iterator* h)
     {
         *(byte**)h += 16;
         return (h);
     }
-    internal static std.oi* emq(std.oi* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
+    internal static std.vector_VixDiskLibBlock_const_iterator* IteratorCtor(std.vector_VixDiskLibBlock_const_iterator* h, VixDiskLibBlock* _Parg, std._Container_base0* _Pvector)
     {
         *(VixDiskLibBlock**)h = _Parg;
         return h;
